@@ -1,0 +1,36 @@
+#region Using directives
+
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+
+using TalriTia.Net.Annotations;
+
+#endregion
+
+namespace TalriTia.Net.Diagnostics
+{
+    [DebuggerNonUserCode, DebuggerStepThrough]
+    internal static class AssertionHelper
+    {
+        #region Methods
+
+        /// <summary>
+        /// A null or empty arguments array leaves the format unchanged only if it has no
+        /// placeholders. "{0}" with no arguments throws FormatException.
+        /// </summary>
+        internal static string GetDetailMessage([NotNull] string detailMessageFormat, [CanBeNull] object[] arguments)
+        {
+            return string.Format(CultureInfo.InvariantCulture, detailMessageFormat, arguments);
+        }
+
+        internal static bool IsNullOrWhiteSpace([CanBeNull] this string value)
+        {
+            // Empty strings return true, because All over an empty sequence is true. This matches
+            // string.IsNullOrWhiteSpace, which exists from .NET 4.
+            return value == null || value.All(t => char.IsWhiteSpace(t));
+        }
+
+        #endregion
+    }
+}

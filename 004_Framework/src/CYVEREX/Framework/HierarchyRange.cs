@@ -1,0 +1,14 @@
+namespace CYVEREX.Framework
+{
+    /// <summary>
+    /// How far an operation reaches down the object hierarchy.
+    /// </summary>
+    public enum HierarchyRange
+    {
+        Self,
+
+        SelfAndChildren,
+
+        SelfAndDescendants
+    }
+}

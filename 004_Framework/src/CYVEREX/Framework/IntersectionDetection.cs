@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using TalriTia.Net.Annotations;
+using Microsoft.Xna.Framework;
+using CYVEREX.Framework.Collections;
+using CYVEREX.Framework.Commands;
+using CYVEREX.Framework.Hierarchy;
+using CYVEREX.Framework.Typing;
+
+namespace CYVEREX.Framework
+{
+    /// <summary>
+    /// Tracks the objects in GameObjects. On each update it tests every object that reported a
+    /// change since the last update against the tangible objects, and notifies both sides of each
+    /// overlap.
+    /// </summary>
+    public class IntersectionDetection : Functionality
+    {
+        public IntersectionDetection()
+        {
+            // Without an update binding the test pass never runs, but changes are still collected.
+            var commandBinding = GetCommandBinding<GameTime>(GameCommands.UpdateCommand);
+
+            if (commandBinding != null)
+            {
+                commandBinding.Executed += HandleUpdate;
+            }
+
+            // Subscribing in the constructor means every item added later is sorted into a list
+            // and watched.
+            gameObjects.CollectionChanged += HandleGameObjectsChanged;
+        }
+
+        [CanBeNull]
+        public ObservableCollection<GameObject> GameObjects
+        {
+            get { return gameObjects; } 
+        }
+
+        /// <summary>
+        /// Keeps the object in the list that matches IsImplemented. Removing it from the other list
+        /// does nothing when it is not there.
+        /// </summary>
+        private void RefreshIntersectingObject([NotNull] IntersectingObject intersectingObject)
+        {
+            if (intersectingObject.IsImplemented)
+            {
+                tangibleObjects.Add(intersectingObject);
+                intangibleObjects.Remove(intersectingObject);
+            }
+            else
+            {
+                intangibleObjects.Add(intersectingObject);
+                tangibleObjects.Remove(intersectingObject);
+            }
+        }
+
+        private void HandleGameObjectsChanged([NotNull] object sender, [NotNull] NotifyCollectionChangedEventArgs<GameObject> e)
+        {
+            switch (e.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    HandleItemAdded(e.NewItems);
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    HandleItemRemoved(e.NewItems);
+                    break;
+                case NotifyCollectionChangedAction.Replace:
+                    HandleItemRemoved(e.NewItems);
+                    HandleItemAdded(e.NewItems);
+                    break;
+            }
+        }
+
+        private void HandleIntersectingObjectChanged([NotNull] object sender, [NotNull] EventArgs e)
+        {
+            var intersectingObject = (IntersectingObject)sender;
+            // An object that changes several times between updates is tested only once.
+            if (!changedObjects.Contains(intersectingObject))
+            {
+                changedObjects.Add(intersectingObject);
+            }
+        }
+
+        private void HandleIntersectingObjectIsImplementedChanged([NotNull] object sender, [NotNull] EventArgs e)
+        {
+            var intersectingObject = (IntersectingObject)sender;
+            RefreshIntersectingObject(intersectingObject);
+        }
+
+        private void HandleItemAdded([NotNull] IEnumerable<GameObject> gameObjects)
+        {
+            foreach (var gameObject in gameObjects)
+            {
+                // Every game object in the collection must convert to IntersectingObject, or this
+                // cast throws.
+                var intersectingObject = (IntersectingObject)gameObject;
+
+                RefreshIntersectingObject(intersectingObject);
+                intersectingObject.Changed += HandleIntersectingObjectChanged;
+                intersectingObject.IsImplementedChanged += HandleIntersectingObjectIsImplementedChanged;
+            }
+        }
+
+        private void HandleItemRemoved([NotNull] IEnumerable<GameObject> gameObjects)
+        {
+            foreach (var gameObject in gameObjects)
+            {
+                var intersectingObject = (IntersectingObject)gameObject;
+
+                RemoveIntersectingObject(intersectingObject);
+                intersectingObject.Changed -= HandleIntersectingObjectChanged;
+                intersectingObject.IsImplementedChanged -= HandleIntersectingObjectIsImplementedChanged;
+            }
+        }
+
+        /// <summary>
+        /// Removes the object only from the list that matches its current IsImplemented value.
+        /// </summary>
+        private void RemoveIntersectingObject([NotNull] IntersectingObject intersectingObject)
+        {
+            if (intersectingObject.IsImplemented)
+            {
+                tangibleObjects.Remove(intersectingObject);
+            }
+            else
+            {
+                intangibleObjects.Remove(intersectingObject);
+            }
+        }
+
+        private void HandleUpdate([NotNull] object sender, [NotNull] ExecutedEventArgs<GameTime> e)
+        {
+            // Changed objects are tested even when intangible, but only tangible objects are
+            // targets, so two intangible objects are never paired.
+            foreach (var changedObject in changedObjects)
+            {
+                foreach (var targetObject in tangibleObjects)
+                {
+                    // An object is never tested against itself.
+                    if (targetObject == changedObject)
+                    {
+                        continue;
+                    }
+
+                    if (targetObject.BoundingVolume.Intersects(changedObject.BoundingVolume))
+                    {
+                        // Both directions run so that each participant handles the overlap as the
+                        // target. When both objects changed, the pair is met from each side, so
+                        // each is notified twice.
+                        GameCommands.HandleIntersectionCommand.Execute(targetObject, changedObject);
+                        GameCommands.HandleIntersectionCommand.Execute(changedObject, targetObject);
+                    }
+                }
+            }
+
+            // After clearing, an object is tested again only once it changes again.
+            changedObjects.Clear();
+        }
+
+        private readonly List<IntersectingObject> changedObjects = new List<IntersectingObject>();
+        private readonly ObservableCollection<GameObject> gameObjects = new ObservableCollection<GameObject>();
+        private readonly List<IntersectingObject> intangibleObjects = new List<IntersectingObject>();
+        private readonly List<IntersectingObject> tangibleObjects = new List<IntersectingObject>();
+    }
+}

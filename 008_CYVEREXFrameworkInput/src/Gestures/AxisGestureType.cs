@@ -1,0 +1,14 @@
+namespace CYVEREX.Framework.Input.Gestures
+{
+    /// <summary>
+    /// Kinds of axis movement a gesture can react to.
+    /// </summary>
+    public enum AxisGestureType
+    {
+        Change,
+        MoveUp,
+        MoveDown,
+        MoveLeft,
+        MoveRight
+    }
+}

@@ -1,0 +1,31 @@
+using TalriTia.Net.Annotations;
+
+using CYVEREX.Framework.Render.Content.SpriteAnimations;
+
+internal sealed class FrameAnimation : SpriteAnimation
+{
+	private readonly SpriteFrameAnimationData spriteFrameAnimationData;
+	private readonly int slotDiff = 1;
+
+	public FrameAnimation([NotNull] SpriteFrameAnimationData spriteFrameAnimationData) : base(spriteFrameAnimationData)
+	{
+		this.spriteFrameAnimationData = spriteFrameAnimationData;
+
+		// -1 makes frames count down. For example, with StartFrame 5 and EndFrame 2, an rw() of 2
+		// gives frame 3.
+		if (spriteFrameAnimationData.StartFrame > spriteFrameAnimationData.EndFrame)
+		{
+			this.slotDiff = -1;
+		}
+	}
+
+	protected override void ApplyCurrentRotation()
+	{
+		this.rv().CurrentFrameIndex = 0;
+	}
+
+	protected override void ApplyInterpolatedRotation()
+	{
+		this.rv().CurrentFrameIndex = this.spriteFrameAnimationData.StartFrame + this.slotDiff*this.rw();
+	}
+}

@@ -1,0 +1,28 @@
+using TalriTia.Net.Annotations;
+using CYVEREX.Framework.Render.Content.SpriteAnimations;
+using CYVEREX.Framework.Render.Sprites;
+
+internal sealed class SpriteRotationAnimation : SpriteAnimation
+{
+  private readonly SpriteRotationAnimationData _data;
+  private readonly float _step;
+
+  public SpriteRotationAnimation([NotNull] SpriteRotationAnimationData data)
+    : base(data)
+  {
+    this._data = data;
+    this._step = (data.EndValue - data.StartValue) / (data.FramesCount - 1);
+  }
+
+  protected override void ApplyCurrentRotation()
+  {
+    SpriteRenderState target = this.GetTarget();
+    target.SetStateRotation(this.GetTarget().Rotation);
+  }
+
+  protected override void ApplyInterpolatedRotation()
+  {
+    SpriteRenderState target = this.GetTarget();
+    target.SetStateRotation(this._data.StartValue + this._step * this.GetCurrentFrame());
+  }
+}
