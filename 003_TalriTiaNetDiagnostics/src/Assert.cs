@@ -73,14 +73,11 @@ namespace TalriTia.Net.Diagnostics
         public static void ArgumentNotNullOrEmpty([AssertionCondition(AssertionConditionType.IS_NOT_NULL)] string value,
                 [NotNull, InvokerParameterName]string argumentName)
         {
-            // The name is formatted into the text here, and the result is then used as a format
-            // again by IsNotNullOrEmpty, so an argument name containing '{' or '}' makes that
-            // second String.Format throw FormatException.
+            // The name is formatted into the text here; IsNotNullOrEmpty gets no message
+            // arguments and so keeps the finished text as it is.
             string messageFormat = string.Format(
                 CultureInfo.InvariantCulture, "{0} is null or empty.", argumentName);
 
-            // No message arguments are passed, so the already formatted text only survives the
-            // second String.Format if it has no braces.
             IsNotNullOrEmpty(value, messageFormat);
         }
 
@@ -94,8 +91,7 @@ namespace TalriTia.Net.Diagnostics
         public static void ArgumentNotNullOrWhiteSpace([AssertionCondition(AssertionConditionType.IS_NOT_NULL)] string value,
             [NotNull, InvokerParameterName] string argumentName)
         {
-            // Same double formatting as ArgumentNotNullOrEmpty: braces in argumentName make the
-            // second format step throw instead of asserting.
+            // Formatted once here, as in ArgumentNotNullOrEmpty.
             string messageFormat = string.Format(
                 CultureInfo.InvariantCulture, "{0} is null or whitespace.", argumentName);
 
@@ -186,9 +182,7 @@ namespace TalriTia.Net.Diagnostics
                 [AssertionCondition(AssertionConditionType.IS_FALSE)] bool condition, [NotNull] string messageFormat,
                 [CanBeNull] params object[] messageArguments)
         {
-            // The text is formatted here, and IsTrue receives it as a new format with no
-            // arguments. A detail message whose formatted arguments contain braces therefore
-            // throws FormatException inside IsTrue, if the assert fails.
+            // The text is formatted here; IsTrue receives it with no arguments and keeps it.
             string detailMessage = AssertionHelper.GetDetailMessage(messageFormat, messageArguments);
 
             IsTrue(!condition, detailMessage);
@@ -270,8 +264,6 @@ namespace TalriTia.Net.Diagnostics
 
             if (instance == null)
             {
-                // Fail formats its argument again, so any braces in the already formatted message
-                // must not appear here.
                 Fail(detailMessage);
             }
             else
@@ -293,7 +285,7 @@ namespace TalriTia.Net.Diagnostics
             }
 
             // When called from the other Assert methods, messageArguments is empty and
-            // messageFormat is already formatted, so this is a second format pass over that text.
+            // messageFormat is already formatted, so it is kept as it is.
             string detailMessage = AssertionHelper.GetDetailMessage(messageFormat, messageArguments);
 
             Fail(detailMessage);

@@ -16,11 +16,16 @@ namespace TalriTia.Net.Diagnostics
         #region Methods
 
         /// <summary>
-        /// A null or empty arguments array leaves the format unchanged only if it has no
-        /// placeholders. "{0}" with no arguments throws FormatException.
+        /// A null or empty arguments array leaves the text unchanged, so an already formatted
+        /// message that is handed on is never formatted a second time.
         /// </summary>
         internal static string GetDetailMessage([NotNull] string detailMessageFormat, [CanBeNull] object[] arguments)
         {
+            if (arguments == null || arguments.Length == 0)
+            {
+                return detailMessageFormat;
+            }
+
             return string.Format(CultureInfo.InvariantCulture, detailMessageFormat, arguments);
         }
 

@@ -13,6 +13,7 @@ namespace CYVEREX.Framework.Game
 
     using CYVEREX.Framework.DependencyInjection;
     using CYVEREX.Framework.Serialization;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Used to load, manage and save game and player <see cref="Data" />.

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using CYVEREX.Framework.GamerServices;
 using LeaderboardEntry = CYVEREX.Framework.GamerServices.LeaderboardEntry;
 using LeaderboardReader = CYVEREX.Framework.GamerServices.LeaderboardReader;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 #region 排行榜
 

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using TalriTia.Net.Annotations;
 using CYVEREX.Framework.GamerServices;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 /// <summary>
 /// 表示使用本地成就列表的成就提供程序，可将回调函数排队延后执行。

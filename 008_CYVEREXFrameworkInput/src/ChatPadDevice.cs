@@ -5,6 +5,7 @@ using CYVEREX.Framework.Input.States;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Input
 {

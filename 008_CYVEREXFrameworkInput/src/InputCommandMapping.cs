@@ -9,6 +9,7 @@ namespace CYVEREX.Framework.Input
     using CYVEREX.Framework.Commands;
     using CYVEREX.Framework.Hierarchy;
     using CYVEREX.Framework.Input.Gestures;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Binds one gesture to one routed command. The monitor is created per device, and the usage

@@ -8,6 +8,7 @@ using TalriTia.Net.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using CYVEREX.Framework.Input.States;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 /// <summary>
 /// Routes each player's input registrations to that player's PlayerInputContext. The indexer

@@ -13,6 +13,7 @@ using CYVEREX.Framework.Input.States;
 using CYVEREX.Framework.Render;
 using CYVEREX.Framework.UI.Managers;
 using CYVEREX.Framework.UI.Templates;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.UI.Controls
 {

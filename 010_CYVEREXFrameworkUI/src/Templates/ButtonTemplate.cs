@@ -13,6 +13,7 @@ namespace CYVEREX.Framework.UI.Templates
     using Framework.Templates;
     using Managers;
     using Render.Sprites;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     ///   Represents a <see cref="ControlTemplate{TControl}" /> that will be used to

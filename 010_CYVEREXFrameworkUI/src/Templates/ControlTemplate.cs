@@ -5,6 +5,7 @@ namespace CYVEREX.Framework.UI.Templates
     using Controls;
     using Framework.Templates;
     using Skins;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     ///   Represents a template that can be used to create <see cref="Control" /> instances.

@@ -16,6 +16,7 @@ using CYVEREX.Framework.Render.Sprites;
 using CYVEREX.Framework.Templates;
 using CYVEREX.Framework.UI.Controls;
 using CYVEREX.Framework.UI.Skins;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.UI.Templates
 {

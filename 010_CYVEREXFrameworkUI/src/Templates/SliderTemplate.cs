@@ -19,6 +19,7 @@ using CYVEREX.Framework.Templates;
 using CYVEREX.Framework.UI.Controls;
 using CYVEREX.Framework.UI.Managers;
 using CYVEREX.Framework.UI.Skins;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.UI.Templates
 {

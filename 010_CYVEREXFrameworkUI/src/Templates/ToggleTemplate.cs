@@ -15,6 +15,7 @@ using CYVEREX.Framework.Templates;
 using CYVEREX.Framework.UI.Controls;
 using CYVEREX.Framework.UI.Managers;
 using CYVEREX.Framework.Utils;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.UI.Templates
 {   /// <summary>

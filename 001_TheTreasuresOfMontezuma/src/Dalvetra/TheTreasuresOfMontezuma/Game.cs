@@ -25,6 +25,7 @@ namespace Dalvetra.TheTreasuresOfMontezuma
     using CYVEREX.Framework.UI.Controls;
     using CYVEREX.Framework.UI.Skins;
     using CYVEREX.Framework.UI.Templates;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Defines the entry point of the game content.

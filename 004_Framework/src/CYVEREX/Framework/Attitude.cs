@@ -6,6 +6,7 @@ namespace CYVEREX.Framework
     using TalriTia.Net.Annotations;
     using Hierarchy;
     using Microsoft.Xna.Framework;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 
     /// <summary>Provides attitude functionality for a game object.</summary>

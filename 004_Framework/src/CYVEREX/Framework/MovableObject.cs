@@ -3,6 +3,7 @@ using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Typing;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework
 {

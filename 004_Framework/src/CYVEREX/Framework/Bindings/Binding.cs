@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
 using TalriTia.Net.Diagnostics;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Bindings
 {

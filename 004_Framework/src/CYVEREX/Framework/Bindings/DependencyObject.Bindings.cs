@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using TalriTia.Net.Annotations;
 using TalriTia.Net.Extensions;
 using CYVEREX.Framework.Serialization;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Bindings
 {

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using TalriTia.Net.Annotations;
 using TalriTia.Net.Diagnostics;
 using TalriTia.Net.Extensions;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Bindings
 {

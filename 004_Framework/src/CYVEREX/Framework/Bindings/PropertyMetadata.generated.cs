@@ -10,6 +10,7 @@ using Color = Microsoft.Xna.Framework.Color;
 using Plane = Microsoft.Xna.Framework.Plane;
 using Point = Microsoft.Xna.Framework.Point;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 
 namespace CYVEREX.Framework.Bindings

@@ -6,6 +6,7 @@ namespace CYVEREX.Framework.BoundingVolumes
     using TalriTia.Net.Annotations;
     using Microsoft.Xna.Framework;
     using CYVEREX.Framework.Bindings;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
     using XboxBoundingBox = Microsoft.Xna.Framework.BoundingBox;
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework.Bindings;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.BoundingVolumes
 {

@@ -4,6 +4,7 @@ using TalriTia.Net.Annotations;
 using global::System;
 using global::CYVEREX.Framework.Hierarchy;
 using TalriTia.Net.Diagnostics;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 /// <summary>
 /// Represents a command that uses the Framework's routed event system to invoke handlers

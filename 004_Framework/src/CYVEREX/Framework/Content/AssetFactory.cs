@@ -2,6 +2,7 @@ namespace CYVEREX.Framework.Content;
 
 using TalriTia.Net.Diagnostics;
 using TalriTia.Net.Annotations;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 using global::System;
 
 /// <summary>

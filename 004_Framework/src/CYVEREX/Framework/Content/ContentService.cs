@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Content;
 

@@ -5,6 +5,7 @@ namespace CYVEREX.Framework.Content
     using System.Diagnostics.CodeAnalysis;
 
     using TalriTia.Net.Annotations;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     #endregion
 

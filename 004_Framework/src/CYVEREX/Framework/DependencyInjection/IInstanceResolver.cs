@@ -8,6 +8,7 @@ namespace CYVEREX.Framework.DependencyInjection
     using TalriTia.Net.Annotations;
 
     using CYVEREX.Framework.DependencyInjection.Fluent;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
     
     #endregion
 

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Templates
 {

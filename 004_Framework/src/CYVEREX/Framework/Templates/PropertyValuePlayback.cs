@@ -5,6 +5,7 @@ using TalriTia.Net.Annotations;
 using TalriTia.Net.Diagnostics;
 using CYVEREX.Framework.Bindings;
 using CYVEREX.Framework.Hierarchy;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Templates
 {

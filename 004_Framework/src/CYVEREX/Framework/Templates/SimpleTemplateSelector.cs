@@ -5,6 +5,7 @@ using TalriTia.Net.Annotations;
 using TalriTia.Net.Extensions;
 using CYVEREX.Framework;
 using CYVEREX.Framework.Hierarchy;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Templates
 {

@@ -7,6 +7,7 @@ using TalriTia.Net.Annotations;
 using CYVEREX.Framework.Bindings;
 using CYVEREX.Framework.Commands;
 using CYVEREX.Framework.Hierarchy;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Templates
 {

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
 using CYVEREX.Framework;
 using CYVEREX.Framework.Hierarchy;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Templates
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using CYVEREX.Framework.Content;
 using CYVEREX.Framework.DependencyInjection;
 using System.Diagnostics.CodeAnalysis;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 #endregion
 

@@ -2,6 +2,7 @@ namespace CYVEREX.Framework.GamerServices
 {
     using System.Diagnostics.CodeAnalysis;
     using TalriTia.Net.Annotations;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Business intelligence helper for sending stats.

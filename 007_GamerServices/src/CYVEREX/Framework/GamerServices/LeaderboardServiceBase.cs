@@ -11,6 +11,7 @@ namespace CYVEREX.Framework.GamerServices
     using CYVEREX.Framework.Bindings;
     using CYVEREX.Framework.Collections;
     using CYVEREX.Framework.Game;
+    using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
     /// <summary>
     /// <see cref="GamerServiceBase" /> extension to use as the base class for all leaderboards.

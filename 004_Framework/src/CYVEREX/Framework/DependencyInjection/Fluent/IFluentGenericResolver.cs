@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.DependencyInjection.Fluent
 {

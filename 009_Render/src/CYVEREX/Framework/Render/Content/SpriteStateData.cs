@@ -10,6 +10,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CYVEREX.Framework.Render.Content.SpriteAnimations;
 using CYVEREX.Framework.Serialization;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Render.Content
 {

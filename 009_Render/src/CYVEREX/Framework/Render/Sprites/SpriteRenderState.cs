@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CYVEREX.Framework.Render.Content;
 using CYVEREX.Framework.Render.Sprites.Animations;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 #endregion
 

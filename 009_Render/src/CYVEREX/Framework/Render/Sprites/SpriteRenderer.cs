@@ -11,6 +11,7 @@ using CYVEREX.Framework.Render.Assets;
 using CYVEREX.Framework.Render.Content;
 using CYVEREX.Framework.Render.Content.SpriteAnimations;
 using CYVEREX.Framework.Render.Sprites.Animations;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Render.Sprites
 {

@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework.Bindings;
+using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
 namespace CYVEREX.Framework.Render.Sprites
 {
