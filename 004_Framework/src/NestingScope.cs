@@ -13,6 +13,23 @@ internal sealed class NestingScope : IDisposable
   private int depth;
 
   /// <summary>
+  /// Raises the depth by one; <see cref="Dispose"/> lowers it again.
+  /// </summary>
+  public void Enter()
+  {
+    this.depth++;
+  }
+
+  /// <summary>
+  /// Returns whether the scope has been entered and not yet left.
+  /// </summary>
+  /// <returns><see langword="true"/> while the depth is above zero.</returns>
+  public bool IsBusy()
+  {
+    return this.depth > 0;
+  }
+
+  /// <summary>
   /// Уменьшает глубину вложенности.
   /// </summary>
   public void Dispose()

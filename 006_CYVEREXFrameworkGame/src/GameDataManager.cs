@@ -218,7 +218,7 @@ namespace CYVEREX.Framework.Game
             DateTime now = DateTime.Now;
             CultureInfo culture = CultureInfo.InvariantCulture;
             text.AppendLine("vvvvvvvvvvvvvvvvvvvvvvvvv Device Error vvvvvvvvvvvvvvvvvvvvvvvvv");
-            text.AppendFormat(culture, "Zeitpunkt: {0:f}", now.ToString(culture));
+            text.AppendFormat(culture, "Zeitpunkt: {0:f}", now);
             text.AppendLine();
             text.AppendLine("vvvvvvvvvvvvvvvvvvvvvvvvv Device Error vvvvvvvvvvvvvvvvvvvvvvvvv");
             text.AppendLine();
@@ -370,6 +370,12 @@ namespace CYVEREX.Framework.Game
         {
             // Every registered file is rewritten, and FileMode.Create truncates it first. Game
             // state files are not registered, so they are written only by SaveGameState.
+            // The player data lies in the namespace folder, which must exist before it is written.
+            if (!FolderExists(this.applicationNamespace))
+            {
+                CreateFolder(this.applicationNamespace);
+            }
+
             foreach (KeyValuePair<String, ISerializable> pair in this.files)
             {
                 SerializeData(pair.Value, pair.Key);
@@ -408,6 +414,12 @@ namespace CYVEREX.Framework.Game
                 {
                     if (storage.DirectoryExists(folder))
                     {
+                        // DeleteDirectory only removes an empty folder, so its files go first.
+                        foreach (String fileName in storage.GetFileNames(Path.Combine(folder, "*")))
+                        {
+                            storage.DeleteFile(Path.Combine(folder, fileName));
+                        }
+
                         storage.DeleteDirectory(folder);
                     }
                 }
@@ -440,9 +452,9 @@ namespace CYVEREX.Framework.Game
         [NotNull]
         private static String GetPlayerDataFileName([NotNull] String applicationNamespace)
         {
-            // For example, "Data" gives "Data\Player.xml". Game data stays at the storage root as
-            // "GameData.xml".
-            return applicationNamespace + "\\Player.xml";
+            // For example, "Data" gives "Data\Player.xml" (the platform's separator). Game data stays
+            // at the storage root as "GameData.xml".
+            return Path.Combine(applicationNamespace, "Player.xml");
         }
 
         /// <summary>
@@ -523,7 +535,7 @@ namespace CYVEREX.Framework.Game
         private String GetGameStateFolder()
         {
             // All game states share this one folder, which ClearGameState deletes as a whole.
-            return this.applicationNamespace + "\\GameState";
+            return Path.Combine(this.applicationNamespace, "GameState");
         }
 
         private void AssertDataFileName([NotNull] String dataFileName)

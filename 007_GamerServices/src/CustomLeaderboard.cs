@@ -6,6 +6,7 @@ using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using CYVEREX.Framework.GamerServices;
+using CYVEREX.Framework.GamerServices.Resources;
 using LeaderboardEntry = CYVEREX.Framework.GamerServices.LeaderboardEntry;
 using LeaderboardReader = CYVEREX.Framework.GamerServices.LeaderboardReader;
 using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
@@ -141,10 +142,22 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 		}
 	}
 	/// <summary>
-	/// No-op: scores reported here are not added to _replies.
+	/// Ranks the current gamer's score on the board, where it replaces a lower score of the gamer.
 	/// </summary>
 	public void UpdateLeaderboard(long score, LeaderboardOutcome outcome)
 	{
+		var entry = new LeaderboardEntry { GamerName = GamerServicesResources.GamerName, Score = score, IsCurrentGamerEntry = true };
+		var previous = _replies.Find(e => e.IsCurrentGamerEntry);
+		if(previous != null) {
+			if(previous.Score >= score) {
+				return;
+			}
+			entry.GamerName = previous.GamerName;
+			_replies.Remove(previous);
+		}
+		int index = _replies.FindIndex(e => e.Score < score);
+		_rank = index < 0 ? _replies.Count : index;
+		_replies.Insert(_rank.Value, entry);
 	}
 
 	#region 字段

@@ -5,10 +5,8 @@ using Microsoft.Xna.Framework;
 
 using System.Collections.Generic;
 
-using CYVEREX.Framework.Core;
 using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Input.Gestures;
-using CYVEREX.Framework.Debug;
 
 namespace CYVEREX.Framework.Input
 {

@@ -4,14 +4,9 @@ using Microsoft.Xna.Framework;
 
 
 using CYVEREX.Framework.Collections;
-using CYVEREX.Framework.Common;
-using CYVEREX.Framework.Core;
-using CYVEREX.Framework.Debug;
 using CYVEREX.Framework.Events;
-using CYVEREX.Framework.Events.Input;
 using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Input.States;
-using CYVEREX.Framework.Observables;
 
 namespace CYVEREX.Framework.Input
 {

@@ -13,6 +13,16 @@ namespace CYVEREX.Framework.Input
     /// </summary>
     public sealed class MouseDevice : InputDevice
     {
+        /// <summary>
+        /// The id of the cursor position axis state.
+        /// </summary>
+        public const string AxisCursorPosition = "CursorPositionAxis";
+
+        /// <summary>
+        /// The id of the scroll wheel axis state.
+        /// </summary>
+        public const string AxisCursorScroll = "CursorScrollAxis";
+
         // The cursor state.
         private readonly MouseCursorState cursorState;
 

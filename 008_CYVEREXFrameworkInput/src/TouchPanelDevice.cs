@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 using CYVEREX.Framework.Collections;
 using CYVEREX.Framework.Input.Gestures;
 using CYVEREX.Framework.Input.States;
+using TouchLocationState = CYVEREX.Framework.Input.States.TouchLocationState;
 
 namespace CYVEREX.Framework.Input
 {
@@ -22,6 +23,19 @@ namespace CYVEREX.Framework.Input
         private TouchCollection _currentState;
 
         private GestureSample _gesture;
+
+        /// <summary>
+        /// The number of touch locations tracked, each one an axis state keyed by its index.
+        /// </summary>
+        private const int TouchLocationCount = 4;
+
+        public TouchPanelDevice(PlayerIndex playerIndex) : base("TouchPanelDevice", playerIndex)
+        {
+            for (int i = 0; i < TouchLocationCount; i++)
+            {
+                AddAxisState(i, new TouchLocationState(this, i));
+            }
+        }
 
         public TouchCollection CurrentState
         {

@@ -11,7 +11,7 @@ internal sealed class FrameAnimation : SpriteAnimation
 	{
 		this.spriteFrameAnimationData = spriteFrameAnimationData;
 
-		// -1 makes frames count down. For example, with StartFrame 5 and EndFrame 2, an rw() of 2
+		// -1 makes frames count down. For example, with StartFrame 5 and EndFrame 2, a current frame of 2
 		// gives frame 3.
 		if (spriteFrameAnimationData.StartFrame > spriteFrameAnimationData.EndFrame)
 		{
@@ -21,11 +21,11 @@ internal sealed class FrameAnimation : SpriteAnimation
 
 	protected override void ApplyCurrentRotation()
 	{
-		this.rv().CurrentFrameIndex = 0;
+		this.GetTarget().CurrentFrameIndex = 0;
 	}
 
 	protected override void ApplyInterpolatedRotation()
 	{
-		this.rv().CurrentFrameIndex = this.spriteFrameAnimationData.StartFrame + this.slotDiff*this.rw();
+		this.GetTarget().CurrentFrameIndex = this.spriteFrameAnimationData.StartFrame + this.slotDiff*this.GetCurrentFrame();
 	}
 }

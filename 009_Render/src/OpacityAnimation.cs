@@ -17,12 +17,12 @@ internal sealed class OpacityAnimation : SpriteAnimation
 
 	protected override void ApplyCurrentRotation()
 	{
-		this.rv().SetStateOpacity(this.rv().Opacity);
+		this.GetTarget().SetStateOpacity(this.GetTarget().GetState().Opacity);
 	}
 
 	protected override void ApplyInterpolatedRotation()
 	{
-		float value = this.spriteOpacityAnimationData.StartValue + this.valueChange * this.rw();
+		float value = this.spriteOpacityAnimationData.StartValue + this.valueChange * this.GetCurrentFrame();
 		// Clamped to the range 0 to 1.
 		if (value < 0)
 		{
@@ -32,6 +32,6 @@ internal sealed class OpacityAnimation : SpriteAnimation
 		{
 			value = 1;
 		}
-		this.rv().SetStateOpacity(value);
+		this.GetTarget().SetStateOpacity(value);
 	}
 }

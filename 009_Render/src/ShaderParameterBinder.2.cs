@@ -1,12 +1,13 @@
 using System;
+using Microsoft.Xna.Framework.Graphics;
 
 internal sealed partial class ShaderParameterBinder : IDisposable
 {
 	private void BindParameters()
 	{
-		// The effect is created first because its parameters are read next.
-		this.CreatePhoneEffect();
-		this.transformParameter = this.defaultEffect.Parameters[StringResolver.DecodeString(-1137992558)];
+		// MonoGame's own sprite effect stands for the platform effect: it projects the viewport's pixels and
+		// applies the layer transform.
+		this.defaultEffect = new SpriteEffect(this.GetGraphicsDevice());
 		this.OnDeviceReset();
 	}
 }

@@ -25,11 +25,9 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 
 	private readonly IGraphicsDeviceService graphicsDeviceService;
 
-	private EffectParameter transformParameter;
-
 	private DynamicIndexBuffer indexBuffer;
 
-	private Effect defaultEffect;
+	private SpriteEffect defaultEffect;
 
 	private DynamicVertexBuffer vertexBuffer;
 
@@ -140,7 +138,6 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 			// Offsets into the old buffer mean nothing for a new one, so appending starts again at
 			// slot 0.
 			this.bufferPosition = 0;
-			this.vertexBuffer.ContentLost += this.ResetBufferPosition;
 		}
 
 		if (this.indexBuffer != null && !this.indexBuffer.IsDisposed)
@@ -148,10 +145,9 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 			return;
 		}
 
-		this.indexBuffer = new DynamicIndexBuffer(this.GetGraphicsDevice(), typeof(short), MaxIndexCount, BufferUsage.WriteOnly);
+		// MonoGame cannot size an index type given as a Type, so the 16-bit element size is named instead.
+		this.indexBuffer = new DynamicIndexBuffer(this.GetGraphicsDevice(), IndexElementSize.SixteenBits, MaxIndexCount, BufferUsage.WriteOnly);
 		this.indexBuffer.SetData(BuildQuadIndices());
-		// The index data is fixed, so it is rebuilt whenever the device loses the buffer contents.
-		this.indexBuffer.ContentLost += this.RestoreIndexData;
 	}
 
 	private void OnDeviceReset()
@@ -335,56 +331,14 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 			this.GetGraphicsDevice().SamplerStates[0] = SamplerState.LinearClamp;
 		}
 
-		var viewport = this.GetGraphicsDevice().Viewport;
-		// Maps pixels to clip space with y pointing down. With width 801, M11 = 2/800 and M41 = -1
-		// - 1/800.
-		float halfPixelOffsetX = viewport.Width > 0 ? 1f / (viewport.Width - 1) : 0f;
-		float halfPixelOffsetY = viewport.Height > 0 ? -1f / (viewport.Height - 1) : 0f;
-		var wvp = new Matrix
-		{
-			M11 = +halfPixelOffsetX * 2,
-			M22 = +halfPixelOffsetY * 2,
-			M33 = 1,
-			M44 = 1,
-			M41 = -1,
-			M42 = 1
-		};
-		wvp.M41 -= halfPixelOffsetX;
-		wvp.M42 -= halfPixelOffsetY;
-
-		// XNA uses row vectors, so the custom transform applies before the pixel-to-clip mapping.
-		this.transformParameter.SetValue(this.GetTransform() * wvp);
+		// The sprite effect maps the viewport's pixels to clip space with y pointing down when its pass is
+		// applied. XNA uses row vectors, so the custom transform applies before that mapping.
+		this.defaultEffect.TransformMatrix = this.GetTransform();
 
 		this.defaultEffect.CurrentTechnique.Passes[0].Apply();
 
 		// Buffers are bound last, after the default pass has been applied.
 		this.BindBuffers();
-	}
-
-	/// <summary>
-	/// Calls to this are removed unless WINDOWS_PHONE is defined.
-	/// </summary>
-	[Conditional("WINDOWS_PHONE")]
-	private void CreatePhoneEffect()
-	{
-		byte[] effectCode =
-		{
-			207, 11, 240, 188, 12, 0, 0, 0, 0, 0,
-			0, 0, 1, 9, 255, 254, 115, 112, 114, 105
-		};
-		this.defaultEffect = new Effect(this.GetGraphicsDevice(), effectCode);
-	}
-
-	/// <summary>
-	/// Calls to this are removed unless WINDOWS is defined. It reads a non-public instance field of
-	/// the XNA SpriteBatch through reflection, so the batch keeps owning the effect it returns.
-	/// </summary>
-	[Conditional("WINDOWS")]
-	private void CreateWindowsSpriteBatch()
-	{
-		this.spriteBatch = new Microsoft.Xna.Framework.Graphics.SpriteBatch(this.GetGraphicsDevice());
-		var effectField = this.spriteBatch.GetType().GetField(StringResolver.DecodeString(-1137992516), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		this.defaultEffect = (Effect)effectField.GetValue(this.spriteBatch);
 	}
 
 	private void OnDeviceCreated([NotNull] object sender, [NotNull] EventArgs e)

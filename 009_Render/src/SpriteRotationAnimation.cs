@@ -17,7 +17,7 @@ internal sealed class SpriteRotationAnimation : SpriteAnimation
   protected override void ApplyCurrentRotation()
   {
     SpriteRenderState target = this.GetTarget();
-    target.SetStateRotation(this.GetTarget().Rotation);
+    target.SetStateRotation(this.GetTarget().GetState().Rotation);
   }
 
   protected override void ApplyInterpolatedRotation()

@@ -51,9 +51,9 @@ namespace CYVEREX.Framework.UI
             return !point1.Equals(point2);
         }
 
-        public bool Equals(Thickness other)
+        public bool Equals(Length other)
         {
-            return other.Bottom.Equals(Value) && other.Right.Equals(UnitType);
+            return other.Value.Equals(Value) && other.UnitType == UnitType;
         }
 
         public override bool Equals([NotNull] object obj)

@@ -77,7 +77,7 @@ namespace CYVEREX.Framework.UI
         /// <summary>
         /// Share of free space placed before the content. Any value not listed gives 0.
         /// </summary>
-        public static float CalculateAlign(Alignment alignment)
+        public static float CalculateAlign(this Alignment alignment)
         {
             float retAlignment = 0;
             switch (alignment)

@@ -12,6 +12,6 @@ namespace CYVEREX.Framework.UI
         /// 控制器输入命令
         /// </summary>
         public static readonly RoutedCommand<InputGesture> InputCommand = new RoutedCommand<InputGesture>(
-            "InputCommand", typeof(UICommands), CommandRoutingStrategy.Bubble, HierarchyRange.AfterSelf, true);
+            "InputCommand", typeof(UICommands), CommandRoutingStrategy.Waterfall, HierarchyRange.AfterSelf, true);
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using TalriTia.Net.Annotations;
+using TalriTia.Net.Diagnostics;
 
 namespace CYVEREX.Framework.Input.Gestures
 {
@@ -8,6 +10,22 @@ namespace CYVEREX.Framework.Input.Gestures
 		private object axisId;
 
 		private AxisGestureType gestureType;
+
+		/// <summary>
+		/// A gesture on any change of the axis.
+		/// </summary>
+		protected AxisGesture([NotNull] object axisId, [NotNull] Type deviceType)
+			: this(axisId, AxisGestureType.Change, deviceType)
+		{
+		}
+
+		protected AxisGesture([NotNull] object axisId, AxisGestureType gestureType, [NotNull] Type deviceType)
+			: base(deviceType)
+		{
+			Validate.ArgumentNotNull(axisId, "axisId");
+			SetAxisId(axisId);
+			SetGestureType(gestureType);
+		}
 
 		public object AxisId
 		{

@@ -9,6 +9,11 @@ namespace CYVEREX.Framework.Input.Gestures
         MoveUp,
         MoveDown,
         MoveLeft,
-        MoveRight
+        MoveRight,
+
+        /// <summary>
+        /// Movement in any direction; used by mouse drags.
+        /// </summary>
+        MoveAny
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using TalriTia.Net.Annotations;
+using TalriTia.Net.Diagnostics;
 
 namespace CYVEREX.Framework.Input.Gestures
 {
@@ -16,6 +17,15 @@ namespace CYVEREX.Framework.Input.Gestures
 		private Type deviceType;
 
 		public event EventHandler StateChanged;
+
+		/// <summary>
+		/// The device type names the one device class whose monitor recognizes this gesture.
+		/// </summary>
+		protected InputGesture([NotNull] Type deviceType)
+		{
+			Validate.ArgumentNotNull(deviceType, "deviceType");
+			SetDeviceType(deviceType);
+		}
 
 		[NotNull]
 		public Type DeviceType

@@ -1,4 +1,5 @@
 using TalriTia.Net.Annotations;
+using TalriTia.Net.Diagnostics;
 using Microsoft.Xna.Framework;
 
 namespace CYVEREX.Framework.Input.Gestures
@@ -9,6 +10,12 @@ namespace CYVEREX.Framework.Input.Gestures
 
 		[NotNull]
 		private InputGesture inputGesture;
+
+		protected InputGestureMonitor([NotNull] InputGesture inputGesture)
+		{
+			Validate.ArgumentNotNull(inputGesture, "inputGesture");
+			SetInputGesture(inputGesture);
+		}
 
 		public abstract void Update([NotNull] GameTime gameTime);
 

@@ -1,3 +1,4 @@
+using System;
 using CYVEREX.Framework.Input.States;
 using TalriTia.Net.Annotations;
 
@@ -8,6 +9,13 @@ namespace CYVEREX.Framework.Input.Gestures
 		private KeyGestureType gestureType;
 
 		private TKeys key;
+
+		protected KeyGesture(TKeys key, KeyGestureType gestureType, [NotNull] Type deviceType)
+			: base(deviceType)
+		{
+			SetKey(key);
+			SetGestureType(gestureType);
+		}
 
 		public KeyGestureType GestureType
 		{

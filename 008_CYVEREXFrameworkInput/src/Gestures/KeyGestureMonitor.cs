@@ -21,8 +21,8 @@ namespace CYVEREX.Framework.Input.Gestures
 
 		public KeyGestureMonitor([NotNull] KeyGesture<TKeys> gesture, [NotNull] KeysState<TKeys> keysState) : base (gesture)
 		{
-			Validate.ArgumentNotNull (gesture);
-			Validate.ArgumentNotNull (keysState);
+			Validate.ArgumentNotNull (gesture, "gesture");
+			Validate.ArgumentNotNull (keysState, "keysState");
 			this.keysState = keysState;
 			this.gesture = gesture;
 		}

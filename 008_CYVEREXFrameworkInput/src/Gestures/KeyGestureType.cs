@@ -7,6 +7,11 @@ namespace CYVEREX.Framework.Input.Gestures
     {
         KeyUp,
         KeyDown,
-        KeyPress
+        KeyPress,
+
+        /// <summary>
+        /// The name the UI uses for <see cref="KeyUp"/>: once on release.
+        /// </summary>
+        Released = KeyUp
     }
 }

@@ -26,6 +26,14 @@ namespace CYVEREX.Framework.Input.Gestures
 
 		private Vector2 lastPosition;
 
+		/// <summary>
+		/// A drag with the left button in any direction, recognized on the first movement.
+		/// </summary>
+		public MouseDragGesture()
+			: base(typeof(MouseDevice))
+		{
+		}
+
 		public Vector2 Delta
 		{
 			get

@@ -12,6 +12,11 @@ namespace CYVEREX.Framework.Input.Gestures
 	{
 		private Vector2 cursorPosition;
 
+		public MouseKeyGesture(MouseKey key, KeyGestureType gestureType)
+			: base(key, gestureType, typeof(MouseDevice))
+		{
+		}
+
 		public Vector2 CursorPosition
 		{
 			get

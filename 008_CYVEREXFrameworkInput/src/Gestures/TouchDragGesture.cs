@@ -17,6 +17,16 @@ namespace CYVEREX.Framework.Input.Gestures
 
         #endregion
 
+        #region Constructors and Destructors
+
+        public TouchDragGesture(int touchLocationId, AxisGestureType gestureType, int threshold)
+            : base(touchLocationId, gestureType, typeof(TouchPanelDevice))
+        {
+            this.SetThreshold(threshold);
+        }
+
+        #endregion
+
         #region Public Properties
 
         [UsedImplicitly]

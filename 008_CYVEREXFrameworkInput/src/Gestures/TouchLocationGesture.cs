@@ -20,7 +20,7 @@ namespace CYVEREX.Framework.Input.Gestures
         /// <summary>
         /// A null triggering state lets every touch state through.
         /// </summary>
-        public TouchLocationGesture(int touchLocationId, TouchLocationState? triggeringTouchLocationState)
+        public TouchLocationGesture(int touchLocationId = 0, TouchLocationState? triggeringTouchLocationState = null)
             : base(touchLocationId, typeof(TouchPanelDevice))
         {
             this.triggeringTouchLocationState = triggeringTouchLocationState;

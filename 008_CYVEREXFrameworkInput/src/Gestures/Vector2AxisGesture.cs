@@ -1,5 +1,7 @@
 namespace CYVEREX.Framework.Input.Gestures
 {
+    using System;
+    using TalriTia.Net.Annotations;
     using Microsoft.Xna.Framework;
 
     /// <summary>
@@ -13,6 +15,20 @@ namespace CYVEREX.Framework.Input.Gestures
         private Vector2 axisDelta;
         private Vector2 currentAxisValue;
         private Vector2 previousAxisValue;
+
+        #endregion
+
+        #region Constructors and Destructors
+
+        protected Vector2AxisGesture([NotNull] object axisId, [NotNull] Type deviceType)
+            : base(axisId, deviceType)
+        {
+        }
+
+        protected Vector2AxisGesture([NotNull] object axisId, AxisGestureType gestureType, [NotNull] Type deviceType)
+            : base(axisId, gestureType, deviceType)
+        {
+        }
 
         #endregion
 

@@ -9,6 +9,11 @@ namespace CYVEREX.Framework.Input.States
         MiddleButton,
         RightButton,
         XButton1,
-        XButton2
+        XButton2,
+
+        /// <summary>
+        /// The name the UI uses for <see cref="LeftButton"/>.
+        /// </summary>
+        Left = LeftButton
     }
 }

@@ -25,8 +25,8 @@ namespace CYVEREX.Framework.Input.States
         /// <returns><c>true</c> if the specified key is in down state, otherwise <c>false</c>.</returns>
         public override bool IsKeyDown(MouseKey key)
         {
-            // Maps the key to its button and compares with Down against the last snapshot.
-            return this.GetKeyState(key, this.mouseDevice.CurrentState) == KeyState.Down;
+            // Maps the key to its button and compares with Pressed against the last snapshot.
+            return this.GetKeyState(key, this.mouseDevice.CurrentState) == ButtonState.Pressed;
         }
 
         /// <summary>
@@ -36,11 +36,11 @@ namespace CYVEREX.Framework.Input.States
         /// <returns><c>true</c> if the specified key is in up state, otherwise <c>false</c>.</returns>
         public override bool IsKeyUp(MouseKey key)
         {
-            // Compares with Up. A key not handled by GetKeyState therefore always reports up.
-            return this.GetKeyState(key, this.mouseDevice.CurrentState) == KeyState.Up;
+            // Compares with Released. A key not handled by GetKeyState therefore always reports up.
+            return this.GetKeyState(key, this.mouseDevice.CurrentState) == ButtonState.Released;
         }
 
-        private KeyState GetKeyState(MouseKey key, MouseState mouseState)
+        private ButtonState GetKeyState(MouseKey key, MouseState mouseState)
         {
             // Maps each MouseKey to the matching MouseState button property.
             switch (key)
@@ -70,11 +70,11 @@ namespace CYVEREX.Framework.Input.States
                         return mouseState.XButton2;
                     }
 
-                // Any unlisted MouseKey value reports Up instead of throwing. IsKeyDown is then
+                // Any unlisted MouseKey value reports Released instead of throwing. IsKeyDown is then
                 // false and IsKeyUp true for it.
                 default:
                     {
-                        return KeyState.Up;
+                        return ButtonState.Released;
                     }
             }
         }

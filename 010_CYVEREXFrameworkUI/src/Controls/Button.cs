@@ -14,6 +14,7 @@ using CYVEREX.Framework.Render;
 using CYVEREX.Framework.UI.Managers;
 using CYVEREX.Framework.UI.Templates;
 using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
+using TouchLocationState = Microsoft.Xna.Framework.Input.Touch.TouchLocationState;
 
 namespace CYVEREX.Framework.UI.Controls
 {
@@ -56,8 +57,8 @@ namespace CYVEREX.Framework.UI.Controls
             HitBorderProperty = DependencyProperty.Register<Thickness>(
                 name: "HitBorder",
                 ownerType: typeof(Button),
-                metadata: new PropertyMetadata<Thickness>(defaultValueFactory: () => Thickness.Zero,
-                                                          isValidValueFunc: (oldValue, value) => oldValue == value));
+                metadata: new PropertyMetadata<Thickness>(defaultValue: () => Thickness.Zero,
+                                                          equalityComparer: (oldValue, value) => oldValue == value));
         }
 
         /// <summary>
@@ -278,9 +279,10 @@ namespace CYVEREX.Framework.UI.Controls
                     if (this.allowDownIfDown ||
                         State != CommonVisualState.Down)
                     {
-                        // The mouse has no drag-in press. Only an actual button press puts the
-                        // control into Down.
-                        if (mouseKey.GestureType == KeyGestureType.Pressed)
+                        // Fires on every update while the key is held, so (as with touch) a held
+                        // key pressed or dragged onto the control puts it into Down, and a
+                        // control that allows a repeated Down follows the cursor.
+                        if (mouseKey.GestureType == KeyGestureType.KeyPress)
                         {
                             State = CommonVisualState.Down;
 
@@ -432,7 +434,7 @@ namespace CYVEREX.Framework.UI.Controls
             #region MouseKeyGesture #2
 
             var mouseKey2 = new MouseKeyGesture(key: MouseKey.Left,
-                                                gestureType: KeyGestureType.Pressed);
+                                                gestureType: KeyGestureType.KeyPress);
 
             InputCommandMappingCollection
                 .AddMapping<MouseKeyGesture, InputGesture>(mouseKey2,

@@ -13,13 +13,21 @@ using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Input;
 using CYVEREX.Framework.Render;
 using CYVEREX.Framework.Render.Sprites;
-using CYVEREX.Framework.Sceners;
 using CYVEREX.Framework.UI.Managers;
 
 namespace CYVEREX.Framework.UI.Controls
 {
   public class Control : GameObject
   {
+    /// <summary>
+    /// Creates a control with no dispose manager and no data context binder, as templates and
+    /// derived controls do.
+    /// </summary>
+    public Control()
+      : this(null, null)
+    {
+    }
+
     [UsedImplicitly]
     public Control([CanBeNull] IResourceDisposeManager resourceDisposeManager,
       [CanBeNull] CYVEREX.Framework.Templates.IDataContextBinder dataContextBinder)

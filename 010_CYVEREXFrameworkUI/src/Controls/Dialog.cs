@@ -1,6 +1,7 @@
 using System;
 using TalriTia.Net.Annotations;
 using CYVEREX.Framework.Extensions;
+using CYVEREX.Framework.Input.Gestures;
 
 namespace CYVEREX.Framework.UI.Controls
 {
@@ -15,6 +16,13 @@ namespace CYVEREX.Framework.UI.Controls
 		private Form myRootForm;
 		private EventHandler myShowImpl;
 		private EventHandler myCloseImpl;
+
+		public Dialog()
+		{
+			// The input command starts at the listener's own binding; while shown, the dialog is the
+			// listener and, having no handler, passes each gesture on to the controls inside it.
+			CreateCommandBinding<InputGesture>(UICommands.InputCommand);
+		}
 		
 		public event EventHandler Show
 		{

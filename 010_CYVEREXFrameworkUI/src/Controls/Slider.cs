@@ -129,7 +129,7 @@ namespace CYVEREX.Framework.UI.Controls
 
 				float actualSize = Size.Y - buttonSize;
 
-				var virtualButtonPosition = new Vector2(position.X, position.Y + (Value * actualSize));
+				var virtualButtonPosition = new Vector2(position.X, position.Y + (Value / MaximumValue * actualSize));
 
 				if (float.IsNaN(this.currentOffset))
 				{
@@ -161,7 +161,7 @@ namespace CYVEREX.Framework.UI.Controls
 
 				float actualSize = Size.X - buttonSize;
 
-				var virtualButtonPosition = new Vector2(position.X + (Value * actualSize), position.Y);
+				var virtualButtonPosition = new Vector2(position.X + (Value / MaximumValue * actualSize), position.Y);
 
 				if (float.IsNaN(this.currentOffset))
 				{

@@ -17,6 +17,15 @@ namespace CYVEREX.Framework.UI.Skins
         [CanBeNull]
         private SpriteFontContentItem contentItem;
 
+        public FontSkin()
+        {
+        }
+
+        public FontSkin([CanBeNull] SpriteFontContentItem contentItem)
+        {
+            this.contentItem = contentItem;
+        }
+
         [CanBeNull]
         public SpriteFontContentItem ContentItem
         {

@@ -1,4 +1,5 @@
 using TalriTia.Net.Annotations;
+using CYVEREX.Framework.Bindings;
 using CYVEREX.Framework.DependencyInjection;
 using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Render.Sprites;

@@ -1,6 +1,7 @@
 using System;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
+using CYVEREX.Framework.Bindings;
 using CYVEREX.Framework.Content;
 using CYVEREX.Framework.Core.Extensions;
 using CYVEREX.Framework.DependencyInjection;
@@ -22,6 +23,24 @@ namespace CYVEREX.Framework.UI.Skins
 
         [CanBeNull]
         private string stateName;
+
+        public SpriteSkin()
+        {
+        }
+
+        public SpriteSkin([CanBeNull] SpriteContentItem contentItem)
+        {
+            this.contentItem = contentItem;
+        }
+
+        /// <summary>
+        /// The state name selects the sprite state the renderer starts in.
+        /// </summary>
+        public SpriteSkin([CanBeNull] SpriteContentItem contentItem, [CanBeNull] string stateName)
+        {
+            this.contentItem = contentItem;
+            this.stateName = stateName;
+        }
 
         [CanBeNull]
         public SpriteContentItem ContentItem

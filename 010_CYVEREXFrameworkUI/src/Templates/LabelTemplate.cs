@@ -82,8 +82,10 @@ namespace CYVEREX.Framework.UI.Templates
             // Color through the binding below.
             label.Color = Color;
 
-            // The skin is built first and the font's depth offset is raised before Font.BuildSkin
-            // runs, so the text renderer is created with the adjusted offset.
+            // The skin is built first and the text is built from a copy of the font skin with the
+            // raised depth offset, so the text renderer gets the adjusted offset while Font (which
+            // may be the shared DefaultFont) keeps its own.
+            var font = Font;
             if (Skin != null)
             {
                 Skin.BuildSkin(label, instanceResolver);
@@ -91,10 +93,10 @@ namespace CYVEREX.Framework.UI.Templates
                 // Adapt the depth according to the labels skin - otherwise, a value of 0
                 // for the labels LayerDepthOffset would result in the background being
                 // drawn in front of the label because of a precision problem.
-                Font.LayerDepthOffset += Skin.LayerDepthOffset;
+                font = new Skins.FontSkin(Font.ContentItem) { LayerDepthOffset = Font.LayerDepthOffset + Skin.LayerDepthOffset };
             }
 
-            var renderer = Font.BuildSkin(label, instanceResolver);
+            var renderer = font.BuildSkin(label, instanceResolver);
 
             // These bindings carry label properties to the text renderer, so changes made on the
             // label after building still reach the rendered text.

@@ -92,16 +92,21 @@ namespace CYVEREX.Framework.UI.Templates
             // A missing toggled state falls back to the sprite's DefaultStateName, not to its
             // current state.
             var toggledStateName = skinSprite.States.Any(x => x.Name == ToggleVisualStates.Toggled) ? ToggleVisualStates.Toggled : skinSprite.DefaultStateName;
-            var toggledPlayback = new AnimationPlayback(toggledStateName) { Sprite = skinSprite };
-            // The click sound is always part of the true sequence.
-            stateManager.RegisterNewStateSequence(true, toggledPlayback, deactivatedPlayback);
+            var toggledPlaybacks = new List<IPlayback> { new AnimationPlayback(toggledStateName) { Sprite = skinSprite } };
+            // The click sound, when there is one, is always part of the true sequence.
+            if (deactivatedPlayback != null)
+            {
+                toggledPlaybacks.Add(deactivatedPlayback);
+            }
+
+            stateManager.RegisterNewStateSequence(true, toggledPlaybacks);
 
             var untoggledStateName = skinSprite.States.Any(x => x.Name == ToggleVisualStates.Untoggled) ? ToggleVisualStates.Untoggled : skinSprite.DefaultStateName;
 
             var untoggledPaybacks = new List<IPlayback> { new AnimationPlayback(untoggledStateName) { Sprite = skinSprite } };
             // When the flag is false, the same sound also plays on switching back to false. Both
             // directions then sound the same.
-            if (!playClickSoundOnlyWhenChecked)
+            if (!playClickSoundOnlyWhenChecked && deactivatedPlayback != null)
             {
                 untoggledPaybacks.Add(deactivatedPlayback);
             }

@@ -42,6 +42,21 @@ namespace CYVEREX.Framework
             _rotation = GetDependencyPropertyValue( RotationProperty );
             _rotation.AddValueChangedCallback( OnCoordinatesChanged );
             _worldMatrix = GetDependencyPropertyValue( WorldMatrixProperty );
+
+            // The movement commands move and turn the attitude; each update rebuilds the world matrix.
+            CreateCommandBinding( MovementCommands.MoveBackwardsCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.MoveDownCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.MoveForwardCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.MoveLeftCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.MoveRightCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.MoveUpCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.TurnDownCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.TurnLeftCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.TurnRightCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.TurnUpCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.RotateClockwiseCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( MovementCommands.RotateCounterclockwiseCommand ).PreviewExecuted += OnCoordinatesChanged;
+            CreateCommandBinding( GameCommands.UpdateCommand ).PreviewExecuted += OnCoordinatesChanged;
         }
 
         /// <summary>Gets or sets the position.</summary>
@@ -157,17 +172,17 @@ namespace CYVEREX.Framework
         }
 
         /// <summary>
-        /// Turns the shift by the 3x3 rotation part of the current Rotation, ignoring translation,
-        /// and adds the result to Position. With identity rotation, MoveForward(2) adds (0, 0, -2),
+        /// Turns the shift by the 3x3 rotation part of the current Rotation (row vector times matrix,
+        /// as the world matrix does), ignoring translation, and adds the result to Position. With identity rotation, MoveForward(2) adds (0, 0, -2),
         /// since Vector3.Forward is (0, 0, -1).
         /// </summary>
         private void OnCoordinatesChanged( Vector3 shift )
         {
             var rotation = Matrix.CreateFromQuaternion( Rotation );
             var localShift = new Vector3( );
-            localShift.X = rotation.M11 * shift.X + rotation.M12 * shift.Y + rotation.M13 * shift.Z;
-            localShift.Y = rotation.M21 * shift.X + rotation.M22 * shift.Y + rotation.M23 * shift.Z;
-            localShift.Z = rotation.M31 * shift.X + rotation.M32 * shift.Y + rotation.M33 * shift.Z;
+            localShift.X = shift.X * rotation.M11 + shift.Y * rotation.M21 + shift.Z * rotation.M31;
+            localShift.Y = shift.X * rotation.M12 + shift.Y * rotation.M22 + shift.Z * rotation.M32;
+            localShift.Z = shift.X * rotation.M13 + shift.Y * rotation.M23 + shift.Z * rotation.M33;
             // Setting the property fires the position callback, which marks the world matrix for
             // rebuild.
             Position = Position + localShift;

@@ -14,7 +14,7 @@ namespace CYVEREX.Framework
         ///   Instances can intersect with each other. Instances have an
         ///   intersection volume.
         /// </remarks>
-        public static readonly GameObjectType IntersectingObjectType = new GameObjectType( new FunctionalityExistsCondition( typeof( IntersectionVolume ) ) );
+        public static readonly GameObjectType IntersectingObjectType = new GameObjectType( new FunctionalityExistsCondition( typeof( IntersectionVolume ) ), null );
 
         /// <summary>
         ///   Provides the type of movable game objects.
@@ -22,6 +22,6 @@ namespace CYVEREX.Framework
         /// <remarks>
         ///   Instances can change their position.
         /// </remarks>
-        public static readonly GameObjectType MovableObjectType = new GameObjectType( new FunctionalityExistsCondition( typeof( Attitude ) ) );
+        public static readonly GameObjectType MovableObjectType = new GameObjectType( new FunctionalityExistsCondition( typeof( Attitude ) ), null );
     }
 }

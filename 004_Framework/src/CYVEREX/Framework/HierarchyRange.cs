@@ -9,6 +9,10 @@ namespace CYVEREX.Framework
 
         SelfAndChildren,
 
-        SelfAndDescendants
+        SelfAndDescendants,
+
+        Descendants,
+
+        AfterSelf
     }
 }

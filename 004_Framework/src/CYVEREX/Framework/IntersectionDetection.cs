@@ -18,8 +18,8 @@ namespace CYVEREX.Framework
     {
         public IntersectionDetection()
         {
-            // Without an update binding the test pass never runs, but changes are still collected.
-            var commandBinding = GetCommandBinding<GameTime>(GameCommands.UpdateCommand);
+            // The update binding runs the test pass each frame once the detector is in the game.
+            var commandBinding = CreateCommandBinding<GameTime>(GameCommands.UpdateCommand);
 
             if (commandBinding != null)
             {
@@ -38,19 +38,25 @@ namespace CYVEREX.Framework
         }
 
         /// <summary>
-        /// Keeps the object in the list that matches IsImplemented. Removing it from the other list
-        /// does nothing when it is not there.
+        /// Keeps the object once in the list that matches IsImplemented. Removing it from the other
+        /// list does nothing when it is not there.
         /// </summary>
         private void RefreshIntersectingObject([NotNull] IntersectingObject intersectingObject)
         {
             if (intersectingObject.IsImplemented)
             {
-                tangibleObjects.Add(intersectingObject);
+                if (!tangibleObjects.Contains(intersectingObject))
+                {
+                    tangibleObjects.Add(intersectingObject);
+                }
                 intangibleObjects.Remove(intersectingObject);
             }
             else
             {
-                intangibleObjects.Add(intersectingObject);
+                if (!intangibleObjects.Contains(intersectingObject))
+                {
+                    intangibleObjects.Add(intersectingObject);
+                }
                 tangibleObjects.Remove(intersectingObject);
             }
         }
@@ -63,10 +69,10 @@ namespace CYVEREX.Framework
                     HandleItemAdded(e.NewItems);
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    HandleItemRemoved(e.NewItems);
+                    HandleItemRemoved(e.OldItems);
                     break;
                 case NotifyCollectionChangedAction.Replace:
-                    HandleItemRemoved(e.NewItems);
+                    HandleItemRemoved(e.OldItems);
                     HandleItemAdded(e.NewItems);
                     break;
             }

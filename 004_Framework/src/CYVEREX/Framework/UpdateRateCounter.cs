@@ -83,12 +83,13 @@ namespace CYVEREX.Framework
         }
 
         /// <summary>
-        /// The call that completes a second is not counted. With 100 ms deltas, calls 1 to 9 count
-        /// 9 frames and the 10th reports 9.
+        /// The call that completes a second is counted in it. With 100 ms deltas, the 10th call
+        /// reports 10.
         /// </summary>
         public void UpdateRate(TimeSpan deltaTime)
         {
             this.fullSeconds += deltaTime;
+            ++this.framesInCurrentSecond;
             if (this.fullSeconds.TotalSeconds >= 1.0)
             {
                 this.SetCurrentRate(this.framesInCurrentSecond);
@@ -100,10 +101,6 @@ namespace CYVEREX.Framework
                 this.SetAverageUpdateTime(this.applicationUpdateTimes.Sum(a => a.TotalMilliseconds) / this.applicationUpdateTimes.Count);
 
                 this.applicationUpdateTimes.Clear();
-            }
-            else
-            {
-                ++this.framesInCurrentSecond;
             }
         }
 

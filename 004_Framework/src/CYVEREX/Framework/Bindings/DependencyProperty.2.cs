@@ -45,7 +45,7 @@ namespace CYVEREX.Framework.Bindings
         {
             // The owner's runtime type is checked against OwnerType before a value holder is
             // created for it.
-            OwnerRegistry<DependencyProperty, DependencyObject>.ValidateTypePair(owner.GetType(), OwnerType);
+            TypeRegistry<DependencyProperty, DependencyObject>.ValidateTypePair(owner.GetType(), OwnerType);
             return new DependencyPropertyValue<TValue>(this, owner);
         }
     }

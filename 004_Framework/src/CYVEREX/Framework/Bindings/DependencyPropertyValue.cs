@@ -43,7 +43,7 @@ namespace CYVEREX.Framework.Bindings
 
         private TValue _value;
         private PropertyValueChangedCallback<TValue> _valueChangedCallback;
-        private ValueChangingHandler<TValue> _changeCallback;
+        private ByRefHandler<TValue> _changeCallback;
         private bool _isUnset = true;
 
         public bool IsUnset => _isUnset;
@@ -105,12 +105,12 @@ namespace CYVEREX.Framework.Bindings
             _valueChangedCallback -= callback;
         }
 
-        internal void AddChangingHandler([NotNull] ValueChangingHandler<TValue> a)
+        internal void AddChangingHandler([NotNull] ByRefHandler<TValue> a)
         {
             _changeCallback += a;
         }
 
-        internal void RemoveChangingHandler([NotNull] ValueChangingHandler<TValue> a)
+        internal void RemoveChangingHandler([NotNull] ByRefHandler<TValue> a)
         {
             _changeCallback -= a;
         }

@@ -19,6 +19,21 @@ namespace CYVEREX.Framework.Bindings
                 s_defaultValueProvider = () => default(TValue);
         }
 
+        public PropertyMetadata()
+            : this(null, null)
+        {
+        }
+
+        public PropertyMetadata([CanBeNull] Func<TValue> defaultValue)
+            : this(defaultValue, null)
+        {
+        }
+
+        public PropertyMetadata([CanBeNull] Func<TValue, TValue, bool> equalityComparer)
+            : this(null, equalityComparer)
+        {
+        }
+
         public PropertyMetadata([CanBeNull] Func<TValue> defaultValue,
             [CanBeNull] Func<TValue, TValue, bool> equalityComparer)
         {

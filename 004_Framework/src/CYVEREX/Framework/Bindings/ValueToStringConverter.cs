@@ -9,6 +9,16 @@ namespace CYVEREX.Framework.Bindings
     {
         private Action<ObservableStringBuilder, TValue> handler;
 
+        /// <summary>
+        /// Initializes a new instance whose <paramref name="handler"/> writes each input value into the output builder.
+        /// </summary>
+        public ValueToStringConverter([NotNull] Action<ObservableStringBuilder, TValue> handler, bool unbindAutomatically)
+            : base((a, b) => ReferenceEquals(a, b), unbindAutomatically)
+        {
+            this.handler = handler;
+            OutputValue = new ObservableStringBuilder();
+        }
+
         public override BindingMode BindingMode
         {
             get { return BindingMode.OneWay; }

@@ -43,6 +43,7 @@ namespace CYVEREX.Framework.BoundingVolumes
             RegisterMergeDelegate<Box, Frustum>(MergeBoxFrustum);
             RegisterMergeDelegate<Box, Sphere>(MergeBoxSphere);
             RegisterMergeDelegate<Box, Ray>(MergeBoxRay);
+            RegisterMergeDelegate<Box, Plane>(MergeBoxPlane);
         }
 
         /// <summary>
@@ -570,6 +571,22 @@ namespace CYVEREX.Framework.BoundingVolumes
             return
                 a.Merge(
                     CreateFromPoints(((Ray)b).GetCorners()));
+        }
+
+        /// <summary>
+        /// Merges a box and a plane.
+        /// </summary>
+        /// <param name="a">The volume.</param>
+        /// <param name="b">The volume to merge with.</param>
+        /// <returns>
+        /// The volume, merged with the square of the plane.
+        /// </returns>
+        [NotNull]
+        private static BoundingVolume MergeBoxPlane([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
+        {
+            return
+                a.Merge(
+                    CreateFromPoints(((Plane)b).GetCorners()));
         }
 
         /// <summary>

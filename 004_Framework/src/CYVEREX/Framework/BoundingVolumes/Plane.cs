@@ -37,6 +37,9 @@ namespace CYVEREX.Framework.BoundingVolumes
             RegisterIntersectsDelegate<Plane, Plane>(IntersectsWithPlane);
             RegisterMergeDelegate<Plane, Box>(MergeWithBox);
             RegisterMergeDelegate<Plane, Sphere>(MergeWithSphere);
+            RegisterMergeDelegate<Plane, Frustum>(MergeWithOther);
+            RegisterMergeDelegate<Plane, Ray>(MergeWithOther);
+            RegisterMergeDelegate<Plane, Plane>(MergeWithOther);
         }
 
         private DependencyPropertyValue<float> distance;
@@ -346,6 +349,22 @@ namespace CYVEREX.Framework.BoundingVolumes
         }
 
         /// <summary>
+        /// Gets the corners of the part of the plane that merges use: a square with sides of
+        /// <see cref="Size"/>, centred on the point of the plane closest to the origin.
+        /// </summary>
+        /// <returns>The four corners of the square.</returns>
+        [NotNull]
+        public Vector3[] GetCorners() {
+            var plane = Microsoft.Xna.Framework.Plane.Normalize(xnaPlane);
+            var center = plane.Normal * -plane.D;
+            // Any direction that is not parallel to the normal gives the first side of the square.
+            var other = Math.Abs(plane.Normal.Y) < 0.9f ? Vector3.Up : Vector3.Right;
+            var side1 = Vector3.Normalize(Vector3.Cross(plane.Normal, other)) * (Size / 2);
+            var side2 = Vector3.Normalize(Vector3.Cross(plane.Normal, side1)) * (Size / 2);
+            return new[] { center - side1 - side2, center + side1 - side2, center + side1 + side2, center - side1 + side2 };
+        }
+
+        /// <summary>
         /// Changes the coefficients of the normal vector of the plane to make it of unit length.
         /// </summary>
         public void Normalize() {
@@ -423,7 +442,19 @@ namespace CYVEREX.Framework.BoundingVolumes
                    == PlaneIntersectionType.Intersecting;
         }
 
-        private static bool IntersectsWithPlane([NotNull] BoundingVolume a, [NotNull] BoundingVolume b) { throw new NotImplementedException("Not implemented yet."); }
+        /// <summary>
+        /// Two planes meet unless they are parallel; parallel planes meet only when they are the
+        /// same plane.
+        /// </summary>
+        private static bool IntersectsWithPlane([NotNull] BoundingVolume a, [NotNull] BoundingVolume b) {
+            var plane1 = Microsoft.Xna.Framework.Plane.Normalize(((Plane) a).ToNativePlane());
+            var plane2 = Microsoft.Xna.Framework.Plane.Normalize(((Plane) b).ToNativePlane());
+            if (Vector3.Cross(plane1.Normal, plane2.Normal).LengthSquared() > 1e-12f)
+                return true;
+            // Parallel normals point the same way or opposite ways; D follows the normal's sign.
+            var sign = Vector3.Dot(plane1.Normal, plane2.Normal) < 0 ? -1f : 1f;
+            return Math.Abs(plane1.D - sign * plane2.D) <= 1e-6f;
+        }
 
         /// <summary>
         /// Swaps the operands so the ray's own registered test against the plane decides the
@@ -443,6 +474,13 @@ namespace CYVEREX.Framework.BoundingVolumes
         /// </summary>
         private static BoundingVolume MergeWithBox([NotNull] BoundingVolume a, [NotNull] BoundingVolume b) {
             return b.Merge(a);
+        }
+
+        /// <summary>
+        /// Merges the box around the plane's square with the other volume.
+        /// </summary>
+        private static BoundingVolume MergeWithOther([NotNull] BoundingVolume a, [NotNull] BoundingVolume b) {
+            return Box.CreateFromPoints(((Plane) a).GetCorners()).Merge(b);
         }
 
         /// <summary>

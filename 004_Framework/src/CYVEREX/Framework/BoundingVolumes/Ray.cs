@@ -237,7 +237,8 @@ namespace CYVEREX.Framework.BoundingVolumes
 		{
 			Ray a2 = (Ray)a;
 			Microsoft.Xna.Framework.Ray xnaRay = a2.XnaRay;
-			float? num = xnaRay.Intersects(((Frustum)b).XnaBoundingFrustum);
+			// MonoGame tests a ray against a frustum from the frustum's side only.
+			float? num = ((Frustum)b).XnaBoundingFrustum.Intersects(xnaRay);
 			float length = a2.Length;
 			return num < length && num.HasValue;
 		}

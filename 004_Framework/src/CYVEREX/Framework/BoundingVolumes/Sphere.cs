@@ -21,8 +21,8 @@ namespace CYVEREX.Framework.BoundingVolumes
 		/// </summary>
 		public static readonly DependencyProperty<Vector3> PositionProperty = DependencyProperty.Register(							
 			name: "Position",
-			type: typeof(Sphere),
-			getDefaultValue: () => Vector3.Zero
+			ownerType: typeof(Sphere),
+			defaultValue: () => Vector3.Zero
 		);
 
 		/// <summary>
@@ -30,8 +30,8 @@ namespace CYVEREX.Framework.BoundingVolumes
 		/// </summary>
 		public static readonly DependencyProperty<float> RadiusProperty = DependencyProperty.Register(							
 			name: "Radius",
-			type: typeof(Sphere),
-			getDefaultValue: () => 0.0f
+			ownerType: typeof(Sphere),
+			defaultValue: () => 0.0f
 		);
 
 		/// <summary>
@@ -78,6 +78,7 @@ namespace CYVEREX.Framework.BoundingVolumes
 			RegisterMergeDelegate<Sphere, Frustum>(MergeSphereFrustum);
 			RegisterMergeDelegate<Sphere, Sphere>(MergeSphereSphere);
 			RegisterMergeDelegate<Sphere, Ray>(MergeSphereRay);
+			RegisterMergeDelegate<Sphere, Plane>(MergeSpherePlane);
 		} // Sphere
 
 		/// <summary>
@@ -437,7 +438,8 @@ namespace CYVEREX.Framework.BoundingVolumes
 		/// <returns>Whether <paramref name="a"/> intersects <paramref name="b"/>.</returns>
 		private static bool IntersectsSphereFrustum([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
 		{ // IntersectsSphereFrustum
-			return ((Sphere)a).GetBoundingSphere().Intersects(((Frustum)b).XnaBoundingFrustum);
+			// MonoGame tests a sphere against a frustum from the frustum's side only.
+			return ((Frustum)b).XnaBoundingFrustum.Intersects(((Sphere)a).GetBoundingSphere());
 		} // IntersectsSphereFrustum
 
 		/// <summary>
@@ -515,6 +517,18 @@ namespace CYVEREX.Framework.BoundingVolumes
 			// The merged sphere covers only the points returned by GetCorners, not the whole ray.
 			return CreateMerged((Sphere)a, CreateFromPoints(((Ray)b).GetCorners()));
 		} // MergeSphereRay
+
+		/// <summary>
+		/// Merges <paramref name="a"/> and <paramref name="b"/>.
+		/// </summary>
+		/// <param name="a">Sphere.</param>
+		/// <param name="b">Plane.</param>
+		/// <returns>Merged volume.</returns>
+		private static BoundingVolume MergeSpherePlane([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
+		{ // MergeSpherePlane
+			// The merged sphere covers the square of the plane that GetCorners describes.
+			return CreateMerged((Sphere)a, CreateFromPoints(((Plane)b).GetCorners()));
+		} // MergeSpherePlane
 
 		/// <summary>
 		/// Merges <paramref name="a"/> and <paramref name="b"/>.

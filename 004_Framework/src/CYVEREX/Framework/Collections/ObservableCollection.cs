@@ -30,6 +30,14 @@ public class ObservableCollection<T> : IEnumerable<T>, IList<T>, ICollection<T>,
 	private ReadOnlyObservableCollection<T> _readOnlyCollection;
 
 	/// <summary>
+	/// Initializes a new empty instance of the CYVEREX.Framework.Collections.ObservableCollection&lt;T&gt; class.
+	/// </summary>
+	public ObservableCollection()
+		: this(null)
+	{
+	}
+
+	/// <summary>
 	/// Initializes a new instance of the CYVEREX.Framework.Collections.ObservableCollection&lt;T&gt; class that contains elements copied from the specified collection.
 	/// </summary>
 	/// <param name="list">

@@ -8,6 +8,15 @@ using TalriTia.Net.Annotations;
 /// </summary>
 public abstract class ObservableCollectionWatcher<TItem>
 {
+	/// <summary>
+	/// Initializes a new instance that watches the given collection.
+	/// </summary>
+	/// <param name="collection">The collection to watch.</param>
+	protected ObservableCollectionWatcher([NotNull] INotifyCollection<TItem> collection)
+	{
+		collection.CollectionChanged += ProcessChange;
+	}
+
 	private void ProcessChange([NotNull] object sender, [NotNull] NotifyCollectionChangedEventArgs<TItem> e)
 	{
 		IList<TItem> oldItems = e.OldItems;

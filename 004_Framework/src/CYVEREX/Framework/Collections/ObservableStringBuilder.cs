@@ -118,6 +118,15 @@ namespace CYVEREX.Framework.Collections
             builder = new StringBuilder();
         }
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ObservableStringBuilder"/> class that holds the given text.
+        /// </summary>
+        /// <param name="value">The initial text.</param>
+        public ObservableStringBuilder([CanBeNull] string value)
+        {
+            builder = new StringBuilder(value);
+        }
+
         #endregion
         #region Methods
 

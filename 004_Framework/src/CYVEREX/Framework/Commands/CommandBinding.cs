@@ -299,7 +299,7 @@ namespace CYVEREX.Framework.Commands
         internal override void AttachToParent()
         {
             // Finds the nearest binding for the same command above owner. The walk starts at
-            // owner.abe(), so owner's own binding is never returned.
+            // owner.Parent, so owner's own binding is never returned.
             parentBinding = FindParentBinding( owner );
 
             if( parentBinding == null || isActive == false )
@@ -494,7 +494,7 @@ namespace CYVEREX.Framework.Commands
         [CanBeNull]
         private CommandBinding<TParameter> FindParentBinding( [NotNull] GameEntity entity )
         {
-            for( GameEntity entityParent = entity.abe(); entityParent != null; entityParent = entityParent.abe() )
+            for( GameEntity entityParent = entity.Parent; entityParent != null; entityParent = entityParent.Parent )
             {
                 CommandBinding<TParameter> commandBinding = entityParent.GetCommandBinding( Command );
                 if( commandBinding != null )

@@ -121,7 +121,7 @@ namespace CYVEREX.Framework.Commands
         }
 
         /// <summary>
-        /// Visits target, then successive abe() entities, until a handler sets Handled, a preview
+        /// Visits target, then successive Parent entities, until a handler sets Handled, a preview
         /// stops routing, or the chain ends. Unlike waterfall, a stopped preview ends the whole
         /// route.
         /// </summary>
@@ -146,7 +146,7 @@ namespace CYVEREX.Framework.Commands
                 previewExecutedEv.Parameter = executedEv.Parameter;
             }
 
-            GameEntity entityParent = entity.abe();
+            GameEntity entityParent = entity.Parent;
 
             if( recursive && executedEv.Handled == false && entityParent != null )
             {

@@ -23,6 +23,15 @@ public sealed class RoutedCommand<TParameter> : RoutedCommandBase
   }
 
   /// <summary>
+  /// Initializes a new instance of the <see cref="RoutedCommand{TParameter}"/> class whose routing does not break when
+  /// the command is handled.
+  /// </summary>
+  public RoutedCommand([NotNull] string name, [NotNull] System.Type ownerType, CommandRoutingStrategy routingStrategy, HierarchyRange range)
+    : this(name, ownerType, routingStrategy, range, false)
+  {
+  }
+
+  /// <summary>
   /// Executes this <see cref="RoutedCommand{TParameter}"/>.
   /// </summary>
   /// <param name="target">The command target starting from.</param>

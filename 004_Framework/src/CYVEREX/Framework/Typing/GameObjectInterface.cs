@@ -177,16 +177,16 @@ namespace CYVEREX.Framework.Typing
         }
 
         /// <summary>
-        /// Exact type checks: a subclass of GameObjectInterface or GameObject never compares equal
-        /// here.
+        /// Type tests include subclasses, so wrappers of one object compare equal whatever their
+        /// wrapper type, as GetHashCode promises.
         /// </summary>
         public override bool Equals([CanBeNull] object obj)
         {
             if (ReferenceEquals(null, obj)) return false;
             if (ReferenceEquals(this, obj)) return true;
-            if (obj.GetType() == typeof(GameObjectInterface))
+            if (obj is GameObjectInterface)
                 return this.Equals((GameObjectInterface)obj);
-            return obj.GetType() == typeof(GameObject) && this.Equals((GameObject)obj);
+            return obj is GameObject && this.Equals((GameObject)obj);
         }
 
         public Binding<TValue> GetBinding<TValue>([NotNull] DependencyProperty<TValue> property)

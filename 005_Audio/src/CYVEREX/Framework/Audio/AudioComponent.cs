@@ -76,4 +76,14 @@ public sealed class AudioComponent : GameComponent
     /// </summary>
     [NotNull]
     public SoundEffectCategoryCollection SoundEffectCategories => audioService.SoundEffectCategories;
+
+    /// <inheritdoc/>
+    protected override void Dispose(bool disposing)
+    {
+        // The service stops and releases every sound instance it still holds.
+        if (disposing)
+            audioService.Dispose();
+
+        base.Dispose(disposing);
+    }
 }

@@ -50,8 +50,8 @@ namespace CYVEREX.Framework.Audio
             // that uses MediaPlayer.
             get { return MediaPlayer.Volume; }
             // Clamped into 0.0f to 1.0f before it reaches MediaPlayer. For example, 1.5f is stored
-            // as 1.0f and -0.2f as 0.0f.
-            set { MediaPlayer.Volume = Math.Max(Math.Min(value, 1.0f), 0.0f); }
+            // as 1.0f and -0.2f as 0.0f. A volume that is not set (NaN) leaves the volume as it is.
+            set { if (float.IsNaN(value)) { return; } MediaPlayer.Volume = Math.Max(Math.Min(value, 1.0f), 0.0f); }
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace CYVEREX.Framework.Audio
 
             // If this Song is already the active one, playing or paused, it is not restarted and
             // the looped flag is left as it was.
-            if (MediaPlayer.Queue != null && MediaPlayer.Queue.Count > 0 && MediaPlayer.Queue.ActiveSong == track) { return; }
+            if (MediaPlayer.Queue != null && MediaPlayer.Queue.ActiveSong != null && MediaPlayer.Queue.ActiveSong == track) { return; }
 
             try
             {
@@ -217,9 +217,9 @@ namespace CYVEREX.Framework.Audio
         /// <returns><c>True</c> if the <see cref="Song"/> is active and currently playing or paused; otherwise, <c>False</c>.</returns>
         public bool IsActiveSong([NotNull] ContentItem<Song> songContentItem)
         {
-            // False for unloaded paths and for an empty or null queue, which keeps the indexer and
-            // ActiveSong out of reach in those cases.
-            if (!_loadedTracks.ContainsKey(songContentItem.Path) || MediaPlayer.Queue == null || MediaPlayer.Queue.Count == 0) { return false; }
+            // False for unloaded paths and for a null queue or one without an active song, which
+            // keeps the indexer out of reach in those cases.
+            if (!_loadedTracks.ContainsKey(songContentItem.Path) || MediaPlayer.Queue == null || MediaPlayer.Queue.ActiveSong == null) { return false; }
             // Reference comparison with the cached Song, so a paused active song still counts.
             return _loadedTracks[songContentItem.Path] == MediaPlayer.Queue.ActiveSong;
         }

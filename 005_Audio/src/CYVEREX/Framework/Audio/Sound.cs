@@ -35,6 +35,17 @@ namespace CYVEREX.Framework.Audio
         private SoundState _state;
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="Sound"/> class.
+        /// </summary>
+        /// <param name="contentManager">The content manager that loads the sound effect.</param>
+        internal Sound([NotNull] IContentManager contentManager) : base(contentManager)
+        {
+            // SoundState.Playing is the enum's zero value, so a new sound must be set to read as
+            // Stopped, as a released one does; the emitter would take it for playing otherwise.
+            SetState(SoundState.Stopped);
+        }
+
+        /// <summary>
         /// Gets or sets a <see cref="SoundEffect" /> <see cref="SoundEffectCategory" />.
         /// </summary>
         public string Category { get { return _category; } set { _category = value; } }

@@ -24,6 +24,15 @@ namespace CYVEREX.Framework.Audio
         private string _name;
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="SoundEffectCategory"/> class.
+        /// </summary>
+        /// <param name="name">The name of the category.</param>
+        public SoundEffectCategory(string name)
+        {
+            SetName(name);
+        }
+
+        /// <summary>
         /// Occurs when <see cref="Volume"/> property value changes.
         /// </summary>
         public event EventHandler VolumeChanged

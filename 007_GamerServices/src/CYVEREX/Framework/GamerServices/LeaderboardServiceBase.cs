@@ -711,6 +711,11 @@ namespace CYVEREX.Framework.GamerServices
                 if (priorEntries != null)
                 {
                     this.entriesCache.InsertRange(0, priorEntries);
+
+                    // The saved entries move the new batch down, so the current user's index is
+                    // taken again from the merged cache.
+                    var currentIndex = this.entriesCache.FindIndex(e => e.IsCurrentGamerEntry);
+                    this.localIndexOfCurrentUser = currentIndex < 0 ? (int?)null : currentIndex;
                 }
 
                 this.pageIndex = 0;

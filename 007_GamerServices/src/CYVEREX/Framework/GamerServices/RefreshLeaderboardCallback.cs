@@ -10,7 +10,7 @@ namespace CYVEREX.Framework.GamerServices
     /// The entries.
     /// </param>
     /// <param name="hasFailed">
-    /// Failure state.
+    /// Failure state; false when left out.
     /// </param>
-    public delegate void RefreshLeaderboardCallback(IEnumerable<LeaderboardEntry> entries, bool hasFailed);
+    public delegate void RefreshLeaderboardCallback(IEnumerable<LeaderboardEntry> entries, bool hasFailed = false);
 }

@@ -11,6 +11,6 @@ namespace CYVEREX.Framework.Render
         /// <summary>
         /// Represents the render command.
         /// </summary>
-        public static readonly RoutedCommand<GameTime> RenderCommand = new RoutedCommand<GameTime>("RenderCommand", typeof(RenderCommands), CommandRoutingStrategy.Direct, HierarchyRange.Descendants);
+        public static readonly RoutedCommand<GameTime> RenderCommand = new RoutedCommand<GameTime>("RenderCommand", typeof(RenderCommands), CommandRoutingStrategy.Waterfall, HierarchyRange.Descendants);
     }
 }

@@ -7,6 +7,14 @@ namespace CYVEREX.Framework.Render.Assets
     /// <summary>Represents texture asset.</summary>
     public sealed class Texture : Asset<Texture2D>
     {
+        #region Constructors
+
+        internal Texture(IContentManager contentManager) : base(contentManager)
+        {
+        }
+
+        #endregion
+
         #region Public Properties
 
         /// <summary>Gets the surface format of the texture.</summary>

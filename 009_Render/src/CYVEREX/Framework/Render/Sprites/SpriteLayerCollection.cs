@@ -56,7 +56,10 @@ namespace CYVEREX.Framework.Render.Sprites
             mSort = true;
         }
 
-        private static readonly SpriteLayerComparer DepthSorter = new SpriteLayerComparer();
+        /// <summary>
+        /// One per layer, since each layer sets its own depth order.
+        /// </summary>
+        private readonly SpriteLayerComparer DepthSorter = new SpriteLayerComparer();
         private static readonly SpriteVisibilityComparer VisibilitySorter = new SpriteVisibilityComparer();
 
         [UsedImplicitly]
@@ -185,16 +188,18 @@ namespace CYVEREX.Framework.Render.Sprites
                         mSort = true;
 
                     if (spriteRenderState.IsVisibilityToggled())
-                    {
                         mSort = true;
 
-                        if (spriteRenderState.IsVisible)
-                            UpdateSpriteCount(spriteRenderState);
-                        else
-                            DecrementSpriteCount(spriteRenderState);
-                    }
+                    // A counted sprite is taken out with the texture and quad count it was counted
+                    // with, before the pending state or frame change replaces them, and counted again
+                    // with the new ones if it is visible now.
+                    if (spriteRenderState.IsVisible != spriteRenderState.IsVisibilityToggled())
+                        DecrementSpriteCount(spriteRenderState);
 
                     spriteRenderState.ApplyPendingUpdates();
+
+                    if (spriteRenderState.IsVisible)
+                        UpdateSpriteCount(spriteRenderState);
                 }
 
                 mElementsToSort.Clear();

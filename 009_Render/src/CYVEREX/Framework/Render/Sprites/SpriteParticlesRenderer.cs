@@ -4,7 +4,6 @@ using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework.Bindings;
 using CYVEREX.Framework.Render.Assets;
-using CYVEREX.Framework.Render.Utils;
 
 namespace CYVEREX.Framework.Render.Sprites {
 
@@ -87,7 +86,7 @@ namespace CYVEREX.Framework.Render.Sprites {
         protected override void AddToLayer(object layerId) {
             foreach (var renderState in this.renderStates) {
                 // Every render state of the sprite goes into the same layer.
-                this.sprite.GetSource().AddToRenderBatch(renderState, layerId);
+                this.sprite.GetSource().AddRenderer(renderState, layerId);
             }
         }
 
@@ -144,14 +143,14 @@ namespace CYVEREX.Framework.Render.Sprites {
         /// <inheritdoc cref="RendererBase.RemoveFromLayer" />
         protected override void RemoveFromLayer(object layerId) {
             foreach (var renderState in this.renderStates) {
-                this.sprite.GetSource().RemoveFromRenderBatch(renderState, layerId);
+                this.sprite.GetSource().RemoveRenderer(renderState, layerId);
             }
         }
 
         private void OnStateNamePropertyValueChanged([CanBeNull] string oldValue, [NotNull] string value) {
             // SingleOrDefault throws if more than one sprite state has this name; if none matches,
             // every render state is given null.
-            var newCurrentState = this.sprite.States.SingleOrDefault(c => c.StateName == value);
+            var newCurrentState = this.sprite.States.SingleOrDefault(c => c.Name == value);
 
             foreach (var renderState in this.renderStates) {
                 renderState.SetState(newCurrentState);

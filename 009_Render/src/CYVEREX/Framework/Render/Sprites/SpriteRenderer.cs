@@ -42,7 +42,7 @@ namespace CYVEREX.Framework.Render.Sprites
         /// <param name="spriteRenderState">The sprite render state or<c>null</c>.</param>
         [SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope",
             Justification = "As designed.")]
-        public SpriteRenderer([NotNull] Sprite sprite, [CanBeNull] SpriteRenderState spriteRenderState)
+        public SpriteRenderer([NotNull] Sprite sprite, [CanBeNull] SpriteRenderState spriteRenderState = null)
             : base(null)
         {
             Require.NotNull(sprite, "sprite");
@@ -376,7 +376,7 @@ namespace CYVEREX.Framework.Render.Sprites
             animationsController.Update(gameTime);
             // An animation that has ended stops receiving render commands. Playing or restarting
             // it subscribes again.
-            if (animationsController.State == AnimationState.Ended)
+            if (animationsController.State == AnimationState.Stopped)
             {
                 UnsubscribeFromRenderCommand();
             }

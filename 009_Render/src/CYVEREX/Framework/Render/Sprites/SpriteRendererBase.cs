@@ -48,22 +48,22 @@ namespace CYVEREX.Framework.Render.Sprites
                 () => 1.0f);
 
         public static readonly DependencyProperty<float> LayerDepthProperty =
-            DependencyProperty.Register(
+            DependencyProperty.Register<float>(
                 "LayerDepth",
                 typeof (SpriteRendererBase));
 
         public static readonly DependencyProperty<object> LayerIdProperty =
-            DependencyProperty.Register(
+            DependencyProperty.Register<object>(
                 "LayerId",
                 typeof (SpriteRendererBase));
 
         public static readonly DependencyProperty<Vector2> PositionProperty =
-            DependencyProperty.Register(
+            DependencyProperty.Register<Vector2>(
                 "Position",
                 typeof (SpriteRendererBase));
 
         public static readonly DependencyProperty<float> RotationProperty =
-            DependencyProperty.Register(
+            DependencyProperty.Register<float>(
                 "Rotation",
                 typeof (SpriteRendererBase));
 

@@ -217,7 +217,7 @@ namespace CYVEREX.Framework.Render.Sprites
                 if (_isLayoutEnabled && !_isLayoutPending)
                 {
                     if (float.IsNaN(oldValue.X) || float.IsNaN(oldValue.Y))
-                        if (!float.IsNaN(oldValue.Y) || !float.IsNaN(oldValue.Y))
+                        if (!float.IsNaN(newValue.X) || !float.IsNaN(newValue.Y))
                         {
                             // DesiredSize is scaled, so dividing by Scale.Y gives back the
                             // layout-unit height that ApplyVerticalAlignment expects.
@@ -284,7 +284,7 @@ namespace CYVEREX.Framework.Render.Sprites
             // individually in UpdateLayout.
             if (!IsInGame || ka == null || _isAddedToLayer)
                 return;
-            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().ch(_sprites[a], ka);
+            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().AddRenderer(_sprites[a], ka);
             _isAddedToLayer = true;
         }
 
@@ -348,8 +348,8 @@ namespace CYVEREX.Framework.Render.Sprites
                 YOffset = 0f,
                 WrapWidth = float.IsNaN(MaxSize.X) ? 0f : MaxSize.X / Scale.X
             };
-            var ay = Font.Content.hs();
-            var az = Font.Content.sy();
+            var ay = Font.Content.GetCharWidths();
+            var az = Font.Content.GetCharStates();
             var ba = Font.GetSpriteContent();
             for (var bb = 0; bb < ag.Length; bb++)
             {
@@ -407,7 +407,7 @@ namespace CYVEREX.Framework.Render.Sprites
                         state.Opacity = Opacity;
                         state.Rotation = Rotation;
                         if (IsInGame && LayerId != null && _isAddedToLayer)
-                            Font.GetSource().ch(state, LayerId);
+                            Font.GetSource().AddRenderer(state, LayerId);
                     }
                     // The origin is the negated pen position, e.g. x 30 on the second line with a
                     // line advance of 20 gives (-30, -20). Position stays shared by all sprites.
@@ -419,7 +419,7 @@ namespace CYVEREX.Framework.Render.Sprites
                     state.Origin = xna;
                     state.Position = Position;
                     if (!ay.TryGetValue(bz, out var num))
-                        num = Font.Content.ta();
+                        num = Font.Content.GetDefaultCharacterWidth();
                     reference.Span.EndIndex++;
                     reference.CurrentLineWidth += num;
                     aj++;
@@ -439,7 +439,7 @@ namespace CYVEREX.Framework.Render.Sprites
                 {
                     var bo = _sprites[bu];
                     if (isInLayer)
-                        Font.GetSource().ci(bo, LayerId);
+                        Font.GetSource().RemoveRenderer(bo, LayerId);
                     bo.Dispose();
                 }
                 _sprites.RemoveRange(aj, _sprites.Count - aj);
@@ -565,7 +565,7 @@ namespace CYVEREX.Framework.Render.Sprites
         {
             if (ke == null || !_isAddedToLayer)
                 return;
-            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().ci(_sprites[a], ke);
+            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().RemoveRenderer(_sprites[a], ke);
             _isAddedToLayer = false;
         }
 

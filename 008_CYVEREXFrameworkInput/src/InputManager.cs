@@ -10,11 +10,13 @@ using Microsoft.Xna.Framework.Input;
 using CYVEREX.Framework.Input.States;
 using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
 
+namespace CYVEREX.Framework.Input;
+
 /// <summary>
 /// Routes each player's input registrations to that player's PlayerInputContext. The indexer
 /// lookups below assume every PlayerIndex already has a context.
 /// </summary>
-internal sealed class PlayerInputManager : IInputManager
+internal sealed class InputManager : IInputManager
 {
 	private readonly Dictionary<PlayerIndex, PlayerInputContext> contexts = new Dictionary<PlayerIndex, PlayerInputContext>();
 
@@ -24,12 +26,61 @@ internal sealed class PlayerInputManager : IInputManager
 	/// One context for each XNA PlayerIndex value, so contexts[playerIndex] never misses for One
 	/// through Four.
 	/// </summary>
-	public PlayerInputManager()
+	public InputManager()
 	{
 		contexts.Add(PlayerIndex.One, new PlayerInputContext(PlayerIndex.One));
 		contexts.Add(PlayerIndex.Two, new PlayerInputContext(PlayerIndex.Two));
 		contexts.Add(PlayerIndex.Three, new PlayerInputContext(PlayerIndex.Three));
 		contexts.Add(PlayerIndex.Four, new PlayerInputContext(PlayerIndex.Four));
+	}
+
+	/// <summary>
+	/// A device is kept once. It joins the context of its player index, or every context when it
+	/// has none.
+	/// </summary>
+	public void AddDevice([NotNull] InputDevice inputDevice)
+	{
+		Validate.ArgumentNotNull(inputDevice, "inputDevice");
+		if (devices.Contains(inputDevice))
+		{
+			return;
+		}
+
+		devices.Add(inputDevice);
+		foreach (PlayerInputContext context in contexts.Values)
+		{
+			if (!inputDevice.PlayerIndex.HasValue || inputDevice.PlayerIndex.Value == context.PlayerIndex)
+			{
+				context.AddDevice(inputDevice);
+			}
+		}
+	}
+
+	public void RemoveDevice([NotNull] InputDevice inputDevice)
+	{
+		Validate.ArgumentNotNull(inputDevice, "inputDevice");
+		devices.Remove(inputDevice);
+		foreach (PlayerInputContext context in contexts.Values)
+		{
+			context.RemoveDevice(inputDevice);
+		}
+	}
+
+	/// <summary>
+	/// Every device reads its state once, connected or not, before any context recognizes
+	/// gestures from it.
+	/// </summary>
+	public void Update([NotNull] GameTime gameTime)
+	{
+		for (int i = 0; i < devices.Count; i++)
+		{
+			devices[i].Update(gameTime);
+		}
+
+		foreach (PlayerInputContext context in contexts.Values)
+		{
+			context.Update(gameTime);
+		}
 	}
 
 	public void AddInputConfiguration(PlayerIndex playerIndex, [NotNull] object configurationId, [NotNull] INotifyCollection<IInputCommandMapping> configurationCollection)

@@ -1,0 +1,29 @@
+namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
+{
+    using Microsoft.Xna.Framework;
+    using CYVEREX.Framework.Game;
+    using CYVEREX.Framework.GamerServices;
+    using TalriTia.Net.Annotations;
+    using TalriTia.Net.Diagnostics;
+
+    /// <summary>
+    /// The leaderboard of the Arcade game mode, for the first player.
+    /// </summary>
+    public sealed class ArcadeLeaderboardService : LeaderboardServiceBase
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ArcadeLeaderboardService" /> class.
+        /// </summary>
+        /// <param name="gameStateManager">The game state manager.</param>
+        /// <param name="gameDataManager">The game data manager.</param>
+        public ArcadeLeaderboardService([NotNull] IGameStateManager gameStateManager, [NotNull] IGameDataManager gameDataManager)
+            : base(PlayerIndex.One, gameStateManager)
+        {
+            Validate.ArgumentNotNull(gameDataManager, "gameDataManager");
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
+{
+    using Microsoft.Xna.Framework;
+    using CYVEREX.Framework.Game;
+    using CYVEREX.Framework.GamerServices;
+    using TalriTia.Net.Annotations;
+    using TalriTia.Net.Diagnostics;
+
+    /// <summary>
+    /// The leaderboard of the Endless game mode, for the first player.
+    /// </summary>
+    public sealed class EndlessLeaderboardService : LeaderboardServiceBase
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="EndlessLeaderboardService" /> class.
+        /// </summary>
+        /// <param name="gameStateManager">The game state manager.</param>
+        /// <param name="gameDataManager">The game data manager.</param>
+        public EndlessLeaderboardService([NotNull] IGameStateManager gameStateManager, [NotNull] IGameDataManager gameDataManager)
+            : base(PlayerIndex.One, gameStateManager)
+        {
+            Validate.ArgumentNotNull(gameDataManager, "gameDataManager");
+        }
+
+        #endregion
+    }
+}
