@@ -32,7 +32,8 @@ namespace Tests.Render
 
         private TimeSpan totalTime;
 
-        public RenderFixture()
+        /// <param name="register">Called with the container before the content service takes its asset factories.</param>
+        public RenderFixture(Action<InstanceContainer> register = null)
         {
             this.Game = TestGame.Instance;
             this.ContentRoot = Path.Combine(Path.GetTempPath(), "render-tests-" + Guid.NewGuid().ToString("N"));
@@ -51,6 +52,11 @@ namespace Tests.Render
             this.Container.RegisterType<IAssetFactory>(r => this.TextureFactory, "TextureFactory", true);
             this.Container.RegisterType<IAssetFactory>(r => new SpriteFontFactory(this.ContentManager, this.RenderService), "SpriteFontFactory", true);
             this.Container.RegisterType<IAssetFactory>(r => this.SpriteFactory, "SpriteAssetFactory", true);
+            if (register != null)
+            {
+                register(this.Container);
+            }
+
             this.ContentService.Initialize();
 
             this.Scene = new GameObject(null, null);

@@ -66,6 +66,37 @@ namespace Tests.Render
         }
 
         [Fact]
+        public void ClippedSpriteDrawsOnlyTheTexelsInsideItsClipRegionWhereverItMoves()
+        {
+            using (var fixture = new RenderFixture())
+            {
+                fixture.WriteTexture("Bands", 4, 8, Color.Red, Color.Lime, Color.Blue, Color.White);
+                var renderer = new SpriteRenderer(fixture.SpriteFactory.CreateSprite(Sprite(16, 8, "Bands")))
+                    {
+                        LayerId = RenderFixture.LayerId,
+                        Position = new Vector2(100, 100),
+                        ClipRegion = new Rectangle(104, 102, 8, 20)
+                    };
+                fixture.Scene.Functionalities.Add(renderer);
+
+                Pixels drawn = fixture.Draw();
+
+                Assert.Equal(new Rectangle(104, 102, 8, 6), drawn.Drawn(RenderFixture.Background));
+                Assert.Equal(new[] { Color.Lime, Color.Blue }, new[] { drawn[105, 103], drawn[110, 107] });
+
+                renderer.Position = new Vector2(96, 100);
+                drawn = fixture.Draw();
+
+                Assert.Equal(new Rectangle(104, 102, 8, 6), drawn.Drawn(RenderFixture.Background));
+                Assert.Equal(new[] { Color.Blue, Color.White }, new[] { drawn[105, 103], drawn[110, 107] });
+
+                renderer.ClipRegion = null;
+
+                Assert.Equal(new Rectangle(96, 100, 16, 8), fixture.Draw().Drawn(RenderFixture.Background));
+            }
+        }
+
+        [Fact]
         public void SelectingAStateOfAnotherSpriteIsRefused()
         {
             using (var fixture = new RenderFixture())

@@ -61,6 +61,8 @@ namespace CYVEREX.Framework.Render.Sprites
         private SpriteFrameMode _vertices_mode;
         private bool _isVisible = true;
         private float _opacity = 1.0f;
+        private Rectangle? _clipRectangle;
+        private bool _hasClipRectangleChanged;
 
         #endregion
 
@@ -617,8 +619,37 @@ namespace CYVEREX.Framework.Render.Sprites
             SetState(state);
         }
 
+        /// <summary>
+        ///   Gets or sets the rectangle, in the same space as the positions, outside of which nothing of the sprite is
+        ///   drawn; <c>null</c> draws the whole sprite.
+        /// </summary>
+        internal Rectangle? ClipRectangle
+        {
+            get { return _clipRectangle; }
+            set
+            {
+                if (_clipRectangle == value)
+                {
+                    return;
+                }
+
+                _clipRectangle = value;
+                _hasClipRectangleChanged = true;
+                UpdateVisual();
+            }
+        }
+
         internal void ApplyPendingUpdates()
         {
+            // Clipped quads no longer match the frame, so with a clip any change of the quads rebuilds them whole
+            // before they are clipped again; a changed clip rebuilds them too.
+            if (_hasClipRectangleChanged ||
+                (_clipRectangle.HasValue && (_hasPositionChanged || _hasVertexTextureCoordinatesChanged)))
+            {
+                _hasVerticesChanged = true;
+                _hasVertexTextureCoordinatesChanged = true;
+            }
+
             // A full rebuild already uses the current position, so the cheaper translation is
             // skipped in that case.
             if (_hasVerticesChanged)
@@ -637,6 +668,10 @@ namespace CYVEREX.Framework.Render.Sprites
             if (_hasVertexTextureCoordinatesChanged)
             {
                 UpdateTextureCoordinates();
+            }
+            if (_clipRectangle.HasValue && _hasVerticesChanged)
+            {
+                ClipVertices(_clipRectangle.Value);
             }
             // This must come after every update above. It clears the flags and sets
             // _originalPosition to the current position, which is the base the next translation
@@ -1557,6 +1592,7 @@ namespace CYVEREX.Framework.Render.Sprites
             _scale = Vector2.One;
 
             _opacity = 1.0f;
+            _clipRectangle = null;
 
             _animationController.Reset();
             _sprite = null;
@@ -1703,7 +1739,45 @@ namespace CYVEREX.Framework.Render.Sprites
             _hasVerticesChanged = false;
             _hasVertexColorChanged = false;
             _hasVertexTextureCoordinatesChanged = false;
+            _hasClipRectangleChanged = false;
             _hasVisualUpdated = false;
+        }
+
+        /// <summary>
+        /// Cuts each axis-aligned quad of the current frame down to the clip rectangle and moves its texture
+        /// coordinates with its edges, so the part inside keeps its texels. A quad wholly outside shrinks to nothing.
+        /// Rotated quads are left whole.
+        /// </summary>
+        private void ClipVertices(Rectangle clip)
+        {
+            for (int i = 0; i < FragmentsCount * 4; i += 4)
+            {
+                Vector3 topLeft = _vertices[i].Position;
+                Vector3 bottomRight = _vertices[i + 2].Position;
+                if (_vertices[i + 1].Position.Y != topLeft.Y || _vertices[i + 3].Position.X != topLeft.X ||
+                    topLeft.X == bottomRight.X || topLeft.Y == bottomRight.Y)
+                {
+                    continue;
+                }
+
+                Vector2 textureTopLeft = _vertices[i].TextureCoordinate;
+                Vector2 textureBottomRight = _vertices[i + 2].TextureCoordinate;
+                float left = MathHelper.Clamp(topLeft.X, clip.Left, clip.Right);
+                float right = MathHelper.Clamp(bottomRight.X, clip.Left, clip.Right);
+                float top = MathHelper.Clamp(topLeft.Y, clip.Top, clip.Bottom);
+                float bottom = MathHelper.Clamp(bottomRight.Y, clip.Top, clip.Bottom);
+                float u0 = MathHelper.Lerp(textureTopLeft.X, textureBottomRight.X, (left - topLeft.X) / (bottomRight.X - topLeft.X));
+                float u1 = MathHelper.Lerp(textureTopLeft.X, textureBottomRight.X, (right - topLeft.X) / (bottomRight.X - topLeft.X));
+                float v0 = MathHelper.Lerp(textureTopLeft.Y, textureBottomRight.Y, (top - topLeft.Y) / (bottomRight.Y - topLeft.Y));
+                float v1 = MathHelper.Lerp(textureTopLeft.Y, textureBottomRight.Y, (bottom - topLeft.Y) / (bottomRight.Y - topLeft.Y));
+
+                SetQuadVertexPositions(ref _vertices[i], ref _vertices[i + 1], ref _vertices[i + 2], ref _vertices[i + 3],
+                    left, top, right, bottom);
+                SetVertexTextureCoordinates(ref _vertices[i], u0, v0);
+                SetVertexTextureCoordinates(ref _vertices[i + 1], u1, v0);
+                SetVertexTextureCoordinates(ref _vertices[i + 2], u1, v1);
+                SetVertexTextureCoordinates(ref _vertices[i + 3], u0, v1);
+            }
         }
 
         /// <summary>

@@ -63,6 +63,9 @@ namespace CYVEREX.Framework.Render.Sprites
             // passing back through the name lookup and setting a state that is already current.
             currentStateName.Value = this.spriteRenderState.GetState().Name;
             currentStateName.AddValueChangedCallback(currentStateName_ValueChanged);
+
+            // The render state cuts what it draws to the clip region.
+            GetDependencyPropertyValue(ClipRegionProperty).AddValueChangedCallback(clipRegion_ValueChanged);
         }
 
         /// <summary>Gets the animations controller of the current state.</summary>
@@ -517,6 +520,11 @@ namespace CYVEREX.Framework.Render.Sprites
             }
 
             return true;
+        }
+
+        private void clipRegion_ValueChanged(Rectangle? oldValue, Rectangle? newValue)
+        {
+            spriteRenderState.ClipRectangle = newValue;
         }
 
         private void spriteRenderState_CurrentStateChanged([NotNull] object sender, [NotNull] EventArgs e)
