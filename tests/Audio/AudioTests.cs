@@ -214,7 +214,7 @@ namespace Tests.Audio
             var sound = this.LoadLooped("click");
             emitter.AddSoundEffect(sound);
             var stateManager = new StateManager<bool>();
-            stateManager.RegisterNewStateSequence(true, new SoundPlayback(emitter, sound));
+            stateManager.RegisterNewStateSequence(true, new SoundPlayback(emitter, sound, SoundPlaybackMode.Playback, null));
             this.scene.Functionalities.Add(stateManager);
             Assert.Equal(SoundState.Stopped, sound.State);
 

@@ -24,13 +24,13 @@ namespace CYVEREX.Framework.Audio
 		private bool m_StopImmediately;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="SoundPlayback"/> class that plays the sound as it is,
-		/// in <see cref="SoundPlaybackMode.Playback"/> mode without a repeat delay.
+		/// Initializes a new instance of the <see cref="SoundPlayback"/> class that starts the sound and lets it play out
+		/// (<see cref="SoundPlaybackMode.StartPlayingSound"/>), as the controls' click sounds need, without a repeat delay.
 		/// </summary>
 		/// <param name="emitter">The sound emitter used to play or stop <paramref name="sound"/>.</param>
 		/// <param name="sound">The sound object to play/stop.</param>
 		public SoundPlayback([NotNull] SoundEmitter emitter, [NotNull] Sound sound)
-			: this(emitter, sound, SoundPlaybackMode.Playback, null)
+			: this(emitter, sound, SoundPlaybackMode.StartPlayingSound, null)
 		{
 		}
 
