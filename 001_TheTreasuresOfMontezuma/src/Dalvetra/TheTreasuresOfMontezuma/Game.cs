@@ -467,8 +467,13 @@ namespace Dalvetra.TheTreasuresOfMontezuma
             // Its settings are applied in the constructor, so they are already in place when XNA
             // creates the device, before Initialize.
             GraphicsDeviceManager graphicsDeviceManager = this.container.Resolve<GraphicsDeviceManager>();
+            // The desktop build (WINDOWS) shows the back buffer in a window of its size: full screen
+            // there switches the display mode, and with no window manager (as under Xvfb) the window
+            // keeps its first size, 800 by 480.
+#if !WINDOWS
             graphicsDeviceManager.IsFullScreen = true;
-            // The back buffer is 480 by 800, full screen, portrait only.
+#endif
+            // The back buffer is 480 by 800, full screen on the phone, portrait only.
             graphicsDeviceManager.PreferredBackBufferWidth = 480;
             graphicsDeviceManager.PreferredBackBufferHeight = 800;
             graphicsDeviceManager.SupportedOrientations = DisplayOrientation.Portrait;

@@ -5,6 +5,7 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
     using Microsoft.Xna.Framework.Graphics;
     using CYVEREX.Framework;
     using CYVEREX.Framework.DependencyInjection;
+    using CYVEREX.Framework.Hierarchy;
     using CYVEREX.Framework.Input;
     using CYVEREX.Framework.Render;
     using CYVEREX.Framework.Render.Sprites;
@@ -15,8 +16,8 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
 
     /// <summary>
     /// Owns what the game's screens are shown in: the sprite layer they draw to, the render pass
-    /// with a full-screen viewport, and the root <see cref="Form" />, the scene that receives the
-    /// input and the update and render commands.
+    /// with a full-screen viewport, the root <see cref="GameObject" /> that is its scene and gets the
+    /// update and render commands, and in it the root <see cref="Form" />, which receives the input.
     /// </summary>
     public sealed class GameScreenManager : IDisposable
     {
@@ -52,7 +53,12 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
         private Form rootForm;
 
         /// <summary>
-        /// The scene manager that holds the root form.
+        /// The root game object: the scene of the viewport, which holds the root form.
+        /// </summary>
+        private GameObject scene;
+
+        /// <summary>
+        /// The scene manager that holds the scene.
         /// </summary>
         private ISceneManager sceneManager;
 
@@ -99,8 +105,8 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
         #region Public methods
 
         /// <summary>
-        /// Creates the sprite layer, the render pass and the root form, and adds the form to the
-        /// scenes. The game calls it once the graphics device exists and before its components start.
+        /// Creates the sprite layer, the render pass, the scene and the root form in it, and adds the
+        /// scene to the scenes. The game calls it once the graphics device exists and before its components start.
         /// </summary>
         public void Initialize()
         {
@@ -130,7 +136,10 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
                     Size = new Vector2(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight)
                 };
 
-            var viewport = new FullScreenViewport { Scene = this.rootForm };
+            this.scene = new GameObject(null, null);
+            this.scene.Children.Add(this.rootForm);
+
+            var viewport = new FullScreenViewport { Scene = this.scene };
             this.renderPass = new RenderPass(
                 new RenderTarget[] { new ScreenRenderTarget(graphicsDeviceService) },
                 new CustomViewportLayout(new Viewport[] { viewport }))
@@ -139,13 +148,13 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
                 };
             this.renderService.RenderPassCollection.Add(this.renderPass);
 
-            // The scene manager takes the form into the game on its first update.
-            this.sceneManager.Scenes.Add(this.rootForm);
+            // The scene manager takes the scene into the game on its first update.
+            this.sceneManager.Scenes.Add(this.scene);
         }
 
         /// <summary>
-        /// Takes the root form out of the scenes and the render pass and sprite layer out of the
-        /// render service, and disposes the form and the layer. It resolves nothing: the game
+        /// Takes the scene out of the scenes and the render pass and sprite layer out of the render
+        /// service, and disposes the scene, the form and the layer. It resolves nothing: the game
         /// disposes its container first.
         /// </summary>
         public void Dispose()
@@ -157,11 +166,13 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
 
             this.renderService.RenderPassCollection.Remove(this.renderPass);
             this.renderService.SpriteLayerCollection.Remove(this.spriteLayer);
-            this.sceneManager.Scenes.Remove(this.rootForm);
+            this.sceneManager.Scenes.Remove(this.scene);
 
             this.rootForm.Dispose();
+            this.scene.Dispose();
             this.spriteLayer.Dispose();
             this.rootForm = null;
+            this.scene = null;
             this.spriteLayer = null;
             this.renderPass = null;
         }
