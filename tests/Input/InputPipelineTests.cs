@@ -2,9 +2,7 @@ namespace Tests.Input
 {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Linq;
-    using System.Runtime.InteropServices;
     using CYVEREX.Framework;
     using CYVEREX.Framework.Commands;
     using CYVEREX.Framework.DependencyInjection;
@@ -317,12 +315,14 @@ namespace Tests.Input
 
         public void Press()
         {
-            this.Button("mousedown", true);
+            RealMouse.SetLeftButton(true);
+            this.pressed = true;
         }
 
         public void Release()
         {
-            this.Button("mouseup", false);
+            RealMouse.SetLeftButton(false);
+            this.pressed = false;
         }
 
         public void Click()
@@ -337,7 +337,7 @@ namespace Tests.Input
         {
             for (int i = 0; i < count; i++)
             {
-                SDL_PumpEvents();
+                RealMouse.PumpEvents();
                 this.total += Step;
                 this.component.Update(new GameTime(this.total, Step));
             }
@@ -353,28 +353,6 @@ namespace Tests.Input
             this.Manager.RemoveInputConfiguration(PlayerIndex.One, this);
             this.component.Dispose();
             this.container.Dispose();
-        }
-
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern void SDL_PumpEvents();
-
-        private void Button(string action, bool down)
-        {
-            using (Process xdotool = Process.Start("xdotool", action + " 1"))
-            {
-                xdotool.WaitForExit();
-            }
-
-            // Waits until SDL has seen the X event.
-            var watch = Stopwatch.StartNew();
-            ButtonState wanted = down ? ButtonState.Pressed : ButtonState.Released;
-            while (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton != wanted && watch.ElapsedMilliseconds < 2000)
-            {
-                SDL_PumpEvents();
-            }
-
-            Assert.Equal(wanted, Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton);
-            this.pressed = down;
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework;
 using CYVEREX.Framework.Audio;
@@ -118,7 +116,7 @@ namespace Tests.UI
             Pixels drawn = null;
             for (int i = 0; i < count; i++)
             {
-                SDL_PumpEvents();
+                RealMouse.PumpEvents();
                 this.total += Step;
                 var gameTime = new GameTime(this.total, Step);
                 this.input.Update(gameTime);
@@ -148,12 +146,14 @@ namespace Tests.UI
 
         public void Press()
         {
-            this.Button("mousedown", true);
+            RealMouse.SetLeftButton(true);
+            this.pressed = true;
         }
 
         public void Release()
         {
-            this.Button("mouseup", false);
+            RealMouse.SetLeftButton(false);
+            this.pressed = false;
         }
 
         public void Dispose()
@@ -169,28 +169,6 @@ namespace Tests.UI
             this.audio.Dispose();
             this.scenes.Dispose();
             this.Render.Dispose();
-        }
-
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern void SDL_PumpEvents();
-
-        private void Button(string action, bool down)
-        {
-            using (Process xdotool = Process.Start("xdotool", action + " 1"))
-            {
-                xdotool.WaitForExit();
-            }
-
-            // Waits until SDL has seen the X event.
-            var watch = Stopwatch.StartNew();
-            ButtonState wanted = down ? ButtonState.Pressed : ButtonState.Released;
-            while (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton != wanted && watch.ElapsedMilliseconds < 2000)
-            {
-                SDL_PumpEvents();
-            }
-
-            Assert.Equal(wanted, Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton);
-            this.pressed = down;
         }
 
         private void WriteContent()
