@@ -40,8 +40,8 @@ namespace Tests.Audio
         public AudioTests()
         {
             Directory.CreateDirectory(this.root);
-            WriteSoundEffect(Path.Combine(this.root, "click.xnb"), 100);
-            WriteSoundEffect(Path.Combine(this.root, "other.xnb"), 100);
+            Xnb.WriteSoundEffect(Path.Combine(this.root, "click.xnb"), 100);
+            Xnb.WriteSoundEffect(Path.Combine(this.root, "other.xnb"), 100);
 
             var game = TestGame.Instance;
             this.contentManager = new ContentManager(game.Services, this.root);
@@ -232,7 +232,7 @@ namespace Tests.Audio
         public void BackgroundMusicPlayerLoadsAndPlaysASongAndPausesResumesAndStopsIt()
         {
             File.WriteAllBytes(Path.Combine(this.root, "music.ogg"), Convert.FromBase64String(SilenceOgg));
-            WriteXnb(Path.Combine(this.root, "music.xnb"), new[] { "Microsoft.Xna.Framework.Content.SongReader", "Microsoft.Xna.Framework.Content.Int32Reader" }, writer =>
+            Xnb.Write(Path.Combine(this.root, "music.xnb"), new[] { "Microsoft.Xna.Framework.Content.SongReader", "Microsoft.Xna.Framework.Content.Int32Reader" }, writer =>
             {
                 writer.Write("music.ogg");
                 writer.Write((byte)2);
@@ -299,59 +299,6 @@ namespace Tests.Audio
             var service = this.container.Resolve<AudioService>();
             var field = typeof(AudioService).GetField("soundInstances", BindingFlags.Instance | BindingFlags.NonPublic);
             return (List<SoundInstance>)field.GetValue(service);
-        }
-
-        /// <summary>Writes a MonoGame .xnb of a silent 8 kHz, 16-bit mono sound effect.</summary>
-        private static void WriteSoundEffect(string path, int milliseconds)
-        {
-            int dataSize = 8000 * 2 * milliseconds / 1000;
-            WriteXnb(path, new[] { "Microsoft.Xna.Framework.Content.SoundEffectReader" }, writer =>
-            {
-                // WAVEFORMATEX: PCM, 1 channel, 8000 Hz, 16000 bytes/s, block 2, 16 bits, no extra bytes.
-                writer.Write(18);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(8000);
-                writer.Write(16000);
-                writer.Write((short)2);
-                writer.Write((short)16);
-                writer.Write((short)0);
-                writer.Write(dataSize);
-                writer.Write(new byte[dataSize]);
-                writer.Write(0);
-                writer.Write(dataSize / 2);
-                writer.Write(milliseconds);
-            });
-        }
-
-        /// <summary>Writes an uncompressed desktop .xnb with the given type readers and one object.</summary>
-        private static void WriteXnb(string path, string[] readers, Action<BinaryWriter> writeObject)
-        {
-            using (var body = new MemoryStream())
-            {
-                using (var writer = new BinaryWriter(body))
-                {
-                    writer.Write((byte)readers.Length);
-                    foreach (var reader in readers)
-                    {
-                        writer.Write(reader);
-                        writer.Write(0);
-                    }
-
-                    // No shared resources; the object is read by the first reader.
-                    writer.Write((byte)0);
-                    writer.Write((byte)1);
-                    writeObject(writer);
-                    writer.Flush();
-
-                    using (var file = new BinaryWriter(File.Create(path)))
-                    {
-                        file.Write(new[] { (byte)'X', (byte)'N', (byte)'B', (byte)'d', (byte)5, (byte)0 });
-                        file.Write((int)body.Length + 10);
-                        file.Write(body.ToArray());
-                    }
-                }
-            }
         }
 
         private sealed class SongItem : ContentItem<Song>

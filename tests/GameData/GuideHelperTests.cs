@@ -39,6 +39,7 @@ namespace Tests.GameData
         public void TitleUpdateBoxOfAPaidGameQueuesNoMarketplace()
         {
             var helper = new GuideHelper();
+            bool wasTrial = Guide.IsTrialMode;
             Guide.SimulateTrialMode = false;
             try
             {
@@ -48,7 +49,7 @@ namespace Tests.GameData
             }
             finally
             {
-                Guide.SimulateTrialMode = true;
+                Guide.SimulateTrialMode = wasTrial;
             }
 
             Assert.False(helper.IsVisible);

@@ -65,6 +65,7 @@ namespace Tests.GameData
             board.GetCurrentUserStatsPage();
             Assert.Equal(10, board.CurrentPageEntries.Single(e => e.IsCurrentGamerEntry).Score);
 
+            bool wasTrial = Guide.IsTrialMode;
             Guide.SimulateTrialMode = false;
             try
             {
@@ -79,7 +80,7 @@ namespace Tests.GameData
             }
             finally
             {
-                Guide.SimulateTrialMode = true;
+                Guide.SimulateTrialMode = wasTrial;
             }
 
             Assert.Equal(new long[] { 500, 30, 20 }, board.CurrentPageEntries.Select(e => e.Score));

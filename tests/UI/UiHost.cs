@@ -193,7 +193,7 @@ namespace Tests.UI
             this.Render.WriteSprite("Glyphs", TextRendererTests.Glyphs(), new Rectangle(0, 0, 16, 10));
             this.Render.WriteFont("Font", TextRendererTests.Font());
 
-            WriteSound(Path.Combine(this.Render.ContentRoot, "Click.xnb"), 1000);
+            Xnb.WriteSoundEffect(Path.Combine(this.Render.ContentRoot, "Click.xnb"), 1000);
         }
 
         private static SpriteStateData State(string name, string texture, Rectangle source)
@@ -206,47 +206,6 @@ namespace Tests.UI
                     FrameHeight = source.Height,
                     Frames = { new SpriteFrameData { SourceRectangle = source } }
                 };
-        }
-
-        /// <summary>Writes a desktop .xnb of a silent 8 kHz, 16-bit mono sound effect.</summary>
-        private static void WriteSound(string path, int milliseconds)
-        {
-            int dataSize = 16 * milliseconds;
-            using (var body = new MemoryStream())
-            using (var writer = new BinaryWriter(body))
-            {
-                writer.Write((byte)1);
-                writer.Write("Microsoft.Xna.Framework.Content.SoundEffectReader");
-                writer.Write(0);
-                writer.Write((byte)0);
-                writer.Write((byte)1);
-                // WAVEFORMATEX: PCM, 1 channel, 8000 Hz, 16000 bytes/s, block 2, 16 bits; then the data and the loop.
-                writer.Write(18);
-                foreach (short value in new short[] { 1, 1 })
-                {
-                    writer.Write(value);
-                }
-
-                writer.Write(8000);
-                writer.Write(16000);
-                foreach (short value in new short[] { 2, 16, 0 })
-                {
-                    writer.Write(value);
-                }
-
-                writer.Write(dataSize);
-                writer.Write(new byte[dataSize]);
-                writer.Write(0);
-                writer.Write(dataSize / 2);
-                writer.Write(milliseconds);
-                writer.Flush();
-                using (var file = new BinaryWriter(File.Create(path)))
-                {
-                    file.Write(new[] { (byte)'X', (byte)'N', (byte)'B', (byte)'d', (byte)5, (byte)0 });
-                    file.Write((int)body.Length + 10);
-                    file.Write(body.ToArray());
-                }
-            }
         }
     }
 }

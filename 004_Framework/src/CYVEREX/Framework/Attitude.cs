@@ -172,8 +172,8 @@ namespace CYVEREX.Framework
         }
 
         /// <summary>
-        /// Turns the shift by the 3x3 rotation part of the current Rotation (row vector times matrix,
-        /// as the world matrix does), ignoring translation, and adds the result to Position. With identity rotation, MoveForward(2) adds (0, 0, -2),
+        /// Turns the shift by the 3x3 rotation part of the current Rotation, ignoring translation,
+        /// and adds the result to Position. With identity rotation, MoveForward(2) adds (0, 0, -2),
         /// since Vector3.Forward is (0, 0, -1).
         /// </summary>
         private void OnCoordinatesChanged( Vector3 shift )

@@ -23,11 +23,6 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
         private readonly IInstanceContainer container;
 
         /// <summary>
-        /// The screen manager whose screens the game states show.
-        /// </summary>
-        private readonly GameScreenManager gameScreenManager;
-
-        /// <summary>
         /// The game data manager; <see langword="null" /> until the data is loaded and once it is saved.
         /// </summary>
         private GameDataManager<CYVEREX.Framework.Game.GameData, MontezumaPlayerData> gameDataManager;
@@ -55,7 +50,6 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
             Validate.ArgumentNotNull(gameScreenManager, "gameScreenManager");
 
             this.container = container;
-            this.gameScreenManager = gameScreenManager;
         }
 
         #endregion

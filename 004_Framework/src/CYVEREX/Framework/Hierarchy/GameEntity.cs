@@ -236,9 +236,9 @@ namespace CYVEREX.Framework.Hierarchy
         {
             oldChild.LeaveGame();
             int index = this.childEntities.IndexOf(oldChild);
+            oldChild.parent = null;
             newChild.parent = this;
             this.childEntities[index] = newChild;
-            oldChild.parent = null;
 
             if (this.isInGame)
             {
