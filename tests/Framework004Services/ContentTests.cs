@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.IO;
-using System.Text;
 using CYVEREX.Framework.Content;
 using CYVEREX.Framework.DependencyInjection;
 using Microsoft.Xna.Framework.Graphics;
@@ -45,32 +44,15 @@ namespace Tests.Framework004Services
         /// <summary>Writes a 1x1 white texture as an uncompressed DesktopGL .xnb file.</summary>
         private static void WriteTexture(string path)
         {
-            using (var stream = new MemoryStream())
-            using (var writer = new BinaryWriter(stream, Encoding.UTF8))
+            Xnb.Write(path, new[] { "Microsoft.Xna.Framework.Content.Texture2DReader" }, writer =>
             {
-                writer.Write((byte)1); // one type reader
-                writer.Write("Microsoft.Xna.Framework.Content.Texture2DReader");
-                writer.Write(0); // reader version
-                writer.Write((byte)0); // no shared resources
-                writer.Write((byte)1); // the object, read by reader 1
                 writer.Write((int)SurfaceFormat.Color);
                 writer.Write(1); // width
                 writer.Write(1); // height
                 writer.Write(1); // levels
                 writer.Write(4);
                 writer.Write(new byte[] { 255, 255, 255, 255 });
-                writer.Flush();
-
-                var body = stream.ToArray();
-                using (var file = new BinaryWriter(File.Create(path)))
-                {
-                    file.Write(Encoding.ASCII.GetBytes("XNBd"));
-                    file.Write((byte)5); // format version
-                    file.Write((byte)0); // not compressed
-                    file.Write(10 + body.Length);
-                    file.Write(body);
-                }
-            }
+            });
         }
 
         [Fact]

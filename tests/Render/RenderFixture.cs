@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CYVEREX.Framework.Content;
@@ -215,25 +214,7 @@ namespace Tests.Render
         /// <summary>An XNA 4 .xnb file for the desktop platform, uncompressed, with one reader and no shared resources.</summary>
         private void WriteXnb(string name, string readerName, Action<BinaryWriter> writeObject)
         {
-            var body = new MemoryStream();
-            using (var writer = new BinaryWriter(body, Encoding.UTF8, true))
-            {
-                writer.Write7BitEncodedInt(1);
-                writer.Write(readerName);
-                writer.Write(0);
-                writer.Write7BitEncodedInt(0);
-                writer.Write7BitEncodedInt(1);
-                writeObject(writer);
-            }
-
-            using (var writer = new BinaryWriter(File.Create(Path.Combine(this.ContentRoot, name + ".xnb"))))
-            {
-                writer.Write(Encoding.ASCII.GetBytes("XNBd"));
-                writer.Write((byte)5);
-                writer.Write((byte)0);
-                writer.Write((int)(10 + body.Length));
-                writer.Write(body.ToArray());
-            }
+            Xnb.Write(Path.Combine(this.ContentRoot, name + ".xnb"), new[] { readerName }, writeObject);
         }
     }
 
