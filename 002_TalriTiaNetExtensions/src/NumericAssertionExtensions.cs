@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using TalriTia.Net.Annotations;
+using TalriTia.Net.Diagnostics;
 // ReSharper disable CheckNamespace
 
 namespace TalriTia.Net.Extensions
@@ -23,7 +24,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterThanZero(this int value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than zero.
@@ -34,7 +35,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterThanZero(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than zero.
@@ -45,7 +46,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterThanZero(this double value, [NotNull] string messageFormat,
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than zero.
@@ -56,7 +57,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterThanZero(this decimal value, [NotNull] string messageFormat,
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than zero.
@@ -67,7 +68,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterThanZero(this uint value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than or equal to zero.
@@ -78,7 +79,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualToZero(this int value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than or equal to zero.
@@ -89,7 +90,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualToZero(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than or equal to zero.
@@ -100,7 +101,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualToZero(this double value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is greater than or equal to zero.
@@ -111,7 +112,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualToZero(this decimal value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= 0, messageFormat, messageArguments); }
 
         #endregion
 
@@ -126,7 +127,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThanZero(this int value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than zero.
@@ -137,7 +138,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThanZero(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than zero.
@@ -148,7 +149,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThanZero(this double value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than zero.
@@ -159,7 +160,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThanZero(this decimal value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than or equal to zero.
@@ -170,7 +171,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualToZero(this int value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) { }
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than or equal to zero.
@@ -181,7 +182,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualToZero(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than or equal to zero.
@@ -192,7 +193,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualToZero(this double value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= 0, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the value is less than or equal to zero.
@@ -203,7 +204,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualToZero(this decimal value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= 0, messageFormat, messageArguments); }
 
         #endregion
 
@@ -219,7 +220,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreater(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than another.
@@ -231,7 +232,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreater(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than another.
@@ -243,7 +244,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreater(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than another.
@@ -255,7 +256,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreater(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than another.
@@ -267,7 +268,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreater(this uint value, uint valueToCompareWith, [NotNull] string messageFormat,
-			[CanBeNull] params object[] messageArguments) { }
+			[CanBeNull] params object[] messageArguments) { Assert.IsTrue(value > valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than another.
@@ -279,7 +280,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThan(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) { }
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than another.
@@ -291,7 +292,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThan(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than another.
@@ -303,7 +304,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThan(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than another.
@@ -315,7 +316,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThan(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than another.
@@ -327,7 +328,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessThan(this uint value, uint valueToCompareWith, [NotNull] string messageFormat,
-			[CanBeNull] params object[] messageArguments) { }
+			[CanBeNull] params object[] messageArguments) { Assert.IsTrue(value < valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than or equal to another.
@@ -339,7 +340,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualTo(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than or equal to another.
@@ -351,7 +352,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualTo(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than or equal to another.
@@ -363,7 +364,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualTo(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than or equal to another.
@@ -375,7 +376,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsLessOrEqualTo(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is less than or equal to another.
@@ -387,7 +388,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
         [Conditional("DEBUG")]
         public static void AssertIsLessOrEqualTo(this uint value, uint valueToCompareWith,
-            [NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { }
+            [NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value <= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than or equal to another.
@@ -399,7 +400,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualTo(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than or equal to another.
@@ -411,7 +412,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualTo(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than or equal to another.
@@ -423,7 +424,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualTo(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than or equal to another.
@@ -435,7 +436,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualTo(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is greater than or equal to another.
@@ -447,7 +448,7 @@ namespace TalriTia.Net.Extensions
         [StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsGreaterOrEqualTo(this uint value, uint valueToCompareWith,
-			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { }
+			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value >= valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is equal to another.
@@ -459,7 +460,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreEqual(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value == valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is equal to another.
@@ -471,7 +472,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreEqual(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value == valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is equal to another.
@@ -483,7 +484,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreEqual(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value == valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is equal to another.
@@ -495,7 +496,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreEqual(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value == valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is equal to another.
@@ -507,7 +508,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreEqual(this uint value, uint valueToCompareWith,
-			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { }
+			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value == valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT equal to another.
@@ -519,7 +520,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreNotEqual(this int value, int valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value != valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT equal to another.
@@ -531,7 +532,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreNotEqual(this float value, float valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value != valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT equal to another.
@@ -543,7 +544,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreNotEqual(this double value, double valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value != valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT equal to another.
@@ -555,7 +556,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreNotEqual(this decimal value, decimal valueToCompareWith, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value != valueToCompareWith, messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT equal to another.
@@ -567,7 +568,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertAreNotEqual(this uint value, uint valueToCompareWith,
-			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { }
+			[NotNull] string messageFormat, [CanBeNull] params object[] messageArguments) { Assert.IsTrue(value != valueToCompareWith, messageFormat, messageArguments); }
 
         #endregion
 
@@ -581,7 +582,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsNaN(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(float.IsNaN(value), messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that the specified value is NaN ("not a number").
@@ -592,7 +593,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsNaN(this double value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(double.IsNaN(value), messageFormat, messageArguments); }
 
         #endregion
 
@@ -606,7 +607,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsNotNaN(this float value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(!float.IsNaN(value), messageFormat, messageArguments); }
 
         /// <summary>
         /// Asserts that this value is NOT NaN ("not a number").
@@ -617,7 +618,7 @@ namespace TalriTia.Net.Extensions
 		[StringFormatMethod("messageFormat")]
 		[Conditional("DEBUG")]
 		public static void AssertIsNotNaN(this double value, [NotNull] string messageFormat, 
-            [CanBeNull] params object[] messageArguments) {}
+            [CanBeNull] params object[] messageArguments) { Assert.IsTrue(!double.IsNaN(value), messageFormat, messageArguments); }
 
         #endregion
     }

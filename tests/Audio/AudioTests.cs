@@ -229,7 +229,7 @@ namespace Tests.Audio
         }
 
         [Fact]
-        public void BackgroundMusicPlayerLoadsAndPlaysASongAndPausesResumesAndStopsIt()
+        public void BackgroundMusicPlayerLoadsAndPlaysASongAndPausesResumesStopsAndReplaysIt()
         {
             File.WriteAllBytes(Path.Combine(this.root, "music.ogg"), Convert.FromBase64String(SilenceOgg));
             Xnb.Write(Path.Combine(this.root, "music.xnb"), new[] { "Microsoft.Xna.Framework.Content.SongReader", "Microsoft.Xna.Framework.Content.Int32Reader" }, writer =>
@@ -256,6 +256,9 @@ namespace Tests.Audio
                 Assert.True(BackgroundMusicPlayer.IsPlaying);
                 BackgroundMusicPlayer.Stop();
                 Assert.True(BackgroundMusicPlayer.IsStopped);
+                player.Play(music, true);
+                Assert.True(BackgroundMusicPlayer.IsPlaying);
+                BackgroundMusicPlayer.Stop();
 
                 BackgroundMusicPlayer.Volume = 0.5f;
                 BackgroundMusicPlayer.Volume = float.NaN;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CYVEREX.Framework.Hierarchy;
+using CYVEREX.Framework.Typing;
 using Xunit;
 
 namespace Tests.Framework004Core
@@ -91,6 +92,24 @@ namespace Tests.Framework004Core
             Assert.True(disposed);
             Assert.False(scene.IsInGame);
             Assert.Equal(new[] { "+scene", "-scene" }, this.log);
+        }
+
+        [Fact]
+        public void AnObjectOfADerivedTypeIsImplementedOnceItsFunctionalitiesAreAddedLater()
+        {
+            var baseType = new GameObjectType(new FunctionalityExistsCondition(typeof(Functionality)), null);
+            var derivedType = new GameObjectType(new FunctionalityExistsCondition(typeof(LoggingFunctionality)), baseType);
+            var gameObject = new LoggingObject("object", this.log);
+            var typed = new GameObjectInterface(derivedType, gameObject);
+
+            gameObject.Functionalities.Add(new Functionality());
+            Assert.False(typed.IsImplemented);
+
+            gameObject.Functionalities.Add(new LoggingFunctionality("f", this.log));
+            Assert.True(typed.IsImplemented);
+
+            gameObject.Functionalities.RemoveAt(0);
+            Assert.False(typed.IsImplemented);
         }
     }
 }

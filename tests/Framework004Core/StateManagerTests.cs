@@ -67,5 +67,23 @@ namespace Tests.Framework004Core
             scene.SaveCommandBindings(false);
             Assert.Equal(new[] { "stop pressed", "stop leaving idle" }, log);
         }
+
+        [Fact]
+        public void AReferenceTypeStateStartsAtNullAndMovesBetweenStates()
+        {
+            var log = new List<string>();
+            var scene = new LoggingObject("scene", new List<string>());
+            var manager = new StateManager<string>();
+            manager.RegisterNewStateSequence("Walk", new Playback("walk", log));
+            manager.RegisterNewStateSequence("Run", new Playback("run", log));
+            scene.Functionalities.Add(manager);
+            scene.SaveCommandBindings(true);
+
+            manager.State = "Walk";
+            manager.State = "Run";
+            manager.State = "Run";
+
+            Assert.Equal(new[] { "play walk", "stop walk", "play run" }, log);
+        }
     }
 }

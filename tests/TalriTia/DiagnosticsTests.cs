@@ -117,5 +117,27 @@ namespace Tests.TalriTia
                 Assert.Equal(new[] { "text is null or whitespace.", "false 0", "contains 1", "twice" }, recorder.Failures);
             }
         }
+
+        [Fact]
+        public void NumericAssertionExtensionsReportOnlyAFailingValue()
+        {
+            using (var recorder = new FailureRecorder())
+            {
+                5.AssertIsGreaterThanZero("never");
+                2.AssertIsLessThan(3, "never");
+                2f.AssertAreEqual(2f, "never");
+                1.5.AssertIsNotNaN("never");
+                Assert.Empty(recorder.Failures);
+
+                (-5).AssertIsGreaterThanZero("{0} not above zero", -5);
+                3.AssertIsLessThan(2, "not less");
+                7.5f.AssertAreEqual(2f, "not equal");
+                float.NaN.AssertIsNotNaN("NaN");
+                0m.AssertIsLessThanZero("not negative");
+                3u.AssertAreNotEqual(3u, "equal");
+
+                Assert.Equal(new[] { "-5 not above zero", "not less", "not equal", "NaN", "not negative", "equal" }, recorder.Failures);
+            }
+        }
     }
 }

@@ -83,9 +83,9 @@ namespace CYVEREX.Framework.Templates
 
 		static StateManager()
 		{
-			// States are compared with Equals until OnBoundToSource replaces the comparer with the
-			// source property's one.
-			StateProperty = DependencyProperty.Register<TState>( "State", typeof ( StateManager<TState> ), new PropertyMetadata<TState>( ( a, b ) => a.Equals( b ) ) );
+			// States are compared with the default equality comparer (null-safe, for reference-type
+			// states) until OnBoundToSource replaces the comparer with the source property's one.
+			StateProperty = DependencyProperty.Register<TState>( "State", typeof ( StateManager<TState> ), new PropertyMetadata<TState>( ( a, b ) => EqualityComparer<TState>.Default.Equals( a, b ) ) );
 		}
 
 		/// <summary>

@@ -28,11 +28,13 @@ namespace CYVEREX.Framework.Typing
 		{
 			// Inner evaluators are created once, in InnerConditions order, and that order is the
 			// order the 'and' evaluator checks them. Cacheable inner conditions may hand back an
-			// evaluator shared on the entity.
+			// evaluator shared on the entity. A change of any inner evaluator updates this one.
 			var list = new List<ConditionEvaluator>();
 			foreach ( var cond in condition.InnerConditions )
 			{
-				list.Add( cond.CreateEvaluator2( GameEntity ) );
+				var evaluator = cond.CreateEvaluator2( GameEntity );
+				evaluator.ConditionStateChanged += ( sender, e ) => UpdateCondition();
+				list.Add( evaluator );
 			}
 
 			// This snapshot is fixed. Later changes to the condition's inner list are not

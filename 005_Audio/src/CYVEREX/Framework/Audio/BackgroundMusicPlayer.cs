@@ -194,8 +194,8 @@ namespace CYVEREX.Framework.Audio
             if (!MediaPlayer.GameHasControl) { return; }
 
             // If this Song is already the active one, playing or paused, it is not restarted and
-            // the looped flag is left as it was.
-            if (MediaPlayer.Queue != null && MediaPlayer.Queue.ActiveSong != null && MediaPlayer.Queue.ActiveSong == track) { return; }
+            // the looped flag is left as it was. A stopped song stays the active one, and plays again.
+            if (!IsStopped && MediaPlayer.Queue != null && MediaPlayer.Queue.ActiveSong != null && MediaPlayer.Queue.ActiveSong == track) { return; }
 
             try
             {
