@@ -5,6 +5,8 @@ namespace CYVEREX.Framework.Game
 
     using TalriTia.Net.Annotations;
 
+    using CYVEREX.Framework.Serialization;
+
     /// <summary>
     /// Loads, manages and saves the game data and the player data.
     /// </summary>
@@ -26,6 +28,23 @@ namespace CYVEREX.Framework.Game
         #endregion
 
         #region Public methods and operators
+
+        /// <summary>
+        /// Adds a data file that <see cref="Save" /> writes from now on.
+        /// </summary>
+        /// <param name="data">The data object to save.</param>
+        /// <param name="dataFileName">Name of the data file.</param>
+        void AddDataFile([NotNull] ISerializable data, [NotNull] String dataFileName);
+
+        /// <summary>
+        /// Loads a data file, or gives null when it was neither added nor saved before.
+        /// </summary>
+        /// <typeparam name="TData">The type of the data object.</typeparam>
+        /// <param name="dataFileName">Name of the data file.</param>
+        /// <returns>The data object, or null.</returns>
+        [CanBeNull]
+        TData LoadDataFile<TData>([NotNull] String dataFileName)
+            where TData : class, ISerializable, new();
 
         /// <summary>
         /// Loads the game data.

@@ -189,22 +189,22 @@ namespace Tests.Audio
 
             emitter.Play(plain);
             emitter.Play(spoken);
-            Assert.Equal(0.25f, this.VolumeOf(plain));
-            Assert.Equal(0.5f, this.VolumeOf(spoken));
+            Assert.Equal(0.25f, VolumeOf(this.container, plain));
+            Assert.Equal(0.5f, VolumeOf(this.container, spoken));
 
             effects.Volume = 0.75f;
-            Assert.Equal(0.75f, this.VolumeOf(plain));
+            Assert.Equal(0.75f, VolumeOf(this.container, plain));
             effects.Volume = float.NaN;
-            Assert.Equal(0.75f, this.VolumeOf(plain));
+            Assert.Equal(0.75f, VolumeOf(this.container, plain));
             effects.Volume = 3.0f;
-            Assert.Equal(1.0f, this.VolumeOf(plain));
+            Assert.Equal(1.0f, VolumeOf(this.container, plain));
 
             // A sound without a category follows the default one.
             this.audio.SoundEffectCategories.SetDefaultCategory("Voice");
-            Assert.Equal(0.5f, this.VolumeOf(plain));
+            Assert.Equal(0.5f, VolumeOf(this.container, plain));
             voice.Volume = 0.125f;
-            Assert.Equal(0.125f, this.VolumeOf(plain));
-            Assert.Equal(0.125f, this.VolumeOf(spoken));
+            Assert.Equal(0.125f, VolumeOf(this.container, plain));
+            Assert.Equal(0.125f, VolumeOf(this.container, spoken));
         }
 
         [Fact]
@@ -287,19 +287,20 @@ namespace Tests.Audio
             return sound;
         }
 
-        private float VolumeOf(Sound sound)
+        /// <summary>The volume the sound plays at, through the audio service the container holds.</summary>
+        internal static float VolumeOf(IInstanceResolver container, Sound sound)
         {
-            return this.PlayedInstances().Single(x => x.GetSound() == sound).GetSoundEffectInstance().Volume;
+            return PlayedInstances(container).Single(x => x.GetSound() == sound).GetSoundEffectInstance().Volume;
         }
 
         private List<SoundEffectInstance> EffectInstances()
         {
-            return this.PlayedInstances().Select(x => x.GetSoundEffectInstance()).ToList();
+            return PlayedInstances(this.container).Select(x => x.GetSoundEffectInstance()).ToList();
         }
 
-        private List<SoundInstance> PlayedInstances()
+        private static List<SoundInstance> PlayedInstances(IInstanceResolver container)
         {
-            var service = this.container.Resolve<AudioService>();
+            var service = container.Resolve<AudioService>();
             var field = typeof(AudioService).GetField("soundInstances", BindingFlags.Instance | BindingFlags.NonPublic);
             return (List<SoundInstance>)field.GetValue(service);
         }

@@ -7,18 +7,30 @@ using CYVEREX.Framework;
 using CYVEREX.Framework.Audio;
 using CYVEREX.Framework.DependencyInjection;
 using CYVEREX.Framework.Game;
+using CYVEREX.Framework.GamerServices;
+using CYVEREX.Framework.Hierarchy;
 using CYVEREX.Framework.Input;
 using CYVEREX.Framework.Render;
+using CYVEREX.Framework.Render.Assets;
+using CYVEREX.Framework.Render.Sprites;
+using CYVEREX.Framework.UI.Controls;
+using CYVEREX.Framework.UI.Managers;
+using CYVEREX.Framework.UI.Templates;
 using Dalvetra.TheTreasuresOfMontezuma.Gameplay;
 using Dalvetra.TheTreasuresOfMontezuma.Gameplay.GameData;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Tests.Audio;
+using Tests.Render;
 using Xunit;
 using MontezumaGame = Dalvetra.TheTreasuresOfMontezuma.Game;
 
 namespace Tests.Game
 {
     using GameData = CYVEREX.Framework.Game.GameData;
+    using Texture = CYVEREX.Framework.Render.Assets.Texture;
 
     /// <summary>
     /// The real game, started once for the whole class (<c>Game</c>'s constructor registers process-wide value comparers, so
@@ -80,8 +92,7 @@ namespace Tests.Game
             {
                 foreach (var step in new[] { "Update", "Draw" })
                 {
-                    var run = (Action<GameTime>)Delegate.CreateDelegate(
-                        typeof(Action<GameTime>), Game, typeof(MontezumaGame).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic));
+                    Action<GameTime> run = Step(step);
                     var logged = step == "Update" ? "GameUpdateError" : "GameRenderError";
                     int loggedBefore = Flurry.Count(logged);
 
@@ -145,6 +156,128 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheLeaderboardServicesGetTheirTopPagesAndPageThroughTheSimulatedBoard()
+        {
+            var container = Field<InstanceContainer>("container");
+            LeaderboardServiceBase[] services =
+                {
+                    container.Resolve<CampaignLeaderboardService>(), container.Resolve<ArcadeLeaderboardService>(), container.Resolve<EndlessLeaderboardService>()
+                };
+
+            // The simulated board holds 100 entries; rank r scores (100 - r) * 10.
+            foreach (LeaderboardServiceBase service in services)
+            {
+                service.GetTopRecordsPage();
+                Assert.Equal(ServiceState.Ready, service.State);
+                Assert.Equal(Enumerable.Range(0, 10).Select(rank => (100 - rank) * 10L), service.CurrentPageEntries.Select(e => e.Score));
+                Assert.False(service.CanPageUp);
+                Assert.True(service.CanPageDown);
+            }
+
+            LeaderboardServiceBase campaign = services[0];
+            for (int page = 1; page < 10; page++)
+            {
+                campaign.PageDown();
+                Assert.Equal((100 - page * 10) * 10L, campaign.CurrentPageEntries[0].Score);
+                Assert.True(campaign.CanPageUp);
+            }
+
+            Assert.False(campaign.CanPageDown);
+            campaign.PageUp();
+            Assert.Equal(200L, campaign.CurrentPageEntries[0].Score);
+            Assert.True(campaign.CanPageDown);
+        }
+
+        [Fact]
+        public void AnAwardedAchievementIsEarnedSynchronizesAndIsStillEarnedOverTheSavedGameData()
+        {
+            var service = Field<InstanceContainer>("container").Resolve<AchievementService>();
+            var confirmed = new List<string>();
+
+            service.AwardAchievement("Achievement1", (key, failed) => confirmed.Add(key + (failed ? " failed" : string.Empty)));
+            Assert.Equal(new[] { "Achievement1" }, confirmed);
+            Assert.Throws<InvalidOperationException>(() => service.AwardAchievement("Unknown", (key, failed) => confirmed.Add(key)));
+            Assert.Single(confirmed);
+            Assert.True(Earned(service)["Achievement1"]);
+            Assert.Equal(ServiceState.Ready, service.State);
+
+            using (var restarted = new AchievementService(
+                new GameDataManager<GameData, MontezumaPlayerData>(new InstanceContainer()), Field<GameStateManager>("gameStateManager")))
+            {
+                Dictionary<string, bool> earned = Earned(restarted);
+                Assert.True(earned["Achievement1"]);
+                Assert.Equal(3, earned.Count);
+            }
+        }
+
+        [Fact]
+        public void MessageBoxesQueuedOnTheGuideHelperAreShownOneAtATimeAsTheGameUpdates()
+        {
+            var guide = Field<InstanceContainer>("container").Resolve<IGuideHelper>();
+            var shown = new List<object>();
+            guide.ShowMessageBox("title", "text", new[] { "OK" }, (button, state) => shown.Add(state), MessageBoxIcon.None, 0, 1);
+            guide.ShowMessageBox("title", "text", new[] { "OK" }, (button, state) => shown.Add(state), MessageBoxIcon.None, 0, 2);
+
+            Step("Update")(new GameTime());
+            Assert.Equal(new object[] { 1 }, shown);
+            Step("Update")(new GameTime());
+            Assert.Equal(new object[] { 1, 2 }, shown);
+        }
+
+        [Fact]
+        public void TheClickSoundOfAButtonOfTheDefaultTemplatePlaysAtFullVolumeWhileNoneIsSaved()
+        {
+            var container = Field<InstanceContainer>("container");
+            var form = Field<GameScreenManager>("gameScreenManager").RootForm;
+            Assert.True(float.IsNaN(DataManager.GameData.SoundEffectsVolume));
+            Button button = new TextButtonTemplate { Text = "Play" }.Build(container);
+            form.AddChildren(button);
+            try
+            {
+                Game.RunOneFrame();
+                button.State = CommonVisualState.Down;
+
+                Sound click = button.Functionalities.OfType<SoundEmitter>().Single().SoundEffects.Single();
+                Assert.Equal(SoundState.Playing, click.State);
+                Assert.Equal(1.0f, AudioTests.VolumeOf(container, click));
+            }
+            finally
+            {
+                form.Children.Remove(button);
+            }
+        }
+
+        [Fact]
+        public void ASpriteRemovedFromTheSceneIsGoneFromTheScreenOnTheNextFrame()
+        {
+            var container = Field<InstanceContainer>("container");
+            var texture = new Texture2D(Game.GraphicsDevice, 10, 10);
+            texture.SetData(Enumerable.Repeat(Color.Red, 100).ToArray());
+            SpriteRenderer sprite = container.Resolve<SpriteRenderer, Texture>(container.Resolve<Texture, Texture2D>(texture));
+            sprite.LayerId = GameScreenManager.ScreenLayerId;
+            sprite.Position = new Vector2(100, 200);
+            var scene = (GameObject)Field<GameScreenManager>("gameScreenManager").RootForm.Parent;
+            var screen = new ScreenReader(Game);
+            Game.Components.Add(screen);
+            try
+            {
+                scene.Functionalities.Add(sprite);
+                Game.RunOneFrame();
+                Assert.Equal(new Rectangle(100, 200, 10, 10), screen.Pixels.Drawn(Color.Black));
+                Assert.Equal(100, screen.Pixels.Count(new Rectangle(100, 200, 10, 10), Color.Red));
+
+                scene.Functionalities.Remove(sprite);
+                Game.RunOneFrame();
+                Assert.Equal(Rectangle.Empty, screen.Pixels.Drawn(Color.Black));
+            }
+            finally
+            {
+                Game.Components.Remove(screen);
+                texture.Dispose();
+            }
+        }
+
+        [Fact]
         public void ExitsCleanlyAndTheGameDataItSavesLoadsBack()
         {
             float musicVolume = new Random().Next(1, 1000) / 1000f;
@@ -163,6 +296,21 @@ namespace Tests.Game
         private static GameDataManager<GameData, MontezumaPlayerData> DataManager
         {
             get { return Field<GameDataManager<GameData, MontezumaPlayerData>>("gameDataManager"); }
+        }
+
+        /// <summary>The game's own <c>Update</c> or <c>Draw</c>, one step of it without the frame around it.</summary>
+        private static Action<GameTime> Step(string name)
+        {
+            return (Action<GameTime>)Delegate.CreateDelegate(
+                typeof(Action<GameTime>), Game, typeof(MontezumaGame).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic));
+        }
+
+        /// <summary>Synchronizes the service's achievements and gives whether each is earned, by key.</summary>
+        private static Dictionary<string, bool> Earned(AchievementService service)
+        {
+            ICollection<AchievementInfo> achievements = null;
+            service.GetAchievements((list, failed) => achievements = failed ? null : list);
+            return achievements.ToDictionary(a => a.Key, a => a.IsEarned);
         }
 
         private static T Field<T>(string name)
@@ -196,6 +344,26 @@ namespace Tests.Game
                 {
                     throw new InvalidOperationException(step);
                 }
+            }
+        }
+
+        /// <summary>Reads the back buffer once the game's own drawing is done.</summary>
+        private sealed class ScreenReader : DrawableGameComponent
+        {
+            public ScreenReader(Microsoft.Xna.Framework.Game game)
+                : base(game)
+            {
+                this.DrawOrder = int.MaxValue;
+            }
+
+            public Pixels Pixels { get; private set; }
+
+            public override void Draw(GameTime gameTime)
+            {
+                PresentationParameters parameters = this.GraphicsDevice.PresentationParameters;
+                var data = new Color[parameters.BackBufferWidth * parameters.BackBufferHeight];
+                this.GraphicsDevice.GetBackBufferData(data);
+                this.Pixels = new Pixels(data, parameters.BackBufferWidth);
             }
         }
 

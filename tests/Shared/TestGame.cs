@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -39,6 +40,10 @@ namespace Tests
             {
                 if (instance == null)
                 {
+                    // Disposing the real game (its tests run first) shuts MonoGame's sound system down but leaves it
+                    // marked as started, so no sound effect could play again in this process: start it again.
+                    typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                        .GetMethod("EnsureInitialized").Invoke(null, null);
                     instance = new TestGame();
                     instance.RunOneFrame();
                 }

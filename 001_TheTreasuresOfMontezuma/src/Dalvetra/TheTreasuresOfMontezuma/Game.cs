@@ -222,6 +222,7 @@ namespace Dalvetra.TheTreasuresOfMontezuma
         {
             try
             {
+                this.GraphicsDevice.Clear(Color.Black);
                 base.Draw(gameTime);
                 // Resetting the count on a successful draw means only consecutive failures add up.
                 // For example, fail, fail, success, fail leaves the count at 1.
@@ -300,8 +301,8 @@ namespace Dalvetra.TheTreasuresOfMontezuma
         {
             try
             {
-                // The guide helper call exists only in WINDOWS_PHONE builds. It sits inside the
-                // try, so its errors count toward the three-failure limit.
+                // The guide helper call exists in WINDOWS_PHONE and WINDOWS builds. It sits inside
+                // the try, so its errors count toward the three-failure limit.
                 this.UpdateGuideHelper();
 
                 base.Update(gameTime);
@@ -371,6 +372,7 @@ namespace Dalvetra.TheTreasuresOfMontezuma
         /// Updates the guide helper.
         /// </summary>
         [Conditional("WINDOWS_PHONE")]
+        [Conditional("WINDOWS")]
         private void UpdateGuideHelper()
         {
             this.guideHelper.Update();

@@ -1,8 +1,10 @@
 namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
 {
     using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.GamerServices;
     using CYVEREX.Framework.Game;
     using CYVEREX.Framework.GamerServices;
+    using Dalvetra.TheTreasuresOfMontezuma.Gameplay.Resources;
     using TalriTia.Net.Annotations;
     using TalriTia.Net.Diagnostics;
 
@@ -22,6 +24,9 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
             : base(PlayerIndex.One, gameStateManager)
         {
             Validate.ArgumentNotNull(gameDataManager, "gameDataManager");
+
+            // Game mode 0: the Campaign mode, first in the order the game creates its leaderboards in.
+            this.Initialize(NameProvider.LeaderboardEntriesPerPage, 0, LeaderboardKey.BestScoreLifeTime);
         }
 
         #endregion

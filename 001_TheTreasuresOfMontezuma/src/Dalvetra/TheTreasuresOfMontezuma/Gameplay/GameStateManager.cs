@@ -3,6 +3,7 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
     using System;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.GamerServices;
+    using CYVEREX.Framework.Audio;
     using CYVEREX.Framework.DependencyInjection;
     using CYVEREX.Framework.Game;
     using Dalvetra.TheTreasuresOfMontezuma.Gameplay.GameData;
@@ -10,8 +11,8 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
     using TalriTia.Net.Diagnostics;
 
     /// <summary>
-    /// Manages the state of the game: loads the game data and the player data when the game starts
-    /// and saves them when it exits, and follows the trial state of the game.
+    /// Manages the state of the game: loads the game data and the player data when the game starts,
+    /// applies the saved volumes, saves the data when it exits, and follows the trial state of the game.
     /// </summary>
     public sealed class GameStateManager : GameComponent, IGameStateManager
     {
@@ -83,13 +84,19 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay
         #region Public methods
 
         /// <summary>
-        /// Loads the game data and the player data, then reads the trial state.
+        /// Loads the game data and the player data, applies the saved volumes, then reads the trial state.
         /// </summary>
         public override void Initialize()
         {
             this.gameDataManager = this.container.Resolve<GameDataManager<CYVEREX.Framework.Game.GameData, MontezumaPlayerData>>();
             this.gameDataManager.LoadGameData();
             this.gameDataManager.LoadPlayerData();
+
+            // The saved volumes reach the audio. A sound effects volume never set (NaN) plays the
+            // effects at full volume; a music volume never set leaves the music as it is.
+            float soundEffectsVolume = this.gameDataManager.GameData.SoundEffectsVolume;
+            this.container.Resolve<IAudioService>().SoundEffectCategories.DefaultCategory.Volume = float.IsNaN(soundEffectsVolume) ? 1.0f : soundEffectsVolume;
+            BackgroundMusicPlayer.Volume = this.gameDataManager.GameData.MusicVolume;
 
             this.UpdateIsInTrialMode();
 

@@ -1,7 +1,7 @@
 namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay.Resources
 {
     /// <summary>
-    /// Provides the fixed names the game is set up with.
+    /// Provides the fixed names and numbers the game is set up with.
     /// </summary>
     public static class NameProvider
     {
@@ -16,6 +16,11 @@ namespace Dalvetra.TheTreasuresOfMontezuma.Gameplay.Resources
         /// The content root: the folder of the game's <c>.xnb</c> files, beside the program.
         /// </summary>
         public const string RootDirectory = "Content";
+
+        /// <summary>
+        /// The number of entries on a page of each of the game's leaderboards.
+        /// </summary>
+        public const int LeaderboardEntriesPerPage = 10;
 
         #endregion
     }
