@@ -210,6 +210,25 @@ namespace CYVEREX.Framework.BoundingVolumes
         {
             return new Box(XboxBoundingBox.CreateFromPoints(points));
         }
+#else
+        /// <summary>
+        /// Creates a new Box from a list of points.
+        /// </summary>
+        /// <param name="points">The points.</param>
+        /// <returns>The newly creates instance.</returns>
+        [NotNull]
+        internal static Box CreateFromPoints([NotNull] IEnumerable<Vector3> points)
+        {
+            var min = new Vector3(float.MaxValue);
+            var max = new Vector3(float.MinValue);
+            foreach (var point in points)
+            {
+                min = Vector3.Min(min, point);
+                max = Vector3.Max(max, point);
+            }
+
+            return new Box(new XboxBoundingBox(min, max));
+        }
 #endif
 
         /// <summary>
