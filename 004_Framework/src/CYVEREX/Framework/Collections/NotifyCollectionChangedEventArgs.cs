@@ -170,7 +170,10 @@ public sealed class NotifyCollectionChangedEventArgs<TItem> : EventArgs
         _oldItems.Clear();
         SetNewStartingIndex(-1);
         SetOldStartingIndex(-1);
-        Pool.Push(this);
+        lock (Pool)
+        {
+            Pool.Push(this);
+        }
     }
 
     /// <summary>
@@ -212,9 +215,15 @@ public sealed class NotifyCollectionChangedEventArgs<TItem> : EventArgs
     }
 
     [NotNull]
-    private static NotifyCollectionChangedEventArgs<TItem> CreateInstance() => Pool.Count == 0
-                                                                                    ? new()
-                                                                                    : Pool.Pop();
+    private static NotifyCollectionChangedEventArgs<TItem> CreateInstance()
+    {
+        lock (Pool)
+        {
+            return Pool.Count == 0
+                       ? new()
+                       : Pool.Pop();
+        }
+    }
 
     private void InitializeNewItems(NotifyCollectionChangedAction action,
                                     [NotNull] IEnumerable<TItem> newItems,
