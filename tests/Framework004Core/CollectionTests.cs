@@ -36,8 +36,6 @@ namespace Tests.Framework004Core
                         "Add new=c@2 old=@-1",
                         "Remove new=@-1 old=a@0",
                         "Replace new=x@0 old=b@0",
-                        "Remove new=@-1 old=x@0",
-                        "Add new=x@1 old=@-1",
                         "Move new=x@1 old=x@0"
                     },
                 this.events);

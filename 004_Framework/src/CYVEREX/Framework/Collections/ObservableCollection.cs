@@ -376,10 +376,9 @@ public class ObservableCollection<T> : IEnumerable<T>, IList<T>, ICollection<T>,
 		// newIndex is applied after the removal. Moving 0 to 2 in [a,b,c] gives [b,c] and then
 		// [b,c,a].
 		T item = this[oldIndex];
-		// Listeners receive Remove, then Add, then Move for a single move. Overrides of RemoveAt
-		// and Insert also run.
-		RemoveAt(oldIndex);
-		Insert(newIndex, item);
+		// Listeners receive a single Move event for a single move.
+		_items.RemoveAt(oldIndex);
+		_items.Insert(newIndex, item);
 		OnCollectionChanged(NotifyCollectionChangedEventArgs<T>.CreateMove(item, newIndex, oldIndex));
 	}
 
