@@ -114,6 +114,23 @@ namespace Tests.Framework004Core
         }
 
         [Fact]
+        public void ABindingDisabledWhileItsCommandRoutesLeavesTheTreeWhenTheRouteEnds()
+        {
+            var sibling = new LoggingObject("sibling", this.log);
+            this.scene.Children.Add(sibling);
+            this.Trace(sibling, GameCommands.UpdateCommand);
+            this.Trace(this.a, GameCommands.UpdateCommand, p => sibling.GetCommandBinding(GameCommands.UpdateCommand).IsEnabled = false);
+            this.EnterGame();
+
+            GameCommands.UpdateCommand.Execute(this.scene, new GameTime());
+            Assert.Equal(new[] { "preview a", "executed a", "preview sibling", "executed sibling" }, this.log);
+
+            this.log.Clear();
+            GameCommands.UpdateCommand.Execute(this.scene, new GameTime());
+            Assert.Equal(new[] { "preview a", "executed a" }, this.log);
+        }
+
+        [Fact]
         public void WaterfallWithoutBindingOnTheTargetThrows()
         {
             this.EnterGame();

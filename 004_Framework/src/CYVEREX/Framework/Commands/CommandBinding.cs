@@ -199,7 +199,14 @@ namespace CYVEREX.Framework.Commands
 
                 // Enabling makes the binding active only if a handler is attached. Disabling
                 // removes it from the tree even while handlers remain.
-                RefreshActive();
+                if( ReferenceEquals( CommandManager.ExecutedCommand, routedCommand ) )
+                {
+                    Register();
+                }
+                else
+                {
+                    RefreshActive();
+                }
             }
         }
 
