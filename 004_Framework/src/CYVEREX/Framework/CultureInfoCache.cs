@@ -91,12 +91,15 @@ public static class CultureInfoCache
     else
     {
       var attribute = (NeutralResourcesLanguageAttribute) attributes[0];
-      neutralResourceCulture = new CultureInfo(attribute.CultureName);
+      if (cultureInfoCache.TryGetValue(attribute.CultureName, out neutralResourceCulture) == false)
+      {
+        neutralResourceCulture = new CultureInfo(attribute.CultureName);
+      }
     }
 
     // The invariant culture has no name and is kept out of the dictionary. GetCulture returns it
     // for null or empty names through the field instead.
-    if (string.IsNullOrEmpty(neutralResourceCulture.Name) == false)
+    if (string.IsNullOrEmpty(neutralResourceCulture.Name) == false && cultureInfoCache.ContainsKey(neutralResourceCulture.Name) == false)
     {
       cultureInfoCache.Add(neutralResourceCulture.Name, neutralResourceCulture);
     }
