@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 using TalriTia.Net.Annotations;
 using Microsoft.Xna.Framework;
 using CYVEREX.Framework.Hierarchy;
@@ -42,8 +43,8 @@ namespace CYVEREX.Framework
 
         public static explicit operator MovableObject([NotNull] GameObject gameObject)
         {
-            // Each cast builds a new wrapper, and each wrapper subscribes to the evaluator again.
-            return CreateMovableObject(gameObject);
+            // Each game object gets one wrapper, which is reused by later casts.
+            return movableObjects.GetValue(gameObject, CreateMovableObject);
         }
         
         /// <summary>
@@ -124,6 +125,8 @@ namespace CYVEREX.Framework
         {
             attitude = (Attitude)e.NewFunctionality;
         }
+
+        private static readonly ConditionalWeakTable<GameObject, MovableObject> movableObjects = new ConditionalWeakTable<GameObject, MovableObject>();
 
         private readonly FunctionalityExistsConditionEvaluator conditionEvaluator;
         private Attitude attitude;
