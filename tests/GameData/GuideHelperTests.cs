@@ -26,11 +26,9 @@ namespace Tests.GameData
             Assert.Equal(new[] { "box s1 ", "keys s2 " }, calls);
             Assert.False(helper.IsVisible);
 
-            // The closed box counts as Yes: in trial the marketplace is queued next.
+            // A box closed without a button is not Yes, so no marketplace is queued after it.
             helper.Update();
             Assert.Equal(new[] { "box s1 ", "keys s2 ", "update" }, calls);
-            helper.Update();
-            Assert.True(helper.IsVisible);
             helper.Update();
             Assert.False(helper.IsVisible);
         }

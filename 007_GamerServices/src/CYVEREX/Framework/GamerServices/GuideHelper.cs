@@ -329,9 +329,9 @@ namespace CYVEREX.Framework.GamerServices
 				action();
 			}
 
-			// Only button 0 (Yes) goes on to the store. A null result also reads as 0 here, so
-			// dismissing the box acts like Yes.
-			if (result.GetValueOrDefault() != 0)
+			// Only button 0 (Yes) goes on to the store. A null result, from dismissing the box,
+			// does not.
+			if (result != 0)
 				return;
 
 			// In trial mode the Guide's marketplace is queued and opens on a later Update.
