@@ -478,7 +478,7 @@ namespace CYVEREX.Framework.GamerServices
                 return false;
             }
 
-            if (newPageIndex + this.entriesPerPage > this.entriesCache.Count)
+            if (newPageIndex + this.entriesPerPage <= this.entriesCache.Count)
             {
                 return true;
             }
