@@ -138,6 +138,7 @@ namespace CYVEREX.Framework.Input.Gestures
                 if (this.touchLocationState.State == XnaTouchLocationState.Pressed)
                 {
                     this.gestureLocked = false;
+                    this.currentDrag = 0;
                 }
 
                 // Zeroing the delta stops non-movement frames from reporting the last drag again.
