@@ -136,9 +136,12 @@ namespace CYVEREX.Framework.Input
             bool updated = false;
             var delta = new Vector2(0,0);
             var delta2 = new Vector2(0, 0);
-            // With no gestures enabled, the previously stored sample is left unchanged.
+            // With no gestures enabled, the stored sample is cleared to an empty sample.
             if (TouchPanel.EnabledGestures == GestureType.None)
+            {
+                UpdateGestureState(new GestureSample());
                 return;
+            }
             // This drains the whole queue so that gestures do not build up across frames.
             while (TouchPanel.IsGestureAvailable)
             {
