@@ -113,7 +113,7 @@ namespace CYVEREX.Framework.Render.Content
         {
             binaryWriter.Write(DefaultStateName);
             WriteStates(States, binaryWriter);
-            binaryWriter.Write(TextureSheetFileName);
+            binaryWriter.Write(TextureSheetFileName ?? string.Empty);
         }
 
         public void Deserialize([NotNull] BinaryReader binaryReader)
