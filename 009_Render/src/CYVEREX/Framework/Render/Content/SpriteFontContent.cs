@@ -205,7 +205,7 @@ namespace CYVEREX.Framework.Render.Content
         {
             binaryWriter.Write(CharacterSpacing);
             WriteNullableCharacter(DefaultCharacter, binaryWriter);
-            binaryWriter.Write(DefaultCharacterString);
+            binaryWriter.Write(DefaultCharacterString ?? string.Empty);
             binaryWriter.Write(LineSpacing);
             binaryWriter.Write(SpaceCharacterSize);
             binaryWriter.Write(SpriteFileName);
