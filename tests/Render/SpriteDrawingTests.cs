@@ -97,6 +97,33 @@ namespace Tests.Render
         }
 
         [Fact]
+        public void NineGridFrameReachedFromAOneQuadFrameDrawsAllItsCellsAlsoWhenRotated()
+        {
+            using (var fixture = new RenderFixture())
+            {
+                fixture.WriteTexture("Bands", 4, 8, Color.Red, Color.Lime, Color.Blue, Color.White);
+                SpriteData data = Sprite(16, 8, "Bands");
+                data.States[0].Frames.Add(new SpriteFrameData { SourceRectangle = new Rectangle(0, 0, 16, 8), NineGridRectangle = new Rectangle(4, 2, 8, 4) });
+                var renderer = new SpriteRenderer(fixture.SpriteFactory.CreateSprite(data)) { LayerId = RenderFixture.LayerId, Position = new Vector2(100, 100) };
+                fixture.Scene.Functionalities.Add(renderer);
+                fixture.Draw();
+
+                renderer.CurrentFrame = 1;
+                Pixels drawn = fixture.Draw();
+
+                Assert.Equal(new Rectangle(100, 100, 16, 8), drawn.Drawn(RenderFixture.Background));
+                Assert.Equal(32, drawn.Count(new Rectangle(112, 100, 4, 8), Color.White));
+
+                // Half a turn about its position draws it upside down to the left of and above it.
+                renderer.Rotation = MathHelper.Pi;
+                drawn = fixture.Draw();
+
+                Assert.Equal(new Rectangle(84, 92, 16, 8), drawn.Drawn(RenderFixture.Background));
+                Assert.Equal(32, drawn.Count(new Rectangle(84, 92, 4, 8), Color.White));
+            }
+        }
+
+        [Fact]
         public void SelectingAStateOfAnotherSpriteIsRefused()
         {
             using (var fixture = new RenderFixture())

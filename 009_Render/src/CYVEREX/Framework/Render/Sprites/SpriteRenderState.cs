@@ -1556,11 +1556,16 @@ namespace CYVEREX.Framework.Render.Sprites
             }
             else
             {
+                int previousLength = _vertices.Length;
                 _vertices = UpdateVertexBuffer();
+                if (_vertices.Length != previousLength)
+                {
+                    _hasVertexColorChanged = true;
+                }
             }
 
-            // Any frame change rewrites positions and texture coordinates in full. Colors are not
-            // flagged here.
+            // Any frame change rewrites positions and texture coordinates in full. Colors are
+            // flagged only when the buffer grew.
             _hasVerticesChanged = true;
             _hasVertexTextureCoordinatesChanged = true;
 
@@ -1678,9 +1683,9 @@ namespace CYVEREX.Framework.Render.Sprites
             // the stretched middle height plus Value8, so the points land on the row below the
             // middle. corners.W now takes the bottom row's value.
             corners.W = nineGrid.Value1;
-            double shiftedY = originY + stretchedHeight;
+            double shiftedY = originY + stretchedHeight + nineGrid.Value8;
             ex = originX*cx + shiftedY*sy + positionX;
-            ey = originX*sx + shiftedY*cy + positionY + nineGrid.Value8;
+            ey = originX*sx + shiftedY*cy + positionY;
 
             SetVerticesPosition(ref _vertices[startIndex + 7], ref _vertices[startIndex + 8],
                 corners.X, corners.Y, cx, sx, sy, cy, ex, ey);
@@ -1695,8 +1700,8 @@ namespace CYVEREX.Framework.Render.Sprites
             // and corners.Z and corners.W are reloaded for the right column's top cell.
             corners.Z = nineGrid.Value7;
             corners.W = nineGrid.Value8;
-            double shiftedX = originX + stretchedWidth;
-            ex = shiftedX*cx + originY*sy + positionX + nineGrid.Value4;
+            double shiftedX = originX + stretchedWidth + nineGrid.Value4;
+            ex = shiftedX*cx + originY*sy + positionX;
             ey = shiftedX*sx + originY*cy + positionY;
 
             SetVerticesPosition(ref _vertices[startIndex + 13], ref _vertices[startIndex + 24],
@@ -1710,8 +1715,8 @@ namespace CYVEREX.Framework.Render.Sprites
 
             // Last band: both shifts combined, for the bottom-right cell.
             corners.W = nineGrid.Value1;
-            ex = shiftedX*cx + shiftedY*sy + positionX + nineGrid.Value4;
-            ey = shiftedX*sx + shiftedY*cy + positionY + nineGrid.Value8;
+            ex = shiftedX*cx + shiftedY*sy + positionX;
+            ey = shiftedX*sx + shiftedY*cy + positionY;
 
             SetVerticesPosition(ref _vertices[startIndex + 18], ref _vertices[startIndex + 21],
                 ref _vertices[startIndex + 31], ref _vertices[startIndex + 32],
