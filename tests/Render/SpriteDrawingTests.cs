@@ -158,6 +158,12 @@ namespace Tests.Render
 
                 Assert.Equal(16, drawn.Count(new Rectangle(10, 10, 4, 4), Color.Red));
                 Assert.Equal(16, drawn.Count(new Rectangle(20, 10, 4, 4), Color.Green));
+
+                // A state set by itself is named too, so its name can bring the other one back.
+                second.CurrentState = second.States[0];
+                Assert.Equal(16, fixture.Draw().Count(new Rectangle(20, 10, 4, 4), Color.Red));
+                second.CurrentStateName = "Green";
+                Assert.Equal(16, fixture.Draw().Count(new Rectangle(20, 10, 4, 4), Color.Green));
             }
         }
 

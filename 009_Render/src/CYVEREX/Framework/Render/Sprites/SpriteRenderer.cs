@@ -108,6 +108,7 @@ namespace CYVEREX.Framework.Render.Sprites
 
                 spriteRenderState.SetState(value);
                 UpdateEffects();
+                currentStateName.Value = value.Name;
             }
         }
 
