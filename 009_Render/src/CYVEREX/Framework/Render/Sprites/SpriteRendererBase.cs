@@ -194,7 +194,7 @@ namespace CYVEREX.Framework.Render.Sprites
 
         public float Opacity
         {
-            get { return opacityPropertyValue; }
+            get { return opacityPropertyValue.Value; }
             set { opacityPropertyValue.Value = value; }
         }
 
