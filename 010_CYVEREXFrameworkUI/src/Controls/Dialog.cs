@@ -43,6 +43,11 @@ namespace CYVEREX.Framework.UI.Controls
 
 		public void Close()
 		{
+			if (!myShowModalState)
+			{
+				return;
+			}
+
 			// State is cleared before Closed fires, so handlers already see IsShown as false.
 			myShowModalState = false;
 			Visibility = false;
@@ -55,8 +60,9 @@ namespace CYVEREX.Framework.UI.Controls
 			// The result action runs once, after Closed, then is dropped until the next ShowModal.
 			if (myActionOnResult != null)
 			{
-				myActionOnResult();
+				Action actionOnResult = myActionOnResult;
 				myActionOnResult = null;
+				actionOnResult();
 			}
 		}
 
