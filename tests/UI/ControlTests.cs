@@ -233,6 +233,27 @@ namespace Tests.UI
 
             Assert.Equal(1, formClicks);
             Assert.Equal(2, dialogClicks);
+
+            // So do two of them: the form itself gets none of it.
+            Dialog secondDialog = this.host.Add(new Dialog { Visibility = false }, 0, 0);
+            this.host.Render.Scene.Children.Remove(this.host.Form);
+            secondDialog.ShowModal(null, null);
+            this.host.Render.Scene.Children.Add(this.host.Form);
+            this.host.Frame();
+            this.host.Click(20, 20);
+            secondDialog.Close();
+
+            // A result action may show the dialog again with its own result action; closing a closed dialog does nothing.
+            dialog.Close();
+            dialog.ShowModal(null, () => dialog.ShowModal(null, () => closed++));
+            dialog.Close();
+            dialog.Close();
+            dialog.Close();
+            this.host.Frame();
+            this.host.Click(20, 20);
+
+            Assert.Equal(2, closed);
+            Assert.Equal(2, formClicks);
         }
 
         [Fact]

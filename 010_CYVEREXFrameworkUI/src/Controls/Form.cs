@@ -77,9 +77,9 @@ namespace CYVEREX.Framework.UI.Controls
 
 			if (myActiveDialogs.Count > 0)
 			{
-				// The top one is popped so OnDialogShow can move the listener to it and push it
-				// back.
-				OnDialogShow(myActiveDialogs.Pop(), EventArgs.Empty);
+				// The form's own listener is moved to the top one, which stays on the stack.
+				InputManager.RemoveInputListener(PlayerIndex, this, this);
+				InputManager.AddInputListener(PlayerIndex, this, myActiveDialogs.Peek());
 			}
 		}
 
