@@ -41,6 +41,9 @@ namespace Tests.UI
             this.host.Add(button, 100, 200, 80, 40);
             Sound sound = button.Functionalities.OfType<SoundEmitter>().Single().SoundEffects.Single();
 
+            // Sized to its text, it is at least as big as its label and padding.
+            Assert.Equal(button.Children.OfType<Label>().Single().Size + new Vector2(40, 20), button.MinSize);
+
             Assert.Equal(StateColour(CommonVisualState.Normal), this.host.Frame()[120, 204]);
 
             this.host.MoveTo(170, 235);

@@ -180,7 +180,7 @@ namespace CYVEREX.Framework.UI.Templates
                 button.VerticalAlignment = Alignment.Stretch;
             }
 
-            // The bindings below use these same four values negated. Change them together.
+            // The bindings below add or take off these same four values. Change them together.
             button.Padding = new Thickness(20, 10, 20, 10);
 
             var label = new LabelTemplate
@@ -202,7 +202,7 @@ namespace CYVEREX.Framework.UI.Templates
             if (this.IsAutoSized)
             {
                 // Bind button MinSize to label Size and apply its padding
-                button.SetBinding(Control.MinSizeProperty, label, Control.SizeProperty, x => Measurement.Extend(x, new Thickness(-20, -10, -20, -10)));
+                button.SetBinding(Control.MinSizeProperty, label, Control.SizeProperty, x => Measurement.Extend(x, new Thickness(20, 10, 20, 10)));
             }
             else
             {
