@@ -9,7 +9,7 @@ namespace CYVEREX.Framework.Render.Sprites
 {
     /// <inheritdoc />
     [UsedImplicitly]
-    public sealed class LambdaSpriteParticleSystem<TParticleRenderState> : ISpriteParticleSystem, IDisposable
+    public sealed partial class LambdaSpriteParticleSystem<TParticleRenderState> : ISpriteParticleSystem, IDisposable
         where TParticleRenderState : SpriteRenderState
     {
         /// <summary>

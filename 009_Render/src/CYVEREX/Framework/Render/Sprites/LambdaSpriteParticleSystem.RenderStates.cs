@@ -9,7 +9,6 @@ namespace CYVEREX.Framework.Render.Sprites
 	/// <summary>
 	/// Lambda表达式粒子系统
 	/// </summary>
-	[UsedImplicitly]
 	public sealed partial class LambdaSpriteParticleSystem<TParticleRenderState> : ISpriteParticleSystem
 		where TParticleRenderState : SpriteRenderState					 
 	{
