@@ -53,7 +53,7 @@ namespace CYVEREX.Framework.Input
 		{
 			// Only GamepadKeyGesture is monitored, against this device's button state. Any other
 			// gesture type throws NotSupportedException.
-			GamepadKeyGesture gamepadKeyGesture = (object) gesture as GamepadKeyGesture;
+			GamepadKeyGesture gamepadKeyGesture = gesture as GamepadKeyGesture;
 			if (gamepadKeyGesture != null)
 			{
 				return new KeyGestureMonitor<Buttons> (gamepadKeyGesture, keysState);

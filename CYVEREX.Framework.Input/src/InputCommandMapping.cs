@@ -23,7 +23,7 @@ namespace CYVEREX.Framework.Input
 
         private readonly Func<TCommandParameter> getCommandParameterFunction;
         private readonly TInputGesture inputGesture;
-        private int instances;
+        private int usageCount;
         private InputGestureMonitor inputGestureMonitor;
         private RoutedCommand<TCommandParameter> routedCommand;
 
@@ -78,7 +78,7 @@ namespace CYVEREX.Framework.Input
         {
             get
             {
-                return this.instances == 0;
+                return this.usageCount == 0;
             }
         }
 
@@ -113,9 +113,9 @@ namespace CYVEREX.Framework.Input
         /// </summary>
         public void DecrementUsage()
         {
-            if (this.instances > 0)
+            if (this.usageCount > 0)
             {
-                this.instances--;
+                this.usageCount--;
             }
             else
             {
@@ -126,7 +126,7 @@ namespace CYVEREX.Framework.Input
 
         public void IncrementUsage()
         {
-            this.instances++;
+            this.usageCount++;
         }
 
         public void RemoveGestureMonitor()

@@ -108,10 +108,10 @@ namespace CYVEREX.Framework.Input
                 return new TouchLocationGestureMonitor(touchLocationGesture, (TouchLocationState)axisState);
             }
 
-            TouchGesture touchGestue = gesture as TouchGesture;
-            if (touchGestue != null)
+            TouchGesture touchGesture = gesture as TouchGesture;
+            if (touchGesture != null)
             {
-                return new TouchGestureMonitor(touchGestue, this);
+                return new TouchGestureMonitor(touchGesture, this);
             }
 
             TouchDragGesture touchDragGesture = gesture as TouchDragGesture;
@@ -134,8 +134,8 @@ namespace CYVEREX.Framework.Input
 
             GestureSample sample = new GestureSample();
             bool updated = false;
-            var delta = new Vector2(0,0);
-            var delta2 = new Vector2(0, 0);
+            var delta = Vector2.Zero;
+            var delta2 = Vector2.Zero;
             // With no gestures enabled, the stored sample is cleared to an empty sample.
             if (TouchPanel.EnabledGestures == GestureType.None)
             {

@@ -59,13 +59,13 @@ namespace CYVEREX.Framework.Input.Gestures
 		{
 			// Two nulls are equal and a single null is not. Only two non-null gestures reach the
 			// hash comparison.
-			bool flag = ReferenceEquals(null, left);
-			bool flag2 = ReferenceEquals(null, right);
-			if (flag && flag2)
+			bool leftIsNull = ReferenceEquals(null, left);
+			bool rightIsNull = ReferenceEquals(null, right);
+			if (leftIsNull && rightIsNull)
 			{
 				return true;
 			}
-			if (flag || flag2)
+			if (leftIsNull || rightIsNull)
 			{
 				return false;
 			}

@@ -138,9 +138,9 @@ namespace CYVEREX.Framework.Input.Gestures
 		/// The current cursor position becomes the reference point for the next delta. For example,
 		/// last (10,10) and now (14,7) give a delta of (4,-3).
 		/// </summary>
-		internal void RecordDrag(Vector2 startingPoint, Vector2 delta)
+		internal void RecordDrag(Vector2 position, Vector2 delta)
 		{
-			this.SetLastPosition(startingPoint);
+			this.SetLastPosition(position);
 			this.SetDelta(delta);
 		}
 	}

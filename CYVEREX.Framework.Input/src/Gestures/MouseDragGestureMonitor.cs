@@ -47,17 +47,16 @@ namespace CYVEREX.Framework.Input.Gestures
 				{
 					// Delta is updated before recognition is checked, so it stays current even
 					// while the drag is not yet recognized.
-					Vector2 vector = this.gesture.GetLastPosition();
-					this.gesture.RecordDrag(this.cursorState.CurrentValue, this.cursorState.CurrentValue - vector);
+					this.gesture.RecordDrag(this.cursorState.CurrentValue, this.cursorState.CurrentValue - this.gesture.GetLastPosition());
 					if (!this.isDragRecognized)
 					{
 						// Offset is measured from the press point, so slow movement accumulates.
 						// With MoveAny and MinimumOffset 5, (3,4) has length 5 and fails, while
 						// (3,5) passes.
-						Vector2 vector2 = this.cursorState.CurrentValue - this.gesture.StartingPoint;
+						Vector2 offset = this.cursorState.CurrentValue - this.gesture.StartingPoint;
 						if (this.gesture.GestureType == AxisGestureType.MoveAny)
 						{
-							if ((double)vector2.Length () > (double)this.gesture.MinimumOffset)
+							if ((double)offset.Length () > (double)this.gesture.MinimumOffset)
 							{
 								this.isDragRecognized = true;
 							}
@@ -68,21 +67,21 @@ namespace CYVEREX.Framework.Input.Gestures
 							// exceed the other axis. With MoveRight and MinimumOffset 5, (8,3)
 							// passes and (8,9) fails. This is re-tested every update until it
 							// passes.
-							float num3 = Math.Abs(vector2.X);
-							float num4 = Math.Abs(vector2.Y);
+							float absOffsetX = Math.Abs(offset.X);
+							float absOffsetY = Math.Abs(offset.Y);
 							switch (this.gesture.GestureType)
 							{
 							case AxisGestureType.MoveUp:
-								this.isDragRecognized = ((double)vector2.Y < 0.0 && (double)num4 > (double)this.gesture.MinimumOffset && (double)num4 > (double)num3);
+								this.isDragRecognized = ((double)offset.Y < 0.0 && (double)absOffsetY > (double)this.gesture.MinimumOffset && (double)absOffsetY > (double)absOffsetX);
 								break;
 							case AxisGestureType.MoveDown:
-								this.isDragRecognized = ((double)vector2.Y > 0.0 && (double)num4 > (double)this.gesture.MinimumOffset && (double)num4 > (double)num3);
+								this.isDragRecognized = ((double)offset.Y > 0.0 && (double)absOffsetY > (double)this.gesture.MinimumOffset && (double)absOffsetY > (double)absOffsetX);
 								break;
 							case AxisGestureType.MoveLeft:
-								this.isDragRecognized = ((double)vector2.X < 0.0 && (double)num3 > (double)this.gesture.MinimumOffset && (double)num3 > (double)num4);
+								this.isDragRecognized = ((double)offset.X < 0.0 && (double)absOffsetX > (double)this.gesture.MinimumOffset && (double)absOffsetX > (double)absOffsetY);
 								break;
 							case AxisGestureType.MoveRight:
-								this.isDragRecognized = ((double)vector2.X > 0.0 && (double)num3 > (double)this.gesture.MinimumOffset && (double)num3 > (double)num4);
+								this.isDragRecognized = ((double)offset.X > 0.0 && (double)absOffsetX > (double)this.gesture.MinimumOffset && (double)absOffsetX > (double)absOffsetY);
 								break;
 							}
 						}
@@ -103,7 +102,7 @@ namespace CYVEREX.Framework.Input.Gestures
 				if (this.keysState.IsKeyDown(this.gesture.MouseKey))
 				{
 					this.isDragging = true;
-					this.gesture.RecordDrag(this.cursorState.CurrentValue, new Vector2 (0f, 0f));
+					this.gesture.RecordDrag(this.cursorState.CurrentValue, Vector2.Zero);
 					this.gesture.StartingPoint = this.cursorState.CurrentValue;
 					isExecuted = true;
 				}

@@ -42,8 +42,7 @@ namespace CYVEREX.Framework.Input.States
             // The device may not have updated yet, in which case this is its default state.
             var mouseState = this.mouseDevice.CurrentState;
 
-            float x = mouseState.X;
-            Vector2 newValue = new Vector2(x, mouseState.Y);
+            Vector2 newValue = new Vector2(mouseState.X, mouseState.Y);
             this.currentValue = newValue;
             // Previous equals current, so HasChanged is false until the first real movement.
             this.previousValue = newValue;
@@ -114,8 +113,7 @@ namespace CYVEREX.Framework.Input.States
             // The old position must be saved before the new read overwrites it.
             this.previousValue = this.currentValue;
 
-            float x = this.mouseDevice.CurrentState.X;
-            this.currentValue = new Vector2(x, this.mouseDevice.CurrentState.Y);
+            this.currentValue = new Vector2(this.mouseDevice.CurrentState.X, this.mouseDevice.CurrentState.Y);
 
             // Ticks are zero on the very first update. Resetting previous gives a zero delta
             // instead of a jump from the start value.
@@ -143,8 +141,7 @@ namespace CYVEREX.Framework.Input.States
             viewport.Y = 0;
             // Contains treats 0 <= x < Width and 0 <= y < Height as inside. The int casts
             // truncate, so -0.5 counts as 0.
-            bool contains = viewport.Contains((int)this.currentValue.X, (int)this.currentValue.Y);
-            if (!contains)
+            if (!viewport.Contains((int)this.currentValue.X, (int)this.currentValue.Y))
             {
                 if (this.StopOnWindowBorders)
                 {

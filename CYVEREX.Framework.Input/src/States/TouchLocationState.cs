@@ -29,7 +29,7 @@ namespace CYVEREX.Framework.Input.States
         private Vector2 previousValue;
 
         // The touch location state of the previous update.
-        private XnaTouchLocationState currentState;
+        private XnaTouchLocationState previousState;
 
         internal TouchLocationState([NotNull] TouchPanelDevice touchPanel, int id)
         {
@@ -82,7 +82,7 @@ namespace CYVEREX.Framework.Input.States
             // A state differing from the previous update always counts as a change. An unchanged
             // state counts only while Moved: Pressed then Pressed gives false, Moved then Moved
             // gives true.
-            if (this.touchLocation.State == this.currentState)
+            if (this.touchLocation.State == this.previousState)
             {
                 return this.touchLocation.State == XnaTouchLocationState.Moved;
             }
@@ -98,7 +98,7 @@ namespace CYVEREX.Framework.Input.States
         {
             // Records the state from the previous update before touchLocation is replaced.
             // HasChanged compares against it.
-            this.currentState = this.touchLocation.State;
+            this.previousState = this.touchLocation.State;
 
             // With fewer touches than id, position, delta and location keep their last values.
             if (this.id >= this.touchPanel.CurrentState.Count)
