@@ -34,7 +34,7 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 		{
 			// True while entries remain past the current page, e.g. 25 entries, offset 10, page 10
 			// gives 25 - 20 = 5 > 0.
-			return _replies.Count - (_offset + _pageSize) > 0;
+			return _entries.Count - (_offset + _pageSize) > 0;
 		}
 	}
 	public bool CanPageUp
@@ -53,27 +53,27 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 		// This centres the page on the player's rank, or starts at 0 without one. Example: rank
 		// 12, page 10 gives start 7; with 15 entries, 7 + 10 > 15, so start becomes 15 - 10 = 5.
 		int halfPageSize = pageSize / 2;
-		int rank = 0;
+		int start = 0;
 		if(_rank != null) {
-			rank = _rank.Value - halfPageSize;
+			start = _rank.Value - halfPageSize;
 		}
-		if(rank < 0) {
-			rank = 0;
+		if(start < 0) {
+			start = 0;
 		}
 		// With fewer entries than a page, the page shrinks to the entry count and the start ends
 		// at 0.
-		if(pageSize > _replies.Count) {
-			pageSize = _replies.Count;
+		if(pageSize > _entries.Count) {
+			pageSize = _entries.Count;
 		}
-		if(pageSize + rank > _replies.Count) {
-			rank = _replies.Count - pageSize;
+		if(pageSize + start > _entries.Count) {
+			start = _entries.Count - pageSize;
 		}
-		_offset = rank;
+		_offset = start;
 		// The closure is stored in _action and runs through ExecutePendingAction. In delayed mode
 		// a later request overwrites any action that has not run yet.
 		_action = () => {
 			// ToList copies the entries when the action runs, not when it is created.
-			var rankings = new LeaderboardReader(_replies.ToList().GetRange(rank, pageSize));
+			var rankings = new LeaderboardReader(_entries.ToList().GetRange(start, pageSize));
 			callback(rankings);
 		};
 
@@ -85,12 +85,12 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 	{
 		// The unclamped size is kept as the paging step.
 		_pageSize = maxCount;
-		if(maxCount > _replies.Count) {
-			maxCount = _replies.Count;
+		if(maxCount > _entries.Count) {
+			maxCount = _entries.Count;
 		}
 		_offset = 0;
 		_action = () => {
-			var rankings = new LeaderboardReader(_replies.ToList().GetRange(0, maxCount));
+			var rankings = new LeaderboardReader(_entries.ToList().GetRange(0, maxCount));
 			callback(rankings);
 		};
 
@@ -105,14 +105,14 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 		_offset += _pageSize;
 		int count = _pageSize;
 
-		if(_replies.Count - _offset < _pageSize) {
-			count = _replies.Count - _offset;
+		if(_entries.Count - _offset < _pageSize) {
+			count = _entries.Count - _offset;
 		}
 
 		// The closure reads the _offset field when it runs, so a paging call made before it runs
 		// shifts the range.
 		_action = () => {
-			var reader = new LeaderboardReader(_replies.ToList().GetRange(_offset, count));
+			var reader = new LeaderboardReader(_entries.ToList().GetRange(_offset, count));
 			callback(reader);
 		};
 
@@ -133,7 +133,7 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 		}
 
 		_action = () => {
-			var reader = new LeaderboardReader(_replies.ToList().GetRange(_offset, count));
+			var reader = new LeaderboardReader(_entries.ToList().GetRange(_offset, count));
 			callback(reader);
 		};
 
@@ -147,17 +147,17 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 	public void UpdateLeaderboard(long score, LeaderboardOutcome outcome)
 	{
 		var entry = new LeaderboardEntry { GamerName = GamerServicesResources.GamerName, Score = score, IsCurrentGamerEntry = true };
-		var previous = _replies.Find(e => e.IsCurrentGamerEntry);
+		var previous = _entries.Find(e => e.IsCurrentGamerEntry);
 		if(previous != null) {
 			if(previous.Score >= score) {
 				return;
 			}
 			entry.GamerName = previous.GamerName;
-			_replies.Remove(previous);
+			_entries.Remove(previous);
 		}
-		int index = _replies.FindIndex(e => e.Score < score);
-		_rank = index < 0 ? _replies.Count : index;
-		_replies.Insert(_rank.Value, entry);
+		int index = _entries.FindIndex(e => e.Score < score);
+		_rank = index < 0 ? _entries.Count : index;
+		_entries.Insert(_rank.Value, entry);
 	}
 
 	#region 字段
@@ -200,7 +200,7 @@ internal sealed partial class PagedLeaderboardProvider : ILeaderboardDataProvide
 	/// <summary>
 	/// 排行榜条目。
 	/// </summary>
-	private readonly List<LeaderboardEntry> _replies = new List<LeaderboardEntry>();
+	private readonly List<LeaderboardEntry> _entries = new List<LeaderboardEntry>();
 
 	#endregion
 }

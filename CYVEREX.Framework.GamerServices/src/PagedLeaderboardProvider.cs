@@ -61,14 +61,14 @@ internal sealed partial class PagedLeaderboardProvider
 	/// </summary>
 	private void Initialize()
 	{
-		_replies.Clear();
+		_entries.Clear();
 		for(int i = 0; i < _maxEntries; i++) {
 			var entry = new LeaderboardEntry {
 				GamerName = GamerServicesResources.GamerName + " " + (i + 1).ToString(CultureInfo.InvariantCulture),
 				Score = (_maxEntries - i) * 10L,
 				IsCurrentGamerEntry = i == _rank
 			};
-			_replies.Add(entry);
+			_entries.Add(entry);
 		}
 	}
 }

@@ -16,10 +16,10 @@ namespace CYVEREX.Framework.GamerServices
 	{
 		/// <summary>
 		/// Holds MarketplaceRequest, MessageBoxRequest and KeyboardInputRequest objects in arrival
-		/// order. Callers and Update share it, so every access is under lock1.
+		/// order. Callers and Update share it, so every access is under syncRoot.
 		/// </summary>
 		private readonly Queue<object> queue = new Queue<object>();
-		private readonly object lock1 = new object();
+		private readonly object syncRoot = new object();
 		/// <summary>
 		/// The request being shown, or null when none is. For a marketplace request it stays set
 		/// until Update sees the Guide closed and the queue empty.
@@ -36,7 +36,7 @@ namespace CYVEREX.Framework.GamerServices
 		}
 
 		/// <summary>
-		/// Called only while lock1 is held. IsVisible reads the field without the lock.
+		/// Called only while syncRoot is held. IsVisible reads the field without the lock.
 		/// </summary>
 		private void SetIsVisible(bool value)
 		{
@@ -52,7 +52,7 @@ namespace CYVEREX.Framework.GamerServices
 		public void ShowMarketplace()
 		{
 			// Requests are queued whatever IsVisible says and shown one by one in order.
-			lock (lock1)
+			lock (syncRoot)
 			{
 				queue.Enqueue(new MarketplaceRequest());
 			}
@@ -146,7 +146,7 @@ namespace CYVEREX.Framework.GamerServices
 				MessageBoxIcon = messageBoxIcon,
 				FocusButton = focusButton
 			};
-			lock (lock1)
+			lock (syncRoot)
 			{
 				queue.Enqueue(toAdd);
 			}
@@ -209,7 +209,7 @@ namespace CYVEREX.Framework.GamerServices
 				DefaultText = defaultText,
 				Description = description
 			};
-			lock (lock1)
+			lock (syncRoot)
 			{
 				queue.Enqueue(toAdd);
 			}
@@ -227,7 +227,7 @@ namespace CYVEREX.Framework.GamerServices
 			// asked to show a second dialog.
 			if (Guide.IsVisible)
 				return;
-			lock (lock1)
+			lock (syncRoot)
 			{
 				// Guide.ShowMarketplace has no completion callback. So a marketplace request is
 				// finished on the first Update that finds the Guide hidden and nothing queued.
@@ -277,12 +277,12 @@ namespace CYVEREX.Framework.GamerServices
 
 		/// <summary>
 		/// Runs when the Guide completes, possibly off the game thread. The lock keeps current and
-		/// isVisible consistent with Update. A callback that queues another request re-enters lock1
+		/// isVisible consistent with Update. A callback that queues another request re-enters syncRoot
 		/// on the same thread, which Monitor locks allow.
 		/// </summary>
 		private void ShowMessageCallback([NotNull] IAsyncResult result)
 		{
-			lock (lock1)
+			lock (syncRoot)
 			{
 				MessageBoxRequest messageBoxRequest = (MessageBoxRequest)result.AsyncState;
 
@@ -302,15 +302,15 @@ namespace CYVEREX.Framework.GamerServices
 
 		private void ShowKeyboardCallback([NotNull] IAsyncResult result)
 		{
-			lock (lock1)
+			lock (syncRoot)
 			{
 				KeyboardInputRequest keyboardInputRequest = (KeyboardInputRequest)result.AsyncState;
 
 				// Null when the keyboard is cancelled.
-				string result1 = Guide.EndShowKeyboardInput(result);
+				string enteredText = Guide.EndShowKeyboardInput(result);
 
 				if (keyboardInputRequest.Callback != null)
-					keyboardInputRequest.Callback(result1, keyboardInputRequest.State);
+					keyboardInputRequest.Callback(enteredText, keyboardInputRequest.State);
 
 				SetIsVisible(false);
 				current = null;
