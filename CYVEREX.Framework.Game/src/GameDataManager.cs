@@ -143,8 +143,7 @@ namespace CYVEREX.Framework.Game
             // The saved game states are deleted from storage immediately. The player data is only
             // cleared in memory and stays on storage until the next Save.
             ClearGameState();
-            PlayerData playerData = PlayerData;
-            playerData.Clear();
+            PlayerData.Clear();
         }
 
         /// <summary>

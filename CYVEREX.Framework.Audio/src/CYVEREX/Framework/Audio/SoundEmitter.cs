@@ -35,9 +35,9 @@ namespace CYVEREX.Framework.Audio
 
         private bool _disposed;
 
-        internal SoundEmitter([NotNull] AudioService soundersBucket)
+        internal SoundEmitter([NotNull] AudioService audioService)
         {
-            _soundManager = soundersBucket;
+            _soundManager = audioService;
             _readOnlySoundEffects = new ReadOnlyCollection<Sound>(_soundEffects);
         }
 
