@@ -67,8 +67,7 @@ internal static class EventRouter
 
       // The range is checked only at GameObject entities. Other entities hand the event on to
       // their parent unchecked.
-      var targetAsGameObject = target as GameObject;
-      if (targetAsGameObject != null)
+      if (target is GameObject)
       {
         if (eventArgs.RoutedEvent.Range == HierarchyRange.Self)
         {

@@ -131,11 +131,10 @@ namespace TalriTia.Net.Diagnostics
             // CalledFromStaticContext, this is that method itself, not the user code above it.
             methodFrame = stackTrace.GetFrame(1);
 
-            Type type = ownerType;
             // Static constructors only: GetConstructors with BindingFlags.Static returns the type
             // initializer, and at most one exists. A type without one gives an empty list, so the
             // result is always false.
-            List<MethodBase> constructors = type.GetConstructors(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Cast<MethodBase>().ToList();
+            List<MethodBase> constructors = ownerType.GetConstructors(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Cast<MethodBase>().ToList();
 
             bool result = false;
             // Scanning starts at 2 to skip this method and its direct caller. The first matching

@@ -279,8 +279,8 @@ namespace CYVEREX.Framework
         {
             if ( _isWorldMatrixChanged )
             {
-                var shift = Matrix.CreateTranslation( (Vector3)_position );
-                var rotation = Matrix.CreateFromQuaternion( (Quaternion)_rotation );
+                var shift = Matrix.CreateTranslation( _position.Value );
+                var rotation = Matrix.CreateFromQuaternion( _rotation.Value );
                 _worldMatrix.Value = rotation * shift;
             }
 

@@ -112,8 +112,7 @@ namespace CYVEREX.Framework.Bindings
                 return null;
             }
 
-            Binding<TValue> result = expression.ParentBinding;
-            return result;
+            return expression.ParentBinding;
         }
 
         /// <summary>
@@ -131,8 +130,7 @@ namespace CYVEREX.Framework.Bindings
             if (this.bindingExpressions != null && this.bindingExpressions.ContainsKey(property))
             {
                 // The `as` cast yields null rather than throwing on a value-type mismatch.
-                var expression = this.bindingExpressions[property] as BindingExpression<TValue>;
-                result = expression;
+                result = this.bindingExpressions[property] as BindingExpression<TValue>;
             }
 
             return result;
@@ -277,8 +275,7 @@ namespace CYVEREX.Framework.Bindings
         public override string ToDebugVisualizerString()
         {
             // A null, empty or whitespace Id shows as "no-id", for example "Player::no-id".
-            object[] objects = { GetType().Name, string.IsNullOrWhiteSpace(Id) ? "no-id" : Id };
-            return "{0}::{1}".FormatInvariant(objects);
+            return "{0}::{1}".FormatInvariant(GetType().Name, string.IsNullOrWhiteSpace(Id) ? "no-id" : Id);
         }
 
         #endregion

@@ -186,9 +186,9 @@ namespace CYVEREX.Framework.Bindings
             {
                 return Register(name, ownerType, new PropertyMetadata<T>(defaultValue));
             }
-            catch (Exception ex1)
+            catch (Exception exception)
             {
-                ex = ex1;
+                ex = exception;
             }
 
             throw CreateRegistrationException<T>(name, ownerType, ex);
@@ -223,15 +223,14 @@ namespace CYVEREX.Framework.Bindings
 
             try
             {
-                var dependencyProperty = new DependencyProperty<T>(name, ownerType, typeof(T), metadata);
-                result = dependencyProperty;
+                result = new DependencyProperty<T>(name, ownerType, typeof(T), metadata);
                 // The instance is built before it is stored. If construction or StoreItem throws,
                 // nothing is returned and the error is rethrown as wrapped below.
                 Registry.StoreItem(result, ownerType);
             }
-            catch (Exception ex1)
+            catch (Exception exception)
             {
-                ex = ex1;
+                ex = exception;
             }
 
             if (ex != null)
@@ -250,9 +249,7 @@ namespace CYVEREX.Framework.Bindings
         {
             // For example, Register<int>("Health", typeof(Game.Player)) gives "Cannot register
             // property 'Health' for type 'System.Int32' to 'Game.Player'."
-            object[] exParams = { name, typeof(T).FullName, ownerType.FullName };
-            string exMsg = "Cannot register property '{0}' for type '{1}' to '{2}'.".FormatInvariant(exParams);
-            return new InvalidOperationException(exMsg, ex);
+            return new InvalidOperationException("Cannot register property '{0}' for type '{1}' to '{2}'.".FormatInvariant(name, typeof(T).FullName, ownerType.FullName), ex);
         }
 
         #endregion

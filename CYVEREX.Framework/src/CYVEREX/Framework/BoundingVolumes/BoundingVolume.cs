@@ -28,13 +28,13 @@ namespace CYVEREX.Framework.BoundingVolumes
                 // CompareExchange.
                 EventHandler originalValue;
                 EventHandler newValue;
-                var value2 = changed;
+                var current = changed;
                 do
                 {
-                    originalValue = value2;
+                    originalValue = current;
                     newValue = (EventHandler) Delegate.Combine(originalValue, value);
-                    value2 = System.Threading.Interlocked.CompareExchange(ref changed, newValue, originalValue);
-                } while (value2 != originalValue);
+                    current = System.Threading.Interlocked.CompareExchange(ref changed, newValue, originalValue);
+                } while (current != originalValue);
             }
             remove
             {
@@ -42,13 +42,13 @@ namespace CYVEREX.Framework.BoundingVolumes
                 // handlers.
                 EventHandler originalValue;
                 EventHandler newValue;
-                EventHandler value2 = changed;
+                EventHandler current = changed;
                 do
                 {
-                    originalValue = value2;
+                    originalValue = current;
                     newValue = (EventHandler)Delegate.Remove(originalValue, value);
-                    value2 = System.Threading.Interlocked.CompareExchange(ref changed, newValue, originalValue);
-                } while (value2 != originalValue);
+                    current = System.Threading.Interlocked.CompareExchange(ref changed, newValue, originalValue);
+                } while (current != originalValue);
             }
         }
 
@@ -93,10 +93,9 @@ namespace CYVEREX.Framework.BoundingVolumes
             {
                 BoundingVolume.contains.Add(firstOperandType, new Dictionary<Type, ContainmentTestMethod>());
             }
-            var secondOperand = BoundingVolume.contains[firstOperandType];
             // Dictionary.Add throws ArgumentException if the same pair of types is registered
             // twice.
-            secondOperand.Add(secondOperandType, method);
+            BoundingVolume.contains[firstOperandType].Add(secondOperandType, method);
         }
 
         protected static void RegisterIntersectsDelegate<TFirstOperand, TSecondOperand>([NotNull] IntersectionTestMethod method)
@@ -108,8 +107,7 @@ namespace CYVEREX.Framework.BoundingVolumes
             {
                 BoundingVolume.intersections.Add(firstOperandType, new Dictionary<Type, IntersectionTestMethod>());
             }
-            var secondOperand = BoundingVolume.intersections[firstOperandType];
-            secondOperand.Add(secondOperandType, method);
+            BoundingVolume.intersections[firstOperandType].Add(secondOperandType, method);
         }
 
         protected static void RegisterMergeDelegate<TFirstOperand, TSecondOperand>([NotNull] MergeMethod method)
@@ -121,8 +119,7 @@ namespace CYVEREX.Framework.BoundingVolumes
             {
                 BoundingVolume.merges.Add(firstOperandType, new Dictionary<Type, MergeMethod>());
             }
-            var secondOperand = BoundingVolume.merges[firstOperandType];
-            secondOperand.Add(secondOperandType, method);
+            BoundingVolume.merges[firstOperandType].Add(secondOperandType, method);
         }
         protected delegate ContainmentType ContainmentTestMethod(BoundingVolume boundingVolume1, BoundingVolume boundingVolume2);
 

@@ -56,7 +56,7 @@ namespace CYVEREX.Framework.BoundingVolumes
 		{
 			get
 			{
-				return (BoundingVolume) boundingVolume;
+				return boundingVolume.Value;
 			}
 			set
 			{

@@ -162,16 +162,13 @@ namespace CYVEREX.Framework.Collections
         /// </summary>
         public void CopyTo([NotNull] KeyValuePair<TKey, TValue>[] array, int arrayIndex)
         {
-            TKey currentKey = default(TKey);
             int i = arrayIndex;
 
             foreach (TKey key in this.groupedCollection.Keys)
             {
-                currentKey = key;
-
-                foreach (TValue value in this.groupedCollection[currentKey])
+                foreach (TValue value in this.groupedCollection[key])
                 {
-                    array[i] = new KeyValuePair<TKey, TValue>(currentKey, value, this.IsReadOnly);
+                    array[i] = new KeyValuePair<TKey, TValue>(key, value, this.IsReadOnly);
                     i++;
                 }
             }
@@ -364,15 +361,13 @@ namespace CYVEREX.Framework.Collections
         {
             get
             {
-                TKey currentKey = default(TKey);
                 // Built anew on each call in key order; changes to the result do not affect the
                 // collection.
                 List<TValue> values = new List<TValue>();
 
                 foreach (TKey key in this.groupedCollection.Keys)
                 {
-                    currentKey = key;
-                    values.AddRange(this.groupedCollection[currentKey]);
+                    values.AddRange(this.groupedCollection[key]);
                 }
                 return values;
             }
@@ -398,15 +393,13 @@ namespace CYVEREX.Framework.Collections
         {
             get
             {
-                TKey currentKey = default(TKey);
                 // Counts values, not keys, and walks every group on each call: A→[1,2], B→[3]
                 // gives 3.
                 int count = 0;
 
                 foreach (TKey key in this.groupedCollection.Keys)
                 {
-                    currentKey = key;
-                    count += this.groupedCollection[currentKey].Count;
+                    count += this.groupedCollection[key].Count;
                 }
                 return count;
             }

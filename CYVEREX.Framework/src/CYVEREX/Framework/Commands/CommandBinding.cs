@@ -516,8 +516,7 @@ namespace CYVEREX.Framework.Commands
         [NotNull, UsedImplicitly]
         private string ToDebugString()
         {
-            string output = ResourceStrings.LoadString( -998828798 ).FormatInvariant( Command.Name, IsActive(), owner.ToDebugVisualizerString() );
-            return output;
+            return ResourceStrings.LoadString( -998828798 ).FormatInvariant( Command.Name, IsActive(), owner.ToDebugVisualizerString() );
         }
 
         /// <summary>

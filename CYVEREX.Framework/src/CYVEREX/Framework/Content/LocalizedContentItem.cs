@@ -41,12 +41,9 @@ public sealed class LocalizedContentItem<TContentItem> : IContentItem, ILocalize
     // first neutral or invariant parent. A "fr-CA" item is therefore mapped only as "fr-CA",
     // because "fr" is neutral, while a neutral "fr" item is mapped as "fr". If a name is already
     // taken, the earlier item in the list keeps it.
-    TContentItem contentItem = default;
     localizedContents = new Dictionary<string, TContentItem>();
-    foreach (TContentItem contentItem_ in localizedContentItems)
+    foreach (TContentItem contentItem in localizedContentItems)
     {
-      contentItem = contentItem_;
-
       // get the neutral content item
       var contentItemCulture = contentItem.Culture;
 
