@@ -59,7 +59,7 @@ internal sealed class SceneManager : IDisposable, ISceneManager
   public void Activate()
   {
     this.activated = true;
-    this.AddUpdatebleScenes(this.scenes);
+    this.AddUpdatableScenes(this.scenes);
   }
 
   /// <summary>
@@ -101,7 +101,7 @@ internal sealed class SceneManager : IDisposable, ISceneManager
 
     // This runs before the collection is disposed, so each scene's bindings are first saved with
     // false. It is skipped if the manager was never activated.
-    this.RemoveUpdatebleScenes(this.scenes);
+    this.RemoveUpdatableScenes(this.scenes);
     this.scenes.Dispose();
   }
 
@@ -109,7 +109,7 @@ internal sealed class SceneManager : IDisposable, ISceneManager
   /// Выполняет добавление сцен в коллекцию <see cref="updatableScenes"/>.
   /// </summary>
   /// <param name="scenes">Его сцены.</param>
-  private void AddUpdatebleScenes([NotNullAttribute] IEnumerable<GameObject> scenes)
+  private void AddUpdatableScenes([NotNullAttribute] IEnumerable<GameObject> scenes)
   {
     if (!this.activated)
     {
@@ -135,7 +135,7 @@ internal sealed class SceneManager : IDisposable, ISceneManager
   /// Выполняет отключение команд в коллекцией <see cref="updatableScenes"/>.
   /// </summary>
   /// <param name="scenes">Его сцены.</param>
-  private void RemoveUpdatebleScenes([NotNullAttribute] IEnumerable<GameObject> scenes)
+  private void RemoveUpdatableScenes([NotNullAttribute] IEnumerable<GameObject> scenes)
   {
     if (!this.activated)
     {
@@ -158,16 +158,16 @@ internal sealed class SceneManager : IDisposable, ISceneManager
     switch (e.Action)
     {
       case NotifyCollectionChangedAction.Add:
-        this.AddUpdatebleScenes(e.NewItems);
+        this.AddUpdatableScenes(e.NewItems);
         break;
 
       case NotifyCollectionChangedAction.Remove:
-        this.RemoveUpdatebleScenes(e.OldItems);
+        this.RemoveUpdatableScenes(e.OldItems);
         break;
 
       case NotifyCollectionChangedAction.Replace:
-        this.RemoveUpdatebleScenes(e.OldItems);
-        this.AddUpdatebleScenes(e.NewItems);
+        this.RemoveUpdatableScenes(e.OldItems);
+        this.AddUpdatableScenes(e.NewItems);
         break;
     }
   }

@@ -59,18 +59,18 @@ internal sealed class TypeRegistry<TItem, TAttribute> where TItem : RegistryItem
   {
     ValidateType(type);
     var result = new Dictionary<string, TItem>();
-    Type itemType = type;
+    Type ownerType = type;
 
     // The loop walks from the given type up through its base types while they are still TAttribute
     // or derive from it. A type outside that hierarchy yields an empty result.
-    for (; IsSubclassOrSelfOf(itemType); itemType = itemType.BaseType)
+    for (; IsSubclassOrSelfOf(ownerType); ownerType = ownerType.BaseType)
     {
-      if (this.registrations.ContainsKey(itemType))
+      if (this.registrations.ContainsKey(ownerType))
       {
         // AddRange keeps keys that already exist, so a derived type's item shadows a base type's
         // item of the same name. If Derived has X and Base has X and Y, the result holds X from
         // Derived and Y from Base.
-        AddRange(result, this.registrations[itemType]);
+        AddRange(result, this.registrations[ownerType]);
       }
     }
 
@@ -86,19 +86,19 @@ internal sealed class TypeRegistry<TItem, TAttribute> where TItem : RegistryItem
   public bool ContainsItem([NotNullAttribute] Type type, [NotNullAttribute] TItem instance)
   {
     ValidateType(type);
-    var typeBowner = type;
+    var ownerType = type;
     var instanceName = instance.Name;
 
     // Items are matched by reference, not by name alone. An item with the same name but a
     // different instance does not count, and the search goes on to the base types.
-    for (; IsSubclassOrSelfOf(typeBowner); typeBowner = typeBowner.BaseType)
+    for (; IsSubclassOrSelfOf(ownerType); ownerType = ownerType.BaseType)
     {
-      if (!this.registrations.ContainsKey(typeBowner))
+      if (!this.registrations.ContainsKey(ownerType))
       {
         continue;
       }
 
-      var typeRegistrations = this.registrations[typeBowner];
+      var typeRegistrations = this.registrations[ownerType];
       if (!typeRegistrations.ContainsKey(instanceName))
       {
         continue;
@@ -142,8 +142,7 @@ internal sealed class TypeRegistry<TItem, TAttribute> where TItem : RegistryItem
     // still hold the same name.
     if (registrations.ContainsKey(instanceName))
     {
-      var mes = string.Format(CultureInfo.CurrentCulture, ResourceStrings.LoadString(-998826334), instanceName, type);
-      throw new InvalidOperationException(mes);
+      throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, ResourceStrings.LoadString(-998826334), instanceName, type));
     }
 
     registrations.Add(instanceName, instance);

@@ -12,10 +12,10 @@ namespace CYVEREX.Framework.Bindings
 
         internal DependencyProperty(
             [NotNull] string name,
-            [NotNull] Type containingType,
             [NotNull] Type ownerType,
+            [NotNull] Type propertyType,
             [NotNull] PropertyMetadata<TValue> metadata)
-            : base(name, containingType, ownerType)
+            : base(name, ownerType, propertyType)
         {
             this.metadata = metadata;
         }
@@ -25,7 +25,7 @@ namespace CYVEREX.Framework.Bindings
         {
             // The registry's result is cast back to the typed property, so whatever it returns for
             // this owner must be a DependencyProperty<TValue>.
-            return (DependencyProperty<TValue>)Registry.AddItem(ownerType, (DependencyProperty)this);
+            return (DependencyProperty<TValue>)Registry.AddItem(ownerType, this);
         }
 
         [NotNull]

@@ -7,7 +7,6 @@ namespace CYVEREX.Framework.BoundingVolumes
     using Microsoft.Xna.Framework;
     using CYVEREX.Framework.Bindings;
     using NotNullAttribute = TalriTia.Net.Annotations.NotNullAttribute;
-    using XboxBoundingBox = Microsoft.Xna.Framework.BoundingBox;
 
     /// <summary>
     /// Represents a box based bounding volume.
@@ -62,7 +61,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         /// The xna bounding box.
         /// </summary>
         [NotNull]
-        private XboxBoundingBox xnaBoundingBox;
+        private BoundingBox xnaBoundingBox;
 
         /// <summary>
         /// Defines whether we are currently performing an update.
@@ -89,7 +88,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         /// <param name="max">The max.</param>
         public Box([NotNull] Vector3 min, [NotNull] Vector3 max)
         {
-            this.xnaBoundingBox = new XboxBoundingBox(min, max);
+            this.xnaBoundingBox = new BoundingBox(min, max);
 
             this.InitializeFields();
         }
@@ -99,7 +98,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         /// Initializes a new instance of the <see cref="Box"/> class.
         /// </summary>
         /// <param name="boundingBox">The bounding box.</param>
-        private Box([NotNull] XboxBoundingBox boundingBox)
+        private Box([NotNull] BoundingBox boundingBox)
         {
             this.xnaBoundingBox = boundingBox;
 
@@ -112,7 +111,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         [NotNull]
         public static int CornerCount
         {
-            get { return 8; }
+            get { return BoundingBox.CornerCount; }
         }
 
         /// <summary>
@@ -124,7 +123,7 @@ namespace CYVEREX.Framework.BoundingVolumes
             set
             {
                 this.xnaBoundingBox.Max = value;
-                this.fieldsChanged();
+                this.UpdatePositionAndSize();
             }
         }
 
@@ -137,7 +136,7 @@ namespace CYVEREX.Framework.BoundingVolumes
             set
             {
                 this.xnaBoundingBox.Min = value;
-                this.fieldsChanged();
+                this.UpdatePositionAndSize();
             }
         }
 
@@ -164,7 +163,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         /// </summary>
         /// <returns>The xna bounding box.</returns>
         [NotNull]
-        internal XboxBoundingBox GetBoundingBox()
+        internal BoundingBox GetBoundingBox()
         {
             return this.xnaBoundingBox;
         }
@@ -208,7 +207,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         [NotNull]
         public static Box CreateFromPoints([NotNull] IEnumerable<Vector3> points)
         {
-            return new Box(XboxBoundingBox.CreateFromPoints(points));
+            return new Box(BoundingBox.CreateFromPoints(points));
         }
 #else
         /// <summary>
@@ -227,7 +226,7 @@ namespace CYVEREX.Framework.BoundingVolumes
                 max = Vector3.Max(max, point);
             }
 
-            return new Box(new XboxBoundingBox(min, max));
+            return new Box(new BoundingBox(min, max));
         }
 #endif
 
@@ -251,7 +250,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         [NotNull]
         public static Box CreateFromSphere([NotNull] Sphere sphere)
         {
-            return new Box(XboxBoundingBox.CreateFromSphere(sphere.GetBoundingSphere()));
+            return new Box(BoundingBox.CreateFromSphere(sphere.GetBoundingSphere()));
         }
 
         /// <summary>
@@ -279,7 +278,7 @@ namespace CYVEREX.Framework.BoundingVolumes
         [NotNull]
         public static Box CreateMerged([NotNull] Box original, [NotNull] Box additional)
         {
-            return new Box(XboxBoundingBox.CreateMerged(original.GetBoundingBox(), additional.GetBoundingBox()));
+            return new Box(BoundingBox.CreateMerged(original.GetBoundingBox(), additional.GetBoundingBox()));
         }
 
         /// <summary>
@@ -664,13 +663,13 @@ namespace CYVEREX.Framework.BoundingVolumes
             this.position.AddChangingHandler(new ByRefHandler<Vector3>(this.SetSize));
             this.size.AddChangingHandler(new ByRefHandler<Vector3>(this.SetSize));
 
-            this.fieldsChanged();
+            this.UpdatePositionAndSize();
         }
 
         /// <summary>
-        /// Fields the changed.
+        /// Updates the position and size from Min and Max.
         /// </summary>
-        private void fieldsChanged()
+        private void UpdatePositionAndSize()
         {
             this.isUpdatingCorners = true;
 

@@ -223,42 +223,34 @@ namespace CYVEREX.Framework.BoundingVolumes
 
 		private static bool IntersectsBox([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
 		{
-			Ray a2 = (Ray)a;
-			Microsoft.Xna.Framework.Ray xnaRay = a2.XnaRay;
-			float? num = xnaRay.Intersects(((Box)b).GetBoundingBox());
-			float length = a2.Length;
+			Ray ray = (Ray)a;
+			float? distance = ray.XnaRay.Intersects(((Box)b).GetBoundingBox());
 			// A missed hit gives null, and a lifted comparison with null is false, so no hit means
 			// no intersection. A hit exactly at Length counts as a miss. Length is compared with
 			// the distance XNA returns along Direction as given.
-			return num < length && num.HasValue;
+			return distance < ray.Length && distance.HasValue;
 		}
 
 		private static bool IntersectsFrustum([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
 		{
-			Ray a2 = (Ray)a;
-			Microsoft.Xna.Framework.Ray xnaRay = a2.XnaRay;
+			Ray ray = (Ray)a;
 			// MonoGame tests a ray against a frustum from the frustum's side only.
-			float? num = ((Frustum)b).XnaBoundingFrustum.Intersects(xnaRay);
-			float length = a2.Length;
-			return num < length && num.HasValue;
+			float? distance = ((Frustum)b).XnaBoundingFrustum.Intersects(ray.XnaRay);
+			return distance < ray.Length && distance.HasValue;
 		}
 
 		private static bool IntersectsPlane([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
 		{
-			Ray a2 = (Ray)a;
-			Microsoft.Xna.Framework.Ray xnaRay = a2.XnaRay;
-			float? num = xnaRay.Intersects(((Plane)b).ToNativePlane());
-			float length = a2.Length;
-			return num < length && num.HasValue;
+			Ray ray = (Ray)a;
+			float? distance = ray.XnaRay.Intersects(((Plane)b).ToNativePlane());
+			return distance < ray.Length && distance.HasValue;
 		}
 
 		private static bool IntersectsSphere([NotNull] BoundingVolume a, [NotNull] BoundingVolume b)
 		{
-			Ray a2 = (Ray)a;
-			Microsoft.Xna.Framework.Ray xnaRay = a2.XnaRay;
-			float? num = xnaRay.Intersects(((Sphere)b).GetBoundingSphere());
-			float length = a2.Length;
-			return num < length && num.HasValue;
+			Ray ray = (Ray)a;
+			float? distance = ray.XnaRay.Intersects(((Sphere)b).GetBoundingSphere());
+			return distance < ray.Length && distance.HasValue;
 		}
 
 		[NotNull]

@@ -122,16 +122,15 @@ public sealed class NotifyCollectionChangedEventArgs<TItem> : EventArgs
     }
 
     /// <summary>
-    /// value1 is the incoming item and value2 is the outgoing one. Both indexes get the same
-    /// position.
+    /// Both indexes get the same position.
     /// </summary>
     [NotNull]
-    internal static NotifyCollectionChangedEventArgs<TItem> CreateReplace(TItem value1, TItem value2, int index)
+    internal static NotifyCollectionChangedEventArgs<TItem> CreateReplace(TItem newItem, TItem oldItem, int index)
     {
         NotifyCollectionChangedEventArgs<TItem> instance = CreateInstance();
         instance.SetNewStartingIndex(-1);
         instance.SetOldStartingIndex(-1);
-        instance.InitializeAction(NotifyCollectionChangedAction.Replace, new[] {value1}, new[] {value2}, index, index);
+        instance.InitializeAction(NotifyCollectionChangedAction.Replace, new[] {newItem}, new[] {oldItem}, index, index);
         return instance;
     }
 
@@ -177,34 +176,33 @@ public sealed class NotifyCollectionChangedEventArgs<TItem> : EventArgs
     }
 
     /// <summary>
-    /// values go to NewItems and values2 to OldItems. Both are copied in, so later changes to the
-    /// source lists do not alter these args.
+    /// Both lists are copied in, so later changes to the source lists do not alter these args.
     /// </summary>
     internal void Initialize(NotifyCollectionChangedAction action,
-                             [NotNull] IList<TItem> values,
+                             [NotNull] IList<TItem> newItems,
                              int newStartingIndex,
-                             [NotNull] IList<TItem> values2,
+                             [NotNull] IList<TItem> oldItems,
                              int oldStartingIndex)
     {
         SetAction(action);
-        _newItems.AddRange(values);
+        _newItems.AddRange(newItems);
         SetNewStartingIndex(newStartingIndex);
-        _oldItems.AddRange(values2);
+        _oldItems.AddRange(oldItems);
         SetOldStartingIndex(oldStartingIndex);
     }
 
-    internal void InitializeReplaceItem(TItem value1, TItem value2)
+    internal void InitializeReplaceItem(TItem newItem, TItem oldItem)
     {
         SetNewStartingIndex(-1);
         SetOldStartingIndex(-1);
-        InitializeAction(NotifyCollectionChangedAction.Replace, new[] {value1}, new[] {value2}, -1, -1);
+        InitializeAction(NotifyCollectionChangedAction.Replace, new[] {newItem}, new[] {oldItem}, -1, -1);
     }
 
-    internal void InitializeReplaceRange([NotNull] ICollection<TItem> value1, [NotNull] ICollection<TItem> value2, int index)
+    internal void InitializeReplaceRange([NotNull] ICollection<TItem> newItems, [NotNull] ICollection<TItem> oldItems, int index)
     {
         SetNewStartingIndex(-1);
         SetOldStartingIndex(-1);
-        InitializeAction(NotifyCollectionChangedAction.Replace, value1, value2, index, index);
+        InitializeAction(NotifyCollectionChangedAction.Replace, newItems, oldItems, index, index);
     }
 
     internal void InitializeMove([NotNull] ICollection<TItem> value, int newIndex, int oldIndex)

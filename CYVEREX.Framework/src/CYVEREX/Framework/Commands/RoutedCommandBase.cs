@@ -47,7 +47,7 @@ public abstract class RoutedCommandBase
     this.ownerType = ownerType;
     this.routingStrategy = routingStrategy;
     this.range = range;
-    breakIfHandled_ = breakIfHandled;
+    this.breakIfHandled = breakIfHandled;
   }
 
   /// <summary>
@@ -57,7 +57,7 @@ public abstract class RoutedCommandBase
   ///   <c>True</c> to break the command routing if this command is handled;
   ///   otherwise, <c>false</c>.
   /// </value>
-  public bool BreakIfHandled => breakIfHandled_;
+  public bool BreakIfHandled => breakIfHandled;
 
   /// <summary>
   /// Gets the name of this command.
@@ -90,7 +90,7 @@ public abstract class RoutedCommandBase
   /// type, routing strategy, range and break behaviour therefore never change after creation, and
   /// it can be shared as a static definition.
   /// </summary>
-  private readonly bool breakIfHandled_;
+  private readonly bool breakIfHandled;
   private readonly string name;
   private readonly global::System.Type ownerType;
   private readonly HierarchyRange range;

@@ -27,12 +27,6 @@ public sealed class ContentService : IContentService
     this.contentManager = contentManager;
   }
 
-  private bool initialized
-  {
-    get { return initialized_; }
-    set { initialized_ = value; }
-  }
-
   /// <summary>
   /// Initializes this service.
   /// </summary>
@@ -87,8 +81,7 @@ public sealed class ContentService : IContentService
     }
 
     // Create a new asset object
-    var result = factory.Load(assetName);
-    return (T) result;
+    return (T) factory.Load(assetName);
   }
 
   [CanBeNull]
@@ -130,7 +123,7 @@ public sealed class ContentService : IContentService
   }
 
   private readonly Dictionary<Type, IAssetFactory> assetFactories = new Dictionary<Type, IAssetFactory>();
-  private bool initialized_;
+  private bool initialized;
   private readonly Dictionary<Type, IAssetFactory> assetFactoryCache = new Dictionary<Type, IAssetFactory>();
   private readonly IInstanceResolver instanceResolver;
   private readonly IContentManager contentManager;

@@ -90,10 +90,10 @@ namespace CYVEREX.Framework.Templates
 			// A null data context fails here, since its runtime type is needed.
 			var type = dataContext.GetType();
 
-			Guid g;
-			if ( templateGuids.TryGetValue( type, out g ) )
+			Guid templateGuid;
+			if ( templateGuids.TryGetValue( type, out templateGuid ) )
 			{
-				return g;
+				return templateGuid;
 			}
 
 			// Dictionary enumeration order decides between several matching base types, not how

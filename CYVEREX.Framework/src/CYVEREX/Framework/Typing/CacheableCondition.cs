@@ -26,31 +26,31 @@ namespace CYVEREX.Framework.Typing
 
 		internal sealed override ConditionEvaluator CreateEvaluator2( [NotNull] GameEntity gameEntity )
 		{
-			WeakReference ev = null;
+			WeakReference evaluatorReference = null;
 			if ( gameEntity.rq.ContainsKey( this ) )
 			{
-				ev = gameEntity.rq[this];
-				if ( ev.IsAlive )
+				evaluatorReference = gameEntity.rq[this];
+				if ( evaluatorReference.IsAlive )
 				{
-					return (ConditionEvaluator)ev.Target;
+					return (ConditionEvaluator)evaluatorReference.Target;
 				}
 			}
 
-			var e = CreateEvaluator( gameEntity );
-			e.UpdateCondition();
+			var evaluator = CreateEvaluator( gameEntity );
+			evaluator.UpdateCondition();
 
 			// A stale entry has its WeakReference reused. Adding the same key again would throw.
-			if ( ev == null )
+			if ( evaluatorReference == null )
 			{
-				ev = new WeakReference( e );
-				gameEntity.rq.Add( this, ev );
+				evaluatorReference = new WeakReference( evaluator );
+				gameEntity.rq.Add( this, evaluatorReference );
 			}
 			else
 			{
-				ev.Target = e;
+				evaluatorReference.Target = evaluator;
 			}
 
-			return e;
+			return evaluator;
 		}
 	}
 }

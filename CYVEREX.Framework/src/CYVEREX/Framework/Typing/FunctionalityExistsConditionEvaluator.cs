@@ -21,7 +21,7 @@ namespace CYVEREX.Framework.Typing {
             _childEvaluators = new List<ConditionEvaluator>();
             // Evaluators for the current children are built before subscribing, so later
             // child-list changes arrive only through the event.
-            CollectionHandler(gameEntity.ChildEntities);
+            AddChildEvaluators(gameEntity.ChildEntities);
             gameEntity.ChildEntities.CollectionChanged += CollectionHandler;
         }
 
@@ -61,28 +61,26 @@ namespace CYVEREX.Framework.Typing {
         /// second hit resets to null and ConditionIsMet becomes false.
         /// </summary>
         internal override void UpdateCondition() {
-            FunctionalityExistsConditionEvaluator functionalityExistsConditionEvaluator;
             // Listeners see a null before any match is set again.
             SetFunctionality(null);
             // Every item in _childEvaluators must be a FunctionalityExistsConditionEvaluator, or
             // the cast in this loop throws InvalidCastException.
             foreach (FunctionalityExistsConditionEvaluator childEvaluator in _childEvaluators) {
-                functionalityExistsConditionEvaluator = childEvaluator;
-                if (functionalityExistsConditionEvaluator.GameEntity.GetType() == Condition.FunctionalityType) {
+                if (childEvaluator.GameEntity.GetType() == Condition.FunctionalityType) {
                     if (Functionality != null) {
                         SetFunctionality(null);
                         break;
                     }
                     else {
-                        SetFunctionality((Functionality) functionalityExistsConditionEvaluator.GameEntity);
+                        SetFunctionality((Functionality) childEvaluator.GameEntity);
                         // A directly matching child counts once, and its own evaluator's result is
                         // not added on top.
                         continue;
                     }
                 }
-                if (functionalityExistsConditionEvaluator.Functionality != null) {
+                if (childEvaluator.Functionality != null) {
                     if (Functionality == null) {
-                        SetFunctionality(functionalityExistsConditionEvaluator.Functionality);
+                        SetFunctionality(childEvaluator.Functionality);
                         continue;
                     }
                     else {
@@ -101,7 +99,7 @@ namespace CYVEREX.Framework.Typing {
             // Other actions change no child evaluators but still trigger the re-check below.
             switch (args.Action) {
                 case NotifyCollectionChangedAction.Add:
-                    this.CollectionHandler(args.NewItems);
+                    this.AddChildEvaluators(args.NewItems);
                     break;
 
                 case NotifyCollectionChangedAction.Remove:
@@ -110,7 +108,7 @@ namespace CYVEREX.Framework.Typing {
 
                 case NotifyCollectionChangedAction.Replace:
                     this.RemoveChildEvaluators(args.OldItems);
-                    this.CollectionHandler(args.NewItems);
+                    this.AddChildEvaluators(args.NewItems);
                     break;
             }
             UpdateCondition();
@@ -120,19 +118,19 @@ namespace CYVEREX.Framework.Typing {
         /// Any change in a child's condition re-checks this entity, so results move up toward the
         /// root.
         /// </summary>
-        private void conditionHandler(
+        private void OnChildConditionStateChanged(
             [NotNull] object sender,
             [NotNull] EventArgs args)
         {
             UpdateCondition();
         }
 
-        private void CollectionHandler(
+        private void AddChildEvaluators(
             [NotNull] IEnumerable<GameEntity> gameEntities)
         {
             foreach (var gameEntity in gameEntities) {
                 var evaluator = _condition.CreateEvaluator2(gameEntity);
-                evaluator.ConditionStateChanged += conditionHandler;
+                evaluator.ConditionStateChanged += OnChildConditionStateChanged;
                 _childEvaluators.Add(evaluator);
             }
         }
@@ -146,7 +144,7 @@ namespace CYVEREX.Framework.Typing {
         {
             foreach (var gameEntity in gameEntities) {
                 var evaluator = _condition.CreateEvaluator2(gameEntity);
-                evaluator.ConditionStateChanged -= conditionHandler;
+                evaluator.ConditionStateChanged -= OnChildConditionStateChanged;
                 _childEvaluators.Remove(evaluator);
             }
         }
