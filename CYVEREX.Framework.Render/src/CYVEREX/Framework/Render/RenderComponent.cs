@@ -197,9 +197,9 @@ namespace CYVEREX.Framework.Render {
         private SpriteRenderer CreateSpriteRenderer(
             [NotNull] IInstanceResolver instanceResolver,
             [NotNull] SpriteContentItem spriteContentItem) {
-            // The cast through object throws InvalidCastException at run time if Load returns
+            // The cast throws InvalidCastException at run time if Load returns
             // anything other than a Sprite.
-            return new SpriteRenderer((global::CYVEREX.Framework.Render.Assets.Sprite) (object) _spriteFactory.Load(spriteContentItem.Path));
+            return new SpriteRenderer((Sprite) _spriteFactory.Load(spriteContentItem.Path));
         }
 
         [NotNull]

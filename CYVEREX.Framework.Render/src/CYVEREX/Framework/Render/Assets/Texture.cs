@@ -20,9 +20,7 @@ namespace CYVEREX.Framework.Render.Assets
         /// <summary>Gets the surface format of the texture.</summary>
         public SurfaceFormat Format
         {
-            // Format is declared on the base XNA Texture class, and this class is also named
-            // Texture, so the base type must be fully qualified.
-            get { return ((Microsoft.Xna.Framework.Graphics.Texture)Content).Format; }
+            get { return Content.Format; }
         }
 
         /// <summary>Gets the height, in pixels, of the texture.</summary>
@@ -34,13 +32,13 @@ namespace CYVEREX.Framework.Render.Assets
         /// <summary>Gets the number of mipmap levels in the texture.</summary>
         public int LevelCount
         {
-            get { return ((Microsoft.Xna.Framework.Graphics.Texture)Content).LevelCount; }
+            get { return Content.LevelCount; }
         }
 
         /// <summary>Gets the name of the texture.</summary>
         public string Name
         {
-            get { return ((GraphicsResource)Content).Name; }
+            get { return Content.Name; }
         }
 
         /// <summary>Gets the bounding rectangle of the texture.</summary>

@@ -252,7 +252,7 @@ namespace CYVEREX.Framework.Render.Content
         /// </summary>
         public override bool Equals([CanBeNull] object obj)
         {
-            if ((object)null == obj)
+            if (obj == null)
             {
                 return false;
             }
