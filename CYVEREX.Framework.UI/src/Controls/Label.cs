@@ -16,7 +16,7 @@ namespace CYVEREX.Framework.UI.Controls
 		/// Default scale is 1 on both axes.
 		/// </summary>
 		public static readonly DependencyProperty<Vector2> TextScaleProperty = DependencyProperty.Register<Vector2>("TextScale", typeof(Label),
-			new PropertyMetadata<Vector2>(() => new Vector2(1.0f),
+			new PropertyMetadata<Vector2>(() => Vector2.One,
 			(a, b) => a == b));
 
 		private readonly DependencyPropertyValue<bool> myAutoSize;
@@ -31,7 +31,7 @@ namespace CYVEREX.Framework.UI.Controls
 		/// <summary>
 		/// Stays true until Text is changed for the first time.
 		/// </summary>
-		private bool myIsValueStringBuilderNull = true;
+		private bool myOwnsText = true;
 
 		public Label()
 		{
@@ -80,7 +80,7 @@ namespace CYVEREX.Framework.UI.Controls
 
 		public Vector2 TextScale
 		{
-			get { return (Vector2) myTextScale; }
+			get { return myTextScale.Value; }
 			set { myTextScale.Value = value; }
 		}
 
@@ -91,7 +91,7 @@ namespace CYVEREX.Framework.UI.Controls
 			{
 				// Only the builder from the property default is disposed. A builder assigned
 				// through Text is left for its owner.
-				if (myIsValueStringBuilderNull&& myText.Value != null)
+				if (myOwnsText&& myText.Value != null)
 				{
 					myText.Value.Dispose();
 				}
@@ -104,7 +104,7 @@ namespace CYVEREX.Framework.UI.Controls
 		
 		private void OnTextChanged([NotNull] ObservableStringBuilder oldValue, [NotNull] ObservableStringBuilder value)
 		{
-			myIsValueStringBuilderNull = false;
+			myOwnsText = false;
 		}
 
 		private void OnTextSizeChanged(Vector2 oldValue, Vector2 newValue)
