@@ -1,6 +1,5 @@
 using TalriTia.Net.Annotations;
 using CYVEREX.Framework.Render.Content.SpriteAnimations;
-using CYVEREX.Framework.Render.Sprites;
 
 internal sealed class SpriteRotationAnimation : SpriteAnimation
 {
@@ -16,13 +15,11 @@ internal sealed class SpriteRotationAnimation : SpriteAnimation
 
   protected override void ApplyCurrentRotation()
   {
-    SpriteRenderState target = this.GetTarget();
-    target.SetStateRotation(this.GetTarget().GetState().Rotation);
+    this.GetTarget().SetStateRotation(this.GetTarget().GetState().Rotation);
   }
 
   protected override void ApplyInterpolatedRotation()
   {
-    SpriteRenderState target = this.GetTarget();
-    target.SetStateRotation(this._data.StartValue + this._step * this.GetCurrentFrame());
+    this.GetTarget().SetStateRotation(this._data.StartValue + this._step * this.GetCurrentFrame());
   }
 }

@@ -20,8 +20,7 @@ namespace CYVEREX.Framework.Render.Content
 
             // The sprite must be loaded through the same ContentManager before BuildCharacterMaps,
             // which reads its states.
-            SpriteContent texture = input.ContentManager.Load<SpriteContent>(data.SpriteFileName);
-            data.SetSpriteContent(texture);
+            data.SetSpriteContent(input.ContentManager.Load<SpriteContent>(data.SpriteFileName));
             data.BuildCharacterMaps();
 
             return data;

@@ -35,8 +35,7 @@ namespace CYVEREX.Framework.Render.Sprites {
 
             // Render states are taken once here and the list never changes afterwards, so
             // AddToLayer and RemoveFromLayer always act on the same set.
-            var renderStates = this.particleSystem.Initialize(this.sprite);
-            this.renderStates.AddRange(renderStates);
+            this.renderStates.AddRange(this.particleSystem.Initialize(this.sprite));
 
             // The renderer is active from construction onwards; Start is only needed after Stop.
             this.SubscribeToRenderCommand();

@@ -21,14 +21,12 @@ namespace CYVEREX.Framework.Render.Sprites
                 "ClipRegion",
                 typeof (SpriteRendererBase),
                 new PropertyMetadata<Rectangle?>(
-                    (@as, @by) =>
+                    (x, y) =>
                     {
                         // This comparer decides whether a new clip region counts as a change. Two
                         // nulls are equal, null and a rectangle differ, and two rectangles compare
                         // by value.
-                        var a = @as;
-                        var b = by;
-                        return a.HasValue == b.HasValue && (!a.HasValue || a.GetValueOrDefault() == b.GetValueOrDefault());
+                        return x.HasValue == y.HasValue && (!x.HasValue || x.GetValueOrDefault() == y.GetValueOrDefault());
                     }));
 
         /// <summary>

@@ -163,11 +163,7 @@ namespace CYVEREX.Framework.Render.Sprites
 
         protected override void OnColorChanged(Color oldValue, Color newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++)
-            {
-                var ab = _sprites[a];
-                ab.Color = newValue;
-            }
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].Color = newValue;
         }
 
         protected override void OnDisposed(bool disposing)
@@ -194,11 +190,7 @@ namespace CYVEREX.Framework.Render.Sprites
 
         protected override void OnLayerDepthChanged(float oldValue, float newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++)
-            {
-                var ab = _sprites[a];
-                ab.LayerDepth = newValue;
-            }
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].LayerDepth = newValue;
         }
 
         protected override void OnOpacityChanged(float oldValue, float newValue)
