@@ -71,10 +71,7 @@ namespace CYVEREX.Framework.UI
         {
             // The unit hash times 197, XORed with the value hash. Equal lengths share both fields,
             // so they always hash alike.
-            int num = UnitType.GetHashCode()*197;
-            float floatValue = Value;
-
-            return num ^ floatValue.GetHashCode();
+            return UnitType.GetHashCode()*197 ^ Value.GetHashCode();
         }
 
         public bool IsAuto()

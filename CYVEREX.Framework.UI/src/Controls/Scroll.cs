@@ -116,8 +116,7 @@ namespace CYVEREX.Framework.UI.Controls
 			// scrolls wherever the cursor is.
 			if (touchGesture != null && Measurement.IsInRectangle(touchGesture.CurrentAxisValue, ActualPosition, ActualSize, new Thickness(), Scale))
 			{
-				Thickness test = Padding;
-				var newPadding = new Thickness(test.Left + touchGesture.AxisDelta.X, Padding.Top + touchGesture.AxisDelta.Y, 0, 0);
+				var newPadding = new Thickness(Padding.Left + touchGesture.AxisDelta.X, Padding.Top + touchGesture.AxisDelta.Y, 0, 0);
 
 				ScrollTo(newPadding);
 

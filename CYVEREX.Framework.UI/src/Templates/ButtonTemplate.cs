@@ -103,10 +103,7 @@ namespace CYVEREX.Framework.UI.Templates
                 var clickSound = contentService.Load<Sound>(ClickSound);
                 soundEmitter.AddSoundEffect(clickSound);
 
-                var playback = new SoundPlayback(soundEmitter, clickSound);
-                playback.PlayedOnStateChangesOnly = true;
-
-                clickSoundPlayback = playback;
+                clickSoundPlayback = new SoundPlayback(soundEmitter, clickSound) { PlayedOnStateChangesOnly = true };
             }
 
             IEnumerable<IPlayback> clickPlaybacks = null;

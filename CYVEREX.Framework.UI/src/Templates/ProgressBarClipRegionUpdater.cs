@@ -140,9 +140,8 @@ namespace CYVEREX.Framework.UI.Templates
                 // position is a copy of the Vector2 struct, so this does not change the Position
                 // property.
                 position.Y = position.Y + (frameHeight - height);
-                frameHeight = height;
                 region = new Rectangle((int) position.X, (int) position.Y, _gauge.CurrentState.FrameWidth,
-                                       frameHeight);
+                                       height);
             }
             else
             {

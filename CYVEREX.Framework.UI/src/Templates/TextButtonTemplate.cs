@@ -221,8 +221,7 @@ namespace CYVEREX.Framework.UI.Templates
 
                 var sound = contentService.Load(soundContentItem);
                 soundEmitter.AddSoundEffect(sound);
-                var playback = new SoundPlayback(soundEmitter, sound) { PlayedOnStateChangesOnly = true };
-                soundPlayback = playback;
+                soundPlayback = new SoundPlayback(soundEmitter, sound) { PlayedOnStateChangesOnly = true };
             }
 
             // Select click playbacks
