@@ -137,7 +137,7 @@ namespace CYVEREX.Framework.UI.Templates
                 string currentStateName = spriteRenderer.CurrentStateName;
                 // Missing "#normal#" or "#click#" states fall back to the sprite's current state,
                 // so both visual states still get an animation.
-                string normalStateName = spriteRenderer.States.Any(e => e.Name == "#normal#") ? "#normal#" : currentStateName;
+                string normalStateName = spriteRenderer.States.Any(e => e.Name == CommonVisualStates.Normal) ? CommonVisualStates.Normal : currentStateName;
                 string clickedStateName = spriteRenderer.States.Any(e => e.Name == "#click#") ? "#click#" : currentStateName;
                 normalPlaybacks.Add(new AnimationPlayback(normalStateName) { Sprite = spriteRenderer });
                 clickedPlaybacks.Add(new AnimationPlayback(clickedStateName) { Sprite = spriteRenderer });
