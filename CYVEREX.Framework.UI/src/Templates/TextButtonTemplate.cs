@@ -25,27 +25,27 @@ namespace CYVEREX.Framework.UI.Templates
     public class TextButtonTemplate : ControlTemplate<Button>
     {
         /// <summary>
-        /// Stays null until assigned. ClickPlaybacksSet_ records whether assignment happened at
+        /// Stays null until assigned. _isClickPlaybacksSet records whether assignment happened at
         /// all.
         /// </summary>
-        private IEnumerable<IPlayback> ClickPlaybacks_;
+        private IEnumerable<IPlayback> _clickPlaybacks;
 
         /// <summary>
         /// Separates "never assigned" from "assigned null". Build uses DefaultClickPlaybacks only
         /// when this is false. Assigning null therefore turns click playbacks off entirely rather
         /// than falling back to the default.
         /// </summary>
-        private bool ClickPlaybacksSet_;
+        private bool _isClickPlaybacksSet;
 
-        private Color Color_ = Color.White;
+        private Color _color = Color.White;
 
-        private bool IsAutoSized_ = true;
+        private bool _isAutoSized = true;
 
-        private Alignment TextHorizontalAlignment_ = Alignment.Center;
+        private Alignment _textHorizontalAlignment = Alignment.Center;
 
-        private Vector2 TextScale_ = new Vector2(1);
+        private Vector2 _textScale = Vector2.One;
 
-        private Alignment TextVerticalAlignment_ = Alignment.Center;
+        private Alignment _textVerticalAlignment = Alignment.Center;
 
         /// <summary>
         /// This factory is called once per Build, and only for templates whose ClickPlaybacks was
@@ -68,12 +68,12 @@ namespace CYVEREX.Framework.UI.Templates
         [CanBeNull]
         public IEnumerable<IPlayback> ClickPlaybacks
         {
-            get { return this.ClickPlaybacks_; }
+            get { return this._clickPlaybacks; }
 
             set
             {
-                this.ClickPlaybacks_ = value;
-                this.ClickPlaybacksSet_ = true;
+                this._clickPlaybacks = value;
+                this._isClickPlaybacksSet = true;
             }
         }
 
@@ -87,10 +87,10 @@ namespace CYVEREX.Framework.UI.Templates
         /// </summary>
         public Color Color
         {
-            get { return this.Color_; }
+            get { return this._color; }
             
             [UsedImplicitly]
-            set { this.Color_ = value; }
+            set { this._color = value; }
         }
 
         /// <summary>
@@ -111,8 +111,8 @@ namespace CYVEREX.Framework.UI.Templates
         /// </summary>
         public bool IsAutoSized
         {
-            get { return this.IsAutoSized_; }
-            set { this.IsAutoSized_ = value; }
+            get { return this._isAutoSized; }
+            set { this._isAutoSized = value; }
         }
 
         /// <summary>
@@ -130,10 +130,10 @@ namespace CYVEREX.Framework.UI.Templates
         /// </summary>
         public Alignment TextHorizontalAlignment
         {
-            get { return this.TextHorizontalAlignment_; }
+            get { return this._textHorizontalAlignment; }
 
             [UsedImplicitly]
-            set { this.TextHorizontalAlignment_ = value; }
+            set { this._textHorizontalAlignment = value; }
         }
 
         /// <summary>
@@ -141,10 +141,10 @@ namespace CYVEREX.Framework.UI.Templates
         /// </summary>
         public Vector2 TextScale
         {
-            get { return this.TextScale_; }
+            get { return this._textScale; }
             
             [UsedImplicitly]
-            set { this.TextScale_ = value; }
+            set { this._textScale = value; }
         }
 
         /// <summary>
@@ -152,10 +152,10 @@ namespace CYVEREX.Framework.UI.Templates
         /// </summary>
         public Alignment TextVerticalAlignment
         {
-            get { return this.TextVerticalAlignment_; }
+            get { return this._textVerticalAlignment; }
 
             [UsedImplicitly]
-            set { this.TextVerticalAlignment_ = value; }
+            set { this._textVerticalAlignment = value; }
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "As designed.")]
@@ -228,11 +228,11 @@ namespace CYVEREX.Framework.UI.Templates
             IEnumerable<IPlayback> clickPlaybacks = null;
             // Default playbacks are used only when ClickPlaybacks was never assigned. An explicit
             // null leaves clickPlaybacks null.
-            if (DefaultClickPlaybacks != null && !this.ClickPlaybacksSet_)
+            if (DefaultClickPlaybacks != null && !this._isClickPlaybacksSet)
             {
                 clickPlaybacks = DefaultClickPlaybacks();
             }
-            else if (this.ClickPlaybacksSet_ && this.ClickPlaybacks != null)
+            else if (this._isClickPlaybacksSet && this.ClickPlaybacks != null)
             {
                 clickPlaybacks = this.ClickPlaybacks;
             }
@@ -285,12 +285,12 @@ namespace CYVEREX.Framework.UI.Templates
                 // build time. This way every state still gets an animation.
                 var currentStateName = skinSprite.CurrentStateName;
                 var normalStateName = skinSprite.States.Any(x => x.Name == CommonVisualStates.Normal) ? CommonVisualStates.Normal : currentStateName;
-                var hoverstateName = skinSprite.States.Any(x => x.Name == CommonVisualStates.Hover) ? CommonVisualStates.Hover : currentStateName;
+                var hoverStateName = skinSprite.States.Any(x => x.Name == CommonVisualStates.Hover) ? CommonVisualStates.Hover : currentStateName;
                 var downStateName = skinSprite.States.Any(x => x.Name == CommonVisualStates.Down) ? CommonVisualStates.Down : currentStateName;
                 var disabledStateName = skinSprite.States.Any(x => x.Name == CommonVisualStates.Disabled) ? CommonVisualStates.Disabled : currentStateName;
                 
                 normalPlaybacks.Add(new AnimationPlayback(normalStateName) { Sprite = skinSprite });
-                hoverPlaybacks.Add(new AnimationPlayback(hoverstateName) { Sprite = skinSprite });
+                hoverPlaybacks.Add(new AnimationPlayback(hoverStateName) { Sprite = skinSprite });
                 downPlaybacks.Add(new AnimationPlayback(downStateName) { Sprite = skinSprite });
                 disabledPlaybacks.Add(new AnimationPlayback(disabledStateName) { Sprite = skinSprite });
             }
