@@ -79,13 +79,13 @@ namespace CYVEREX.Framework.UI.Templates
         /// instance will merge those playbacks with the defined state sequences.
         /// </summary>
         /// <param name="skinSprite">The sprite renderer.</param>
-        /// <param name="deactivatedPlayback">The state play back.</param>
+        /// <param name="clickPlayback">The click sound playback.</param>
         /// <param name="playClickSoundOnlyWhenChecked">if set to <c>true</c> [play click sound only when checked].</param>
         /// <returns>
         /// Newly created <see cref="StateManager{Boolean}" /> instance.
         /// </returns>
         [NotNull]
-        private static StateManager<bool> CreateStateManager([NotNull]SpriteRenderer skinSprite, [CanBeNull]SoundPlayback deactivatedPlayback, bool playClickSoundOnlyWhenChecked)
+        private static StateManager<bool> CreateStateManager([NotNull]SpriteRenderer skinSprite, [CanBeNull]SoundPlayback clickPlayback, bool playClickSoundOnlyWhenChecked)
         {
             var stateManager = new StateManager<bool>();
 
@@ -94,24 +94,24 @@ namespace CYVEREX.Framework.UI.Templates
             var toggledStateName = skinSprite.States.Any(x => x.Name == ToggleVisualStates.Toggled) ? ToggleVisualStates.Toggled : skinSprite.DefaultStateName;
             var toggledPlaybacks = new List<IPlayback> { new AnimationPlayback(toggledStateName) { Sprite = skinSprite } };
             // The click sound, when there is one, is always part of the true sequence.
-            if (deactivatedPlayback != null)
+            if (clickPlayback != null)
             {
-                toggledPlaybacks.Add(deactivatedPlayback);
+                toggledPlaybacks.Add(clickPlayback);
             }
 
             stateManager.RegisterNewStateSequence(true, toggledPlaybacks);
 
             var untoggledStateName = skinSprite.States.Any(x => x.Name == ToggleVisualStates.Untoggled) ? ToggleVisualStates.Untoggled : skinSprite.DefaultStateName;
 
-            var untoggledPaybacks = new List<IPlayback> { new AnimationPlayback(untoggledStateName) { Sprite = skinSprite } };
+            var untoggledPlaybacks = new List<IPlayback> { new AnimationPlayback(untoggledStateName) { Sprite = skinSprite } };
             // When the flag is false, the same sound also plays on switching back to false. Both
             // directions then sound the same.
-            if (!playClickSoundOnlyWhenChecked && deactivatedPlayback != null)
+            if (!playClickSoundOnlyWhenChecked && clickPlayback != null)
             {
-                untoggledPaybacks.Add(deactivatedPlayback);
+                untoggledPlaybacks.Add(clickPlayback);
             }
 
-            stateManager.RegisterNewStateSequence(false, untoggledPaybacks);
+            stateManager.RegisterNewStateSequence(false, untoggledPlaybacks);
 
             return stateManager;
         }
