@@ -101,27 +101,23 @@ namespace CYVEREX.Framework.UI
         /// </summary>
         public static Vector2 Normalize(Vector2 size, Vector2 minSize, Vector2 maxSize)
         {
-            float firstNum = size.X;
-            float firstNum1 = size.Y;
-            float secondNum = minSize.X;
-            float secondNum1 = minSize.Y;
-            float secondNum2 = maxSize.X;
-            float secondNum3 = maxSize.Y;
-            if (!float.IsNaN(firstNum))
+            float width = size.X;
+            float height = size.Y;
+            if (!float.IsNaN(width))
             {
-                if (!float.IsNaN(secondNum))
-                    firstNum = Math.Max(firstNum, secondNum);
-                if (!float.IsNaN(secondNum2))
-                    firstNum = Math.Min(firstNum, secondNum2);
+                if (!float.IsNaN(minSize.X))
+                    width = Math.Max(width, minSize.X);
+                if (!float.IsNaN(maxSize.X))
+                    width = Math.Min(width, maxSize.X);
             }
-            if (!float.IsNaN(firstNum1))
+            if (!float.IsNaN(height))
             {
-                if (!float.IsNaN(secondNum1))
-                    firstNum1 = Math.Max(firstNum1, secondNum1);
-                if (!float.IsNaN(secondNum3))
-                    firstNum1 = Math.Min(firstNum1, secondNum3);
+                if (!float.IsNaN(minSize.Y))
+                    height = Math.Max(height, minSize.Y);
+                if (!float.IsNaN(maxSize.Y))
+                    height = Math.Min(height, maxSize.Y);
             }
-            return new Vector2(firstNum, firstNum1);
+            return new Vector2(width, height);
         }
     }
 }

@@ -419,29 +419,29 @@ namespace CYVEREX.Framework.UI.Controls
         /// </summary>
         private void RegisterInputGestureTriggers()
         {
-            #region MouseKeyGesture #1
+            #region Left button release
 
-            var mouseKey1 = new MouseKeyGesture(key: MouseKey.Left,
-                                                gestureType: KeyGestureType.Released);
-
-            InputCommandMappingCollection
-                .AddMapping<MouseKeyGesture, InputGesture>(mouseKey1,
-                                                           UICommands.InputCommand,
-                                                           () => mouseKey1);
-
-            #endregion MouseKeyGesture #1
-
-            #region MouseKeyGesture #2
-
-            var mouseKey2 = new MouseKeyGesture(key: MouseKey.Left,
-                                                gestureType: KeyGestureType.KeyPress);
+            var leftReleaseGesture = new MouseKeyGesture(key: MouseKey.Left,
+                                                         gestureType: KeyGestureType.Released);
 
             InputCommandMappingCollection
-                .AddMapping<MouseKeyGesture, InputGesture>(mouseKey2,
+                .AddMapping<MouseKeyGesture, InputGesture>(leftReleaseGesture,
                                                            UICommands.InputCommand,
-                                                           () => mouseKey2);
+                                                           () => leftReleaseGesture);
 
-            #endregion MouseKeyGesture #2
+            #endregion Left button release
+
+            #region Left button press
+
+            var leftPressGesture = new MouseKeyGesture(key: MouseKey.Left,
+                                                       gestureType: KeyGestureType.KeyPress);
+
+            InputCommandMappingCollection
+                .AddMapping<MouseKeyGesture, InputGesture>(leftPressGesture,
+                                                           UICommands.InputCommand,
+                                                           () => leftPressGesture);
+
+            #endregion Left button press
 
             #region MouseCursorGesture
 

@@ -457,10 +457,10 @@ namespace CYVEREX.Framework.UI.Controls
     {
       if (currentControl == null)
         return null;
-      Form control = currentControl as Form;
-      if (control == null)
+      Form form = currentControl as Form;
+      if (form == null)
         return FindRootForm(currentControl.ControlParent);
-      return control;
+      return form;
     }
 
     /// <summary>

@@ -49,10 +49,10 @@ namespace CYVEREX.Framework.UI.Controls
 					continue;
 				}
 
-				Vector2 max = control.ActualSize;
+				Vector2 size = control.ActualSize;
 				Vector2 scale = control.Scale;
 
-				Vector2 candidate = max * scale;
+				Vector2 candidate = size * scale;
 
 				candidate = Measurement.Extend(candidate, Measurement.Fix(control.Margin));
 
