@@ -6,7 +6,7 @@ using CYVEREX.Framework.Render.Sprites;
 
 /// <summary>
 /// Plays frames 0 to FramesCount - 1 of one animation against its target render state, one frame every
-/// <c>_duration</c> milliseconds of play time. <c>_normalizedFramesCount</c> is the play speed: it scales the
+/// <c>_duration</c> milliseconds of play time. <c>_speed</c> is the play speed: it scales the
 /// elapsed time and is 1 until <see cref="Play"/> sets it.
 /// </summary>
 internal abstract partial class SpriteAnimation
@@ -38,7 +38,7 @@ internal abstract partial class SpriteAnimation
   internal void Play(bool looped, float speed)
   {
     this._isLooped = looped;
-    this._normalizedFramesCount = speed;
+    this._speed = speed;
     this._state = AnimationState.Playing;
     this.ApplyInterpolatedRotation();
   }
@@ -79,7 +79,7 @@ internal abstract partial class SpriteAnimation
       return;
     }
 
-    this._stateUpdateTimestamp += (long)(gameTime.ElapsedGameTime.TotalMilliseconds * this._normalizedFramesCount);
+    this._stateUpdateTimestamp += (long)(gameTime.ElapsedGameTime.TotalMilliseconds * this._speed);
 
     long duration = Math.Max(this._duration, 1);
     while (this._state == AnimationState.Playing && this._stateUpdateTimestamp >= duration)

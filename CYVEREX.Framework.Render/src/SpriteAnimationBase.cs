@@ -11,7 +11,7 @@ internal abstract partial class SpriteAnimation
   private int _currentFrame;
   private int _direction = 1;
   private bool _isLooped;
-  private float _normalizedFramesCount;
+  private float _speed;
   private AnimationState _state;
   private long _stateUpdateTimestamp;
   private SpriteRenderState _target;
@@ -22,7 +22,7 @@ internal abstract partial class SpriteAnimation
     this._framesCount = data.FramesCount;
     this._isLooped = this._data.IsLooped;
     this._isInverted = this._data.Direction == AnimationDirection.Alternate;
-    this._normalizedFramesCount = 1;
+    this._speed = 1;
     this._duration = (long)(this._data.Duration * 1000) / this._framesCount;
   }
 

@@ -6,8 +6,8 @@ using CYVEREX.Framework.Render.Sprites;
 
 internal sealed class SpriteLayerComparer : IComparer<SpriteRenderState>
 {
-	private int ascLes = 1;
-	private int ascMor = -1;
+	private int lowerDepthResult = 1;
+	private int higherDepthResult = -1;
 
 	public SpriteLayerComparer()
 	{
@@ -21,13 +21,13 @@ internal sealed class SpriteLayerComparer : IComparer<SpriteRenderState>
 	{
 		if (value)
 		{
-			ascMor = 1;
-			ascLes = -1;
+			higherDepthResult = 1;
+			lowerDepthResult = -1;
 		}
 		else
 		{
-			ascMor = -1;
-			ascLes = 1;
+			higherDepthResult = -1;
+			lowerDepthResult = 1;
 		}
 	}
 
@@ -40,9 +40,9 @@ internal sealed class SpriteLayerComparer : IComparer<SpriteRenderState>
 
 		if (x.LayerDepth > y.LayerDepth)
 		{
-			return ascMor;
+			return higherDepthResult;
 		}
 
-		return ascLes;
+		return lowerDepthResult;
 	}
 }
