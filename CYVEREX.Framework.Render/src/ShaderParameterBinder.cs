@@ -20,7 +20,7 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 	/// <summary>
 	/// Counted in quads, not vertices: 8192 / 4 = 2048 quads, and 2048 * 6 = 12288 indices.
 	/// </summary>
-	private const int PartVertexCount = MaxVertexCount / 4;
+	private const int MaxQuadCount = MaxVertexCount / 4;
 	private const int MaxIndexCount = MaxVertexCount * 6 / 4;
 
 	private readonly IGraphicsDeviceService graphicsDeviceService;
@@ -32,7 +32,7 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 	private DynamicVertexBuffer vertexBuffer;
 
 	/// <summary>
-	/// Next free quad slot in the dynamic vertex buffer, in the range 0 to PartVertexCount.
+	/// Next free quad slot in the dynamic vertex buffer, in the range 0 to MaxQuadCount.
 	/// </summary>
 	private int bufferPosition;
 
@@ -114,7 +114,7 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 	{
 		short[] result = new short[MaxIndexCount];
 
-		for (int i = 0; i < PartVertexCount; ++i)
+		for (int i = 0; i < MaxQuadCount; ++i)
 		{
 			result[i * 6] = (short)(i * 4);
 			result[i * 6 + 1] = (short)(i * 4 + 1);
@@ -248,20 +248,20 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 		{
 			// Work out how many quads can still fit in the current buffer.
 			SetDataOptions options = SetDataOptions.NoOverwrite;
-			int vertexCount = fragmentsCount;
+			int quadCount = fragmentsCount;
 
-			if (vertexCount > PartVertexCount - this.bufferPosition)
+			if (quadCount > MaxQuadCount - this.bufferPosition)
 			{
-				vertexCount = PartVertexCount - this.bufferPosition;
+				quadCount = MaxQuadCount - this.bufferPosition;
 
-				if (vertexCount < PartVertexCount / 8)
+				if (quadCount < MaxQuadCount / 8)
 				{
 					this.bufferPosition = 0;
 					options = SetDataOptions.Discard;
-					vertexCount = fragmentsCount;
-					if (vertexCount > PartVertexCount)
+					quadCount = fragmentsCount;
+					if (quadCount > MaxQuadCount)
 					{
-						vertexCount = PartVertexCount;
+						quadCount = MaxQuadCount;
 					}
 				}
 			}
@@ -269,16 +269,16 @@ internal sealed partial class ShaderParameterBinder : IDisposable
 			// Write as much of the batch as we can fit into the vertex buffer.
 			this.vertexBuffer.SetData(
 				this.bufferPosition * VertexPositionColorTexture.VertexDeclaration.VertexStride * 4,
-				this.vertices, start * 4, vertexCount * 4, VertexPositionColorTexture.VertexDeclaration.VertexStride, options);
+				this.vertices, start * 4, quadCount * 4, VertexPositionColorTexture.VertexDeclaration.VertexStride, options);
 
 			// Draw the contents of the vertex buffer.
-			this.GetGraphicsDevice().DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, this.bufferPosition * 4, vertexCount * 4,
-				this.bufferPosition * 6, vertexCount * 2);
+			this.GetGraphicsDevice().DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, this.bufferPosition * 4, quadCount * 4,
+				this.bufferPosition * 6, quadCount * 2);
 
 			// Advance on to any remaining data.
-			this.bufferPosition += vertexCount;
-			start += vertexCount;
-			fragmentsCount -= vertexCount;
+			this.bufferPosition += quadCount;
+			start += quadCount;
+			fragmentsCount -= quadCount;
 		}
 	}
 

@@ -38,7 +38,7 @@ namespace CYVEREX.Framework.Render.Sprites
         /// depth-sorted and passed to DrawSprites as the count.
         /// </summary>
         private int mSpriteCount;
-        private int mTotalVertices;
+        private int mTotalFragments;
 
         [UsedImplicitly]
         public SpriteLayer(
@@ -125,7 +125,7 @@ namespace CYVEREX.Framework.Render.Sprites
             }
 
             mSpriteCount = 0;
-            mTotalVertices = 0;
+            mTotalFragments = 0;
             mTextures.Clear();
         }
 
@@ -235,13 +235,13 @@ namespace CYVEREX.Framework.Render.Sprites
             shaderParameterBinder.SetTransform(TransformationMatrix ?? Matrix.Identity);
 
             // Draw sprites
-            shaderParameterBinder.DrawSprites(mElements, mSpriteCount, mTextures.Count == 1, mTotalVertices);
+            shaderParameterBinder.DrawSprites(mElements, mSpriteCount, mTextures.Count == 1, mTotalFragments);
         }
 
         private void UpdateSpriteCount([NotNull] SpriteRenderState spriteRenderState)
         {
             mSpriteCount++;
-            mTotalVertices += spriteRenderState.ResolveFragmentCount();
+            mTotalFragments += spriteRenderState.ResolveFragmentCount();
 
             if (!mTextures.ContainsKey(spriteRenderState.GetCurrentTexture()))
                 mTextures.Add(spriteRenderState.GetCurrentTexture(), 1);
@@ -261,7 +261,7 @@ namespace CYVEREX.Framework.Render.Sprites
                     mTextures.Remove(spriteRenderState.GetCurrentTexture());
             }
 
-            mTotalVertices -= spriteRenderState.ResolveFragmentCount();
+            mTotalFragments -= spriteRenderState.ResolveFragmentCount();
             mSpriteCount--;
         }
 

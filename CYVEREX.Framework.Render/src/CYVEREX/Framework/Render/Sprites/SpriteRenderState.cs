@@ -56,9 +56,9 @@ namespace CYVEREX.Framework.Render.Sprites
         /// <summary>
         /// Null means no fragment-count change is pending since the last ResetChanges.
         /// </summary>
-        private int? _vertices_capacity;
-        private int _vertices_count;
-        private SpriteFrameMode _vertices_mode;
+        private int? _appliedFragmentsCount;
+        private int _fragmentsCount;
+        private SpriteFrameMode _frameMode;
         private bool _isVisible = true;
         private float _opacity = 1.0f;
         private Rectangle? _clipRectangle;
@@ -276,7 +276,7 @@ namespace CYVEREX.Framework.Render.Sprites
         /// </summary>
         internal int ResolveFragmentCount()
         {
-            return !_vertices_capacity.HasValue ? _vertices_count : _vertices_capacity.Value;
+            return !_appliedFragmentsCount.HasValue ? _fragmentsCount : _appliedFragmentsCount.Value;
         }
 
         /// <summary>
@@ -285,18 +285,18 @@ namespace CYVEREX.Framework.Render.Sprites
         /// <returns>The count of fragments.</returns>
         protected internal int FragmentsCount
         {
-            get { return _vertices_count; }
+            get { return _fragmentsCount; }
 
             // On the first change since ResetChanges, the count in effect before the change is
-            // kept in _vertices_capacity. Later changes in the same cycle leave it alone, so it
+            // kept in _appliedFragmentsCount. Later changes in the same cycle leave it alone, so it
             // always holds the count the vertices were last applied with.
             protected set
             {
-                if (!_vertices_capacity.HasValue)
+                if (!_appliedFragmentsCount.HasValue)
                 {
-                    _vertices_capacity = _vertices_count;
+                    _appliedFragmentsCount = _fragmentsCount;
                 }
-                _vertices_count = value;
+                _fragmentsCount = value;
             }
         }
 
@@ -1031,7 +1031,7 @@ namespace CYVEREX.Framework.Render.Sprites
             int startVertexIndex = 0;
             // Only this single-quad layout applies Effects. The nine-grid and custom-segment
             // layouts write coordinates as stored.
-            if (_vertices_mode == SpriteFrameMode.Default)
+            if (_frameMode == SpriteFrameMode.Default)
             {
                 // Get the vertices texture coordinates.
                 Quaternion textureCoordinates = _currentFrame.TextureCoordinates;
@@ -1047,7 +1047,7 @@ namespace CYVEREX.Framework.Render.Sprites
                 SetVertexTextureCoordinates(ref _vertices[startVertexIndex + 3],
                     textureCoordinates.X, textureCoordinates.W);
             }
-            else if (_vertices_mode == SpriteFrameMode.NineGrid)
+            else if (_frameMode == SpriteFrameMode.NineGrid)
             {
                 // Nine-grid texture coordinates follow the same 36-vertex layout as
                 // DoUpdateVerticesNGrid. The horizontal quaternion holds four u values from left
@@ -1194,7 +1194,7 @@ namespace CYVEREX.Framework.Render.Sprites
             float rotation = _rotation + _effectiveVertexRotation;
 
             // Complete vs Sliced.
-            if (_vertices_mode == SpriteFrameMode.Default)
+            if (_frameMode == SpriteFrameMode.Default)
             {
                 // Quaternion is a struct, so the additions below change only this local copy, not
                 // the frame.
@@ -1267,7 +1267,7 @@ namespace CYVEREX.Framework.Render.Sprites
                     cx, sx, sy, cy,
                     ex, ey);
             }
-            else if (_vertices_mode == SpriteFrameMode.NineGrid)
+            else if (_frameMode == SpriteFrameMode.NineGrid)
             {
                 DoUpdateVerticesNGrid(originX, originY, scale.X, scale.Y, rotation, _position.X, _position.Y, 0);
             }
@@ -1535,15 +1535,15 @@ namespace CYVEREX.Framework.Render.Sprites
             // fragments.
             if (!_currentFrame.NineGridRectangle.IsEmpty)
             {
-                _vertices_mode = SpriteFrameMode.NineGrid;
+                _frameMode = SpriteFrameMode.NineGrid;
             }
             else if (_currentFrame.CustomSpriteSegments != null && _currentFrame.CustomSpriteSegments.Count > 0)
             {
-                _vertices_mode = SpriteFrameMode.CustomSpriteSegments;
+                _frameMode = SpriteFrameMode.CustomSpriteSegments;
             }
             else
             {
-                _vertices_mode = SpriteFrameMode.Default;
+                _frameMode = SpriteFrameMode.Default;
             }
 
             // Update the vertex buffer.
@@ -1552,7 +1552,7 @@ namespace CYVEREX.Framework.Render.Sprites
                 _vertices = CreateVertexBuffer();
                 // On the first build, the count-change guard has just recorded zero as the old
                 // count. Clearing it makes ResolveFragmentCount report the new count at once.
-                _vertices_capacity = null;
+                _appliedFragmentsCount = null;
             }
             else
             {
@@ -1740,7 +1740,7 @@ namespace CYVEREX.Framework.Render.Sprites
             _hasPositionChanged = false;
             _originalPosition = _position;
             _previousState = null;
-            _vertices_capacity = null;
+            _appliedFragmentsCount = null;
             _hasVerticesChanged = false;
             _hasVertexColorChanged = false;
             _hasVertexTextureCoordinatesChanged = false;
@@ -1790,7 +1790,7 @@ namespace CYVEREX.Framework.Render.Sprites
         /// </summary>
         private void UpdateFragmentsCount()
         {
-            switch (_vertices_mode)
+            switch (_frameMode)
             {
                 case SpriteFrameMode.Default:
                     FragmentsCount = 1;
