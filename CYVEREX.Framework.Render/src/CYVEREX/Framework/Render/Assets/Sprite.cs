@@ -13,11 +13,11 @@ namespace CYVEREX.Framework.Render.Assets
 	/// </summary>
 	public sealed class Sprite : Asset<global::CYVEREX.Framework.Render.Content.SpriteContent>
 	{
-		private readonly global::RenderService dataLoader;
+		private readonly global::RenderService renderService;
 
-		internal Sprite([NotNull] IContentManager contentManager, [NotNull] global::RenderService dataLoader) : base(contentManager)
+		internal Sprite([NotNull] IContentManager contentManager, [NotNull] global::RenderService renderService) : base(contentManager)
 		{
-			this.dataLoader = dataLoader;
+			this.renderService = renderService;
 		}
 
 		[UsedImplicitly]
@@ -35,7 +35,7 @@ namespace CYVEREX.Framework.Render.Assets
 
 		internal global::RenderService GetSource()
 		{
-			return this.dataLoader;
+			return this.renderService;
 		}
 	}
 }

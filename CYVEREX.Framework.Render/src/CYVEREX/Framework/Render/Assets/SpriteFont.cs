@@ -13,11 +13,11 @@ namespace CYVEREX.Framework.Render.Assets
 	/// </summary>
 	public class SpriteFont : Asset<global::CYVEREX.Framework.Render.Content.SpriteFontContent>
 	{
-		private readonly global::RenderService dataLoader;
+		private readonly global::RenderService renderService;
 
-		internal SpriteFont([NotNull] IContentManager contentManager, [NotNull] global::RenderService dataLoader) : base(contentManager)
+		internal SpriteFont([NotNull] IContentManager contentManager, [NotNull] global::RenderService renderService) : base(contentManager)
 		{
-			this.dataLoader = dataLoader;
+			this.renderService = renderService;
 		}
 
 		public float CharacterSpacing
@@ -74,7 +74,7 @@ namespace CYVEREX.Framework.Render.Assets
 
 		internal global::RenderService GetSource()
 		{
-			return this.dataLoader;
+			return this.renderService;
 		}
 	}
 }
