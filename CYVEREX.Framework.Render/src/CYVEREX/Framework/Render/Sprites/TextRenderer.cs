@@ -126,11 +126,11 @@ namespace CYVEREX.Framework.Render.Sprites
         /// </summary>
         public void ForceLayout()
         {
-            var ac = _isLayoutEnabled;
+            var wasLayoutEnabled = _isLayoutEnabled;
             _isLayoutEnabled = true;
             if (_isLayoutPending)
                 UpdateLayout();
-            _isLayoutEnabled = ac;
+            _isLayoutEnabled = wasLayoutEnabled;
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace CYVEREX.Framework.Render.Sprites
 
         protected override void OnIsVisibleChanged(bool oldValue, bool newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++) _sprites[a].IsVisible = newValue;
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].IsVisible = newValue;
         }
 
         protected override void OnLayerDepthChanged(float oldValue, float newValue)
@@ -195,17 +195,17 @@ namespace CYVEREX.Framework.Render.Sprites
 
         protected override void OnOpacityChanged(float oldValue, float newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++) _sprites[a].Opacity = newValue;
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].Opacity = newValue;
         }
 
         protected override void OnPositionChanged(Vector2 oldValue, Vector2 newValue)
         {
-            var ac = newValue - oldValue;
+            var delta = newValue - oldValue;
             // The difference is NaN whenever either position has a NaN component, so sprites
             // cannot be shifted by a delta. They get the absolute position instead.
-            if (float.IsNaN(ac.X) || float.IsNaN(ac.Y))
+            if (float.IsNaN(delta.X) || float.IsNaN(delta.Y))
             {
-                for (var ab = 0; ab < _sprites.Count; ab++) _sprites[ab].Position = newValue;
+                for (var i = 0; i < _sprites.Count; i++) _sprites[i].Position = newValue;
                 if (_isLayoutEnabled && !_isLayoutPending)
                 {
                     if (float.IsNaN(oldValue.X) || float.IsNaN(oldValue.Y))
@@ -213,8 +213,8 @@ namespace CYVEREX.Framework.Render.Sprites
                         {
                             // DesiredSize is scaled, so dividing by Scale.Y gives back the
                             // layout-unit height that ApplyVerticalAlignment expects.
-                            var ad = DesiredSize.Y / Scale.Y;
-                            ApplyVerticalAlignment(ad);
+                            var textHeight = DesiredSize.Y / Scale.Y;
+                            ApplyVerticalAlignment(textHeight);
                             return;
                         }
                 }
@@ -223,7 +223,7 @@ namespace CYVEREX.Framework.Render.Sprites
             }
             // Layout lives in each sprite's Origin and all sprites share Position, so a move is a
             // plain shift.
-            for (var a = 0; a < _sprites.Count; a++) _sprites[a].Position += ac;
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].Position += delta;
         }
 
         protected override void OnRemovedFromGame()
@@ -238,12 +238,12 @@ namespace CYVEREX.Framework.Render.Sprites
 
         protected override void OnRotationChanged(float oldValue, float newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++) _sprites[a].Rotation = newValue;
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].Rotation = newValue;
         }
 
         protected override void OnScaleChanged(Vector2 oldValue, Vector2 newValue)
         {
-            for (var a = 0; a < _sprites.Count; a++) _sprites[a].Scale = newValue;
+            for (var i = 0; i < _sprites.Count; i++) _sprites[i].Scale = newValue;
             // Only wrapping and alignment against MaxSize depend on Scale, because the box is
             // divided by Scale. Other layouts keep their unscaled origins.
             if (_isWordWrap.Value ||
@@ -270,42 +270,42 @@ namespace CYVEREX.Framework.Render.Sprites
             _font = font;
         }
 
-        private void AddSpritesToLayer([CanBeNull]object ka)
+        private void AddSpritesToLayer([CanBeNull]object layerId)
         {
             // _isAddedToLayer prevents adding the sprites twice. Sprites created later are added
             // individually in UpdateLayout.
-            if (!IsInGame || ka == null || _isAddedToLayer)
+            if (!IsInGame || layerId == null || _isAddedToLayer)
                 return;
-            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().AddRenderer(_sprites[a], ka);
+            for (var i = 0; i < _sprites.Count; i++) Font.GetSource().AddRenderer(_sprites[i], layerId);
             _isAddedToLayer = true;
         }
 
-        private void OnAlignmentChanged(Alignment bc, Alignment bd)
+        private void OnAlignmentChanged(Alignment oldValue, Alignment newValue)
         {
             UpdateLayout();
         }
 
-        private void OnWordWrapChanged(bool bc, bool bd)
+        private void OnWordWrapChanged(bool oldValue, bool newValue)
         {
             UpdateLayout();
         }
 
-        private void OnMaxSizeChanged(Vector2 bc, Vector2 bd)
+        private void OnMaxSizeChanged(Vector2 oldValue, Vector2 newValue)
         {
             UpdateLayout();
         }
 
-        private void OnTextChanged([NotNull]ObservableStringBuilder bc, [NotNull]ObservableStringBuilder bd)
+        private void OnTextChanged([NotNull]ObservableStringBuilder oldValue, [NotNull]ObservableStringBuilder newValue)
         {
             // Once the text is replaced, it is treated as owned by the caller. The content
             // subscription moves to the new builder so its edits trigger a relayout.
             _ownsText = false;
-            bc.Changed -= OnTextContentChanged;
-            bd.Changed += OnTextContentChanged;
+            oldValue.Changed -= OnTextContentChanged;
+            newValue.Changed += OnTextContentChanged;
             UpdateLayout();
         }
 
-        private void OnTextContentChanged([NotNull]object bc, [NotNull]EventArgs bd)
+        private void OnTextContentChanged([NotNull]object sender, [NotNull]EventArgs e)
         {
             UpdateLayout();
         }
@@ -317,15 +317,15 @@ namespace CYVEREX.Framework.Render.Sprites
                 _isLayoutPending = true;
                 return;
             }
-            var ac = Font.CharacterSpacing;
-            var ae = Font.SpaceCharacterSize;
+            var characterSpacing = Font.CharacterSpacing;
+            var spaceWidth = Font.SpaceCharacterSize;
             var lineSpacing = Font.LineSpacing;
             // Wrap limit in unscaled units, e.g. MaxSize.X 200 at Scale.X 2 gives 100. Without
             // word wrap or a width, float.MaxValue means a line never wraps.
-            var ah = IsWordWrap && !float.IsNaN(MaxSize.X) ? MaxSize.X / Scale.X : float.MaxValue;
-            var ag = _text.Value;
-            var ai = _sprites.Count;
-            var aj = 0;
+            var wrapLimit = IsWordWrap && !float.IsNaN(MaxSize.X) ? MaxSize.X / Scale.X : float.MaxValue;
+            var text = _text.Value;
+            var existingSpriteCount = _sprites.Count;
+            var glyphCount = 0;
             // CurrentLineWidth starts at minus the character spacing so the first glyph's added
             // spacing cancels out and it sits at x = 0.
             var reference = new LayoutState
@@ -335,35 +335,35 @@ namespace CYVEREX.Framework.Render.Sprites
                 LineCount = 0,
                 WidthAtLastBreak = 0f,
                 MaxLineWidth = 0f,
-                CurrentLineWidth = -ac,
+                CurrentLineWidth = -characterSpacing,
                 LineAdvance = Font.LineHeight + Font.LineSpacing,
                 YOffset = 0f,
                 WrapWidth = float.IsNaN(MaxSize.X) ? 0f : MaxSize.X / Scale.X
             };
-            var ay = Font.Content.GetCharWidths();
-            var az = Font.Content.GetCharStates();
-            var ba = Font.GetSpriteContent();
-            for (var bb = 0; bb < ag.Length; bb++)
+            var charWidths = Font.Content.GetCharWidths();
+            var charStates = Font.Content.GetCharStates();
+            var spriteContent = Font.GetSpriteContent();
+            for (var i = 0; i < text.Length; i++)
             {
-                var bz = ag[bb];
-                if (char.IsWhiteSpace(bz))
+                var character = text[i];
+                if (char.IsWhiteSpace(character))
                 {
                     // Wrapping is checked only at whitespace and at the end. A word may overrun
                     // the limit until it ends, and then the whole word moves down.
-                    if (reference.CurrentLineWidth > ah)
+                    if (reference.CurrentLineWidth > wrapLimit)
                         WrapLine(ref reference);
                     // Recorded before the space width is added, so a wrapped line's width excludes
                     // the trailing space.
                     reference.WidthAtLastBreak = reference.CurrentLineWidth;
-                    if (bz == '\n')
+                    if (character == '\n')
                         BreakLine(ref reference);
-                    if (bz == ' ')
+                    if (character == ' ')
                     {
                         // A space with no glyphs since the last break adds no width. Repeated and
                         // leading spaces collapse this way.
                         if (reference.Span.EndIndex == reference.Span.StartIndex)
                             continue;
-                        reference.CurrentLineWidth += ae;
+                        reference.CurrentLineWidth += spaceWidth;
                     }
                     reference.Span = new TextSpan
                     {
@@ -372,25 +372,25 @@ namespace CYVEREX.Framework.Render.Sprites
                     };
                     // Cancels the spacing the next glyph adds, so the gap after a space is the
                     // space width alone.
-                    reference.CurrentLineWidth -= ac;
+                    reference.CurrentLineWidth -= characterSpacing;
                 }
                 else
                 {
-                    reference.CurrentLineWidth += ac;
-                    if (!az.TryGetValue(bz, out var spriteState))
-                        spriteState = ba.DefaultState;
+                    reference.CurrentLineWidth += characterSpacing;
+                    if (!charStates.TryGetValue(character, out var spriteState))
+                        spriteState = spriteContent.DefaultState;
                     SpriteRenderState state;
                     // Existing sprites are reused by index. New ones copy every current visual
                     // property and join the layer if the renderer is already in one.
-                    if (ai > aj)
+                    if (existingSpriteCount > glyphCount)
                     {
-                        state = _sprites[aj];
+                        state = _sprites[glyphCount];
                         state.SetState(spriteState);
                     }
                     else
                     {
                         state = SpriteRenderState.Create();
-                        state.Initialize(ba, spriteState);
+                        state.Initialize(spriteContent, spriteState);
                         _sprites.Add(state);
                         state.Color = Color;
                         state.LayerDepth = LayerDepth;
@@ -403,71 +403,71 @@ namespace CYVEREX.Framework.Render.Sprites
                     }
                     // The origin is the negated pen position, e.g. x 30 on the second line with a
                     // line advance of 20 gives (-30, -20). Position stays shared by all sprites.
-                    var xna = new Vector2
+                    var origin = new Vector2
                     {
                         X = -reference.CurrentLineWidth,
                         Y = -reference.YOffset
                     };
-                    state.Origin = xna;
+                    state.Origin = origin;
                     state.Position = Position;
-                    if (!ay.TryGetValue(bz, out var num))
-                        num = Font.Content.GetDefaultCharacterWidth();
+                    if (!charWidths.TryGetValue(character, out var charWidth))
+                        charWidth = Font.Content.GetDefaultCharacterWidth();
                     reference.Span.EndIndex++;
-                    reference.CurrentLineWidth += num;
-                    aj++;
+                    reference.CurrentLineWidth += charWidth;
+                    glyphCount++;
                 }
             }
             // Closing the last line always counts it, so empty text still measures one line high.
-            if (reference.CurrentLineWidth > ah)
+            if (reference.CurrentLineWidth > wrapLimit)
                 WrapLine(ref reference);
             BreakLine(ref reference);
             _isLayoutPending = false;
             // Surplus sprites from a longer previous text are removed from the layer, if added,
             // before being disposed.
-            if (_sprites.Count > aj)
+            if (_sprites.Count > glyphCount)
             {
                 var isInLayer = LayerId != null && IsInGame && _isAddedToLayer;
-                for (var bu = aj; bu < _sprites.Count; bu++)
+                for (var i = glyphCount; i < _sprites.Count; i++)
                 {
-                    var bo = _sprites[bu];
+                    var sprite = _sprites[i];
                     if (isInLayer)
-                        Font.GetSource().RemoveRenderer(bo, LayerId);
-                    bo.Dispose();
+                        Font.GetSource().RemoveRenderer(sprite, LayerId);
+                    sprite.Dispose();
                 }
-                _sprites.RemoveRange(aj, _sprites.Count - aj);
+                _sprites.RemoveRange(glyphCount, _sprites.Count - glyphCount);
             }
             // Height example: 3 lines, LineHeight 16, LineSpacing 4 gives 16*3 + 4*2 = 56.
-            var bv = new Vector2(reference.MaxLineWidth, Font.LineHeight * reference.LineCount + lineSpacing * (reference.LineCount - 1));
-            ApplyVerticalAlignment(bv.Y);
+            var textSize = new Vector2(reference.MaxLineWidth, Font.LineHeight * reference.LineCount + lineSpacing * (reference.LineCount - 1));
+            ApplyVerticalAlignment(textSize.Y);
             // DesiredSize is scaled. Size clamps only the width to MaxSize.X; the height is never
             // clamped.
-            SetDesiredSize(bv * Scale);
-            var bw = DesiredSize.X;
+            SetDesiredSize(textSize * Scale);
+            var width = DesiredSize.X;
             if (!float.IsNaN(MaxSize.X))
-                bw = bw > MaxSize.X ? MaxSize.X : bw;
-            Size = new Vector2(bw, DesiredSize.Y);
+                width = width > MaxSize.X ? MaxSize.X : width;
+            Size = new Vector2(width, DesiredSize.Y);
         }
 
-        private void ApplyVerticalAlignment(float ld)
+        private void ApplyVerticalAlignment(float textHeight)
         {
             // Example: box height 100, text height 40, Center gives 30, and every Origin.Y is
             // reduced by 30. With no MaxSize.Y, Max shifts the text by its whole height the other
             // way.
-            var bc = float.IsNaN(MaxSize.Y) ? 0f : MaxSize.Y / Scale.Y;
-            var bd = 0f;
+            var boxHeight = float.IsNaN(MaxSize.Y) ? 0f : MaxSize.Y / Scale.Y;
+            var offset = 0f;
             if (_verticalAlignment.Value == Alignment.Max)
-                bd = bc - ld;
+                offset = boxHeight - textHeight;
             else if (_verticalAlignment.Value == Alignment.Center)
-                bd = (bc - ld) / 2f;
+                offset = (boxHeight - textHeight) / 2f;
             // Min alignment, or text exactly filling the box, leaves the origins untouched.
-            if (bd == 0f)
+            if (offset == 0f)
                 return;
-            for (var a = 0; a < _sprites.Count; a++)
+            for (var i = 0; i < _sprites.Count; i++)
             {
-                var ab = _sprites[a];
-                var xna = ab.Origin;
-                xna.Y -= bd;
-                ab.Origin = xna;
+                var sprite = _sprites[i];
+                var origin = sprite.Origin;
+                origin.Y -= offset;
+                sprite.Origin = origin;
             }
         }
 
@@ -495,24 +495,24 @@ namespace CYVEREX.Framework.Render.Sprites
             state.LineCount++;
             state.LineStart = state.Span.StartIndex;
             var spriteRenderState = _sprites[state.Span.StartIndex];
-            var xna = spriteRenderState.Origin;
-            var xna2 = new Vector2
+            var firstOrigin = spriteRenderState.Origin;
+            var origin = new Vector2
             {
                 X = 0f,
                 Y = -state.YOffset
             };
             // The word's first glyph starts the new line at x 0, and the rest keep their offsets
             // from it.
-            spriteRenderState.Origin = xna2;
-            for (var a = state.Span.StartIndex + 1; a < state.Span.EndIndex; a++)
+            spriteRenderState.Origin = origin;
+            for (var i = state.Span.StartIndex + 1; i < state.Span.EndIndex; i++)
             {
-                spriteRenderState = _sprites[a];
-                xna2.X = spriteRenderState.Origin.X - xna.X;
-                spriteRenderState.Origin = xna2;
+                spriteRenderState = _sprites[i];
+                origin.X = spriteRenderState.Origin.X - firstOrigin.X;
+                spriteRenderState.Origin = origin;
             }
             // The first glyph's origin X is minus the width where the word began. Adding it leaves
             // only the word's width, e.g. 130 + (-100) = 30.
-            state.CurrentLineWidth += xna.X;
+            state.CurrentLineWidth += firstOrigin.X;
         }
 
         /// <summary>
@@ -523,25 +523,25 @@ namespace CYVEREX.Framework.Render.Sprites
         {
             if (_horizontalAlignment.Value == Alignment.Max)
             {
-                var num = maxWidth - width;
-                for (var a = start; a < end; a++)
+                var offset = maxWidth - width;
+                for (var i = start; i < end; i++)
                 {
-                    var spriteRenderState = _sprites[a];
-                    var xna = spriteRenderState.Origin;
-                    xna.X -= num;
-                    spriteRenderState.Origin = xna;
+                    var spriteRenderState = _sprites[i];
+                    var origin = spriteRenderState.Origin;
+                    origin.X -= offset;
+                    spriteRenderState.Origin = origin;
                 }
                 return;
             }
             if (_horizontalAlignment.Value == Alignment.Center)
             {
-                var num2 = (maxWidth - width) / 2f;
-                for (var b = start; b < end; b++)
+                var offset = (maxWidth - width) / 2f;
+                for (var i = start; i < end; i++)
                 {
-                    var spriteRenderState = _sprites[b];
-                    var xna2 = spriteRenderState.Origin;
-                    xna2.X -= num2;
-                    spriteRenderState.Origin = xna2;
+                    var spriteRenderState = _sprites[i];
+                    var origin = spriteRenderState.Origin;
+                    origin.X -= offset;
+                    spriteRenderState.Origin = origin;
                 }
             }
         }
@@ -553,11 +553,11 @@ namespace CYVEREX.Framework.Render.Sprites
             _sprites.Clear();
         }
 
-        private void RemoveSpritesFromLayer([CanBeNull]object ke)
+        private void RemoveSpritesFromLayer([CanBeNull]object layerId)
         {
-            if (ke == null || !_isAddedToLayer)
+            if (layerId == null || !_isAddedToLayer)
                 return;
-            for (var a = 0; a < _sprites.Count; a++) Font.GetSource().RemoveRenderer(_sprites[a], ke);
+            for (var i = 0; i < _sprites.Count; i++) Font.GetSource().RemoveRenderer(_sprites[i], layerId);
             _isAddedToLayer = false;
         }
 
