@@ -14,7 +14,7 @@ namespace CYVEREX.Framework.Render.Content
     public sealed class SpriteFontContent : ISerializable
     {
         [SerializerIgnore]
-        private readonly Dictionary<char, int> data = new Dictionary<char, int>();
+        private readonly Dictionary<char, int> charWidths = new Dictionary<char, int>();
 
         [SerializerIgnore]
         private Dictionary<char, SpriteState> states = new Dictionary<char, SpriteState>();
@@ -28,7 +28,7 @@ namespace CYVEREX.Framework.Render.Content
         private int spaceCharacterSize;
         private string spriteFileName;
         private int tabCharacterSize;
-        private SpriteContent texture;
+        private SpriteContent spriteContent;
         private int defaultCharacterWidth;
 
         public SpriteFontContent([NotNull] SpriteFontData data)
@@ -131,7 +131,7 @@ namespace CYVEREX.Framework.Render.Content
 
         internal Dictionary<char, int> GetCharWidths()
         {
-            return data;
+            return charWidths;
         }
 
         internal Dictionary<char, SpriteState> GetCharStates()
@@ -141,12 +141,12 @@ namespace CYVEREX.Framework.Render.Content
 
         internal SpriteContent GetSpriteContent()
         {
-            return texture;
+            return spriteContent;
         }
 
         internal void SetSpriteContent(SpriteContent value)
         {
-            texture = value;
+            spriteContent = value;
         }
 
         internal int GetDefaultCharacterWidth()
@@ -167,11 +167,11 @@ namespace CYVEREX.Framework.Render.Content
         /// </summary>
         internal void BuildCharacterMaps()
         {
-            ReadOnlyCollection<SpriteState> states = GetSpriteContent().States;
+            ReadOnlyCollection<SpriteState> spriteStates = GetSpriteContent().States;
 
-            for (int i = 0; i < states.Count; i++)
+            for (int i = 0; i < spriteStates.Count; i++)
             {
-                SpriteState state = states[i];
+                SpriteState state = spriteStates[i];
                 Rectangle rect = state.GetSourceRectangle(0);
 
                 // The glyph's height above its origin; for example, a 20-pixel rectangle with
@@ -182,19 +182,19 @@ namespace CYVEREX.Framework.Render.Content
                     SetLineHeight(characterHeight);
 
                 char character = state.Name[0];
-                data.Add(character, rect.Width);
+                charWidths.Add(character, rect.Width);
                 this.states.Add(character, state);
             }
 
-            data.Add(' ', SpaceCharacterSize);
+            charWidths.Add(' ', SpaceCharacterSize);
             // Tab width is a multiple of the space width; for example, a space of 8 with a tab
             // size of 4 gives 32.
-            data.Add('\t', SpaceCharacterSize * TabCharacterSize);
+            charWidths.Add('\t', SpaceCharacterSize * TabCharacterSize);
 
             // This must come after space and tab are added, so either of them can be the default.
             // A default character with no entry throws KeyNotFoundException.
             if (DefaultCharacter != null)
-                SetDefaultCharacterWidth(data[DefaultCharacter.Value]);
+                SetDefaultCharacterWidth(charWidths[DefaultCharacter.Value]);
         }
 
         /// <summary>
