@@ -5,7 +5,7 @@ using CYVEREX.Framework.Render.Content.SpriteAnimations;
 internal sealed class FrameAnimation : SpriteAnimation
 {
 	private readonly SpriteFrameAnimationData spriteFrameAnimationData;
-	private readonly int slotDiff = 1;
+	private readonly int frameStep = 1;
 
 	public FrameAnimation([NotNull] SpriteFrameAnimationData spriteFrameAnimationData) : base(spriteFrameAnimationData)
 	{
@@ -15,7 +15,7 @@ internal sealed class FrameAnimation : SpriteAnimation
 		// gives frame 3.
 		if (spriteFrameAnimationData.StartFrame > spriteFrameAnimationData.EndFrame)
 		{
-			this.slotDiff = -1;
+			this.frameStep = -1;
 		}
 	}
 
@@ -26,6 +26,6 @@ internal sealed class FrameAnimation : SpriteAnimation
 
 	protected override void ApplyInterpolatedRotation()
 	{
-		this.GetTarget().CurrentFrameIndex = this.spriteFrameAnimationData.StartFrame + this.slotDiff*this.GetCurrentFrame();
+		this.GetTarget().CurrentFrameIndex = this.spriteFrameAnimationData.StartFrame + this.frameStep*this.GetCurrentFrame();
 	}
 }

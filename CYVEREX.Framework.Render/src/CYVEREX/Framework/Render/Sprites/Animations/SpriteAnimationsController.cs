@@ -45,12 +45,12 @@ namespace CYVEREX.Framework.Render.Sprites.Animations
         }
 
         /// <summary>
-        /// Advances every animation in one step by maxDuration, passed as the elapsed time with a
+        /// Advances every animation in one step by elapsed, passed as the elapsed time with a
         /// total time of zero.
         /// </summary>
-        internal void UpdateAnimators(TimeSpan maxDuration)
+        internal void UpdateAnimators(TimeSpan elapsed)
         {
-            GameTime gameTime = new GameTime(TimeSpan.Zero, maxDuration);
+            GameTime gameTime = new GameTime(TimeSpan.Zero, elapsed);
             for (int j = 0; j < mSpriteAnimations.Count; j++)
                 mSpriteAnimations[j].Update(gameTime);
         }
