@@ -42,6 +42,26 @@ namespace Tests.Framework004Core
         }
 
         [Fact]
+        public void AReadOnlyKeyedCopyRefusesChangesAndSkipsAGroupItsSourceEmptied()
+        {
+            var source = new KeyedItemsCollection<string, int>();
+            source.Add("a", 1);
+            source.Add("b", 2);
+            var copy = new KeyedItemsCollection<string, int>(source, true);
+
+            Assert.Throws<System.NotSupportedException>(() => copy.Add("a", 3));
+            Assert.Throws<System.NotSupportedException>(() => copy.Remove("b", 2));
+            Assert.Throws<System.NotSupportedException>(() => copy.Clear());
+            Assert.Equal(new[] { 1, 2 }, source.Values);
+
+            // The copy shares the list of group a, which the source empties.
+            source.Remove("a", 1);
+            Assert.Equal(
+                new[] { "b=2" },
+                copy.Cast<CYVEREX.Framework.Collections.KeyValuePair<string, int>>().Select(p => p.Key + "=" + p.Value));
+        }
+
+        [Fact]
         public void ClearReportsAllItemsAsRemoved()
         {
             var collection = this.Watched("a", "b");

@@ -99,6 +99,8 @@ namespace Tests.Framework004Services
             {
                 detection.GameObjects.Add(a);
                 detection.GameObjects.Add(b);
+                // Changed before it left, it is still not tested.
+                sphereB.Position = new Vector3(1, 0, 0);
                 detection.GameObjects.Remove(b);
                 sphereB.Position = Vector3.Zero;
                 TestGame.Instance.Frame();
@@ -109,6 +111,40 @@ namespace Tests.Framework004Services
                 sphereB.Position = new Vector3(0.5f, 0, 0);
                 TestGame.Instance.Frame();
                 Assert.Empty(hits);
+            });
+        }
+
+        [Fact]
+        public void AnObjectMovedByAHandlerDuringTheUpdateIsTestedAgainAtTheNext()
+        {
+            var scene = new GameObject(null, null);
+            var detection = new IntersectionDetection();
+            scene.Functionalities.Add(detection);
+            var hits = new List<string>();
+            var a = new GameObject(null, null);
+            scene.Children.Add(a);
+            var sphereA = new Sphere(Vector3.Zero, 1);
+            a.Functionalities.Add(new IntersectionVolume { BoundingVolume = sphereA });
+            // The first overlap makes a step aside, still overlapping b.
+            a.CreateCommandBinding(GameCommands.HandleIntersectionCommand).Executed += (sender, e) =>
+            {
+                hits.Add("a moved");
+                sphereA.Position = new Vector3(-0.2f, 0, 0);
+            };
+            var b = CreateTarget(scene, hits, "b");
+            var sphereB = new Sphere(new Vector3(10, 0, 0), 1);
+            b.Functionalities.Add(new IntersectionVolume { BoundingVolume = sphereB });
+
+            InGame(scene, () =>
+            {
+                detection.GameObjects.Add(a);
+                detection.GameObjects.Add(b);
+                sphereB.Position = new Vector3(1.5f, 0, 0);
+                TestGame.Instance.Frame();
+                Assert.Equal(new[] { "a moved", "b<a" }, hits);
+
+                TestGame.Instance.Frame();
+                Assert.Equal(new[] { "a moved", "b<a", "b<a", "a moved" }, hits);
             });
         }
 

@@ -64,6 +64,12 @@ namespace Tests.Render
                 Assert.Equal(60, drawn.Count(new Rectangle(112, 100, 6, 10), Color.Lime));
                 Assert.Equal(80, drawn.Count(new Rectangle(103, 112, 8, 10), Color.Red));
                 Assert.Equal(60, drawn.Count(new Rectangle(112, 112, 6, 10), Color.Lime));
+
+                // Unwrapped, the text is measured again at a new scale.
+                text.IsWordWrap = false;
+                Vector2 unscaled = text.DesiredSize;
+                text.Scale = new Vector2(2, 2);
+                Assert.Equal(unscaled * 2, text.DesiredSize);
             }
         }
 

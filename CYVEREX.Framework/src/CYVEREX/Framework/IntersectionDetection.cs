@@ -115,6 +115,7 @@ namespace CYVEREX.Framework
                 var intersectingObject = (IntersectingObject)gameObject;
 
                 RemoveIntersectingObject(intersectingObject);
+                changedObjects.Remove(intersectingObject);
                 intersectingObject.Changed -= HandleIntersectingObjectChanged;
                 intersectingObject.IsImplementedChanged -= HandleIntersectingObjectIsImplementedChanged;
             }
@@ -138,10 +139,17 @@ namespace CYVEREX.Framework
         private void HandleUpdate([NotNull] object sender, [NotNull] ExecutedEventArgs<GameTime> e)
         {
             // Changed objects are tested even when intangible, but only tangible objects are
-            // targets, so two intangible objects are never paired.
-            foreach (var changedObject in changedObjects)
+            // targets, so two intangible objects are never paired. Both lists are copied, since
+            // a handler may move an object or change its IsImplemented.
+            var testedObjects = changedObjects.ToArray();
+
+            // After clearing, an object is tested again only once it changes again.
+            // One that a handler below changes is so tested at the next update.
+            changedObjects.Clear();
+
+            foreach (var changedObject in testedObjects)
             {
-                foreach (var targetObject in tangibleObjects)
+                foreach (var targetObject in tangibleObjects.ToArray())
                 {
                     // An object is never tested against itself.
                     if (targetObject == changedObject)
@@ -159,9 +167,6 @@ namespace CYVEREX.Framework
                     }
                 }
             }
-
-            // After clearing, an object is tested again only once it changes again.
-            changedObjects.Clear();
         }
 
         private readonly List<IntersectingObject> changedObjects = new List<IntersectingObject>();

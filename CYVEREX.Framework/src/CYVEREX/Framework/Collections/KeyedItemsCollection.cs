@@ -54,7 +54,9 @@ namespace CYVEREX.Framework.Collections
         public void Add([NotNull] KeyValuePair<TKey, TValue> item)
         {
             // The first value for a key creates its group. A null key makes the dictionary throw
-            // ArgumentNullException.
+            // ArgumentNullException. A read-only collection refuses every change.
+            if (this.isReadOnly)
+                throw new NotSupportedException();
             if (!this.groupedCollection.ContainsKey(item.Key))
                 this.groupedCollection.Add(item.Key, new List<TValue>());
             this.groupedCollection[item.Key].Add(item.Value);
@@ -77,6 +79,8 @@ namespace CYVEREX.Framework.Collections
         /// <returns>Значение истина, если элемент успешно удален; в противном случае - значение ложь.</returns>
         public Boolean Remove([NotNull] KeyValuePair<TKey, TValue> item)
         {
+            if (this.isReadOnly)
+                throw new NotSupportedException();
             if (this.groupedCollection.ContainsKey(item.Key))
             {
                 // List.Remove takes out only the first equal value, so with (k,5) stored twice one
@@ -98,6 +102,8 @@ namespace CYVEREX.Framework.Collections
         /// </summary>
         public void Clear()
         {
+            if (this.isReadOnly)
+                throw new NotSupportedException();
             this.groupedCollection.Clear();
         }
 
@@ -269,7 +275,8 @@ namespace CYVEREX.Framework.Collections
             public bool MoveNext()
             {
                 // Stays within the current group while it has values, then moves to the next key.
-                if (this.valuesEnumerator == null || !this.valuesEnumerator.MoveNext())
+                // A group emptied through a list shared with another collection is skipped.
+                while (this.valuesEnumerator == null || !this.valuesEnumerator.MoveNext())
                 {
                     if (!this.keysEnumerator.MoveNext())
                     {
@@ -277,9 +284,6 @@ namespace CYVEREX.Framework.Collections
                         return false;
                     }
                     this.valuesEnumerator = this.collection.groupedCollection[this.keysEnumerator.Current].GetEnumerator();
-                    // Every group is expected to hold at least one value, which Remove keeps by
-                    // dropping emptied groups.
-                    this.valuesEnumerator.MoveNext();
                 }
                 // A fresh pair per step, so editing the returned pair never changes the stored
                 // value.

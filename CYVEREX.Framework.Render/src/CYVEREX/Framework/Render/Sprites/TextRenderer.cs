@@ -244,12 +244,9 @@ namespace CYVEREX.Framework.Render.Sprites
         protected override void OnScaleChanged(Vector2 oldValue, Vector2 newValue)
         {
             for (var i = 0; i < _sprites.Count; i++) _sprites[i].Scale = newValue;
-            // Only wrapping and alignment against MaxSize depend on Scale, because the box is
-            // divided by Scale. Other layouts keep their unscaled origins.
-            if (_isWordWrap.Value ||
-                (_verticalAlignment.Value != Alignment.Min || _horizontalAlignment.Value != Alignment.Min) &&
-                (!float.IsNaN(MaxSize.X) && !float.IsNaN(MaxSize.Y)))
-                UpdateLayout();
+            // DesiredSize and Size are scaled, and wrapping and alignment against MaxSize divide
+            // the box by Scale, so every layout is measured again.
+            UpdateLayout();
         }
 
         protected override void RemoveFromLayer(object layerId)
